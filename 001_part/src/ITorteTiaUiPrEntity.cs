@@ -1,0 +1,46 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+namespace ElviTia
+{
+    [ComImport]
+    [TypeLibType(TypeLibTypeFlags.FCanCreate)]
+    [ClassInterface(ClassInterfaceType.None)]
+    [Guid("DAB7F310-1519-4131-80AC-918B4564A213")]
+    public class TorteTiaUiPrEntityClass : ITorteTiaUiPrEntity, TorteTiaUiPrEntity
+    {
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(1610743812)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        public virtual extern string keyWordPicked();
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(1610743813)]
+        public virtual extern bool isKeyWordPicked([In][MarshalAs(UnmanagedType.BStr)] string matchKeyWord);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(1610743818)]
+        [return: MarshalAs(UnmanagedType.Interface)]
+        public virtual extern TorteTiaCustomEntity InitUserDraw([In][MarshalAs(UnmanagedType.BStr)] string sGuid);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(1610743819)]
+        public virtual extern void setExData([In][MarshalAs(UnmanagedType.Interface)] TorteTiaResbuf pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(1610743820)]
+        [return: MarshalAs(UnmanagedType.Interface)]
+        public virtual extern TorteTiaResbuf getExData();
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(1610743821)]
+        [return: ComAliasName("ElviTia.MCAD_McUiPrStatus")]
+        public virtual extern MCAD_McUiPrStatus go();
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(1610809346)]
+        [return: MarshalAs(UnmanagedType.Interface)]
+        public virtual extern TorteTiaPoint pickPoint();
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(1610809347)]
+        public virtual extern void setFilter([In][MarshalAs(UnmanagedType.Interface)] TorteTiaResbuf pFilter);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(1610809348)]
+        [return: MarshalAs(UnmanagedType.Interface)]
+        public virtual extern TorteTiaEntity Entity();
+    }
+}

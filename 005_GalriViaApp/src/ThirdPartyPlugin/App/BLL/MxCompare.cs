@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using ElviTia;
+
+namespace GalriVia.App.BLL
+{
+    public class MxCompare : IEqualityComparer<MxDrawEntity>
+    {
+        public bool Equals(MxDrawEntity x, MxDrawEntity y)
+        {
+            return x.handle == y.handle;
+        }
+        public int GetHashCode(MxDrawEntity obj)
+        {
+            return obj.handle.GetHashCode();
+        }
+    }
+}
