@@ -92,7 +92,7 @@ namespace GetMachineInfo
             nameValue.Add("channel", "galrivia");
             nameValue.Add("version", PrintFileVersionInfo());
             nameValue.Add("sign", Sign);
-            String res = HttpUtilitycs.HttpPostNew(HttpUtilitycs.API_URL_2019 + HttpUtilitycs.API_SETUP, nameValue);
+            String res = HttpUtilitycs.Post(HttpUtilitycs.API_URL_2019 + HttpUtilitycs.API_SETUP, nameValue);
             if (res == "" || res == "-1000") {
                 return false;
             }
