@@ -6,8 +6,8 @@ namespace ElviTia
     [ComImport]
     [TypeLibType(TypeLibTypeFlags.FCanCreate)]
     [ClassInterface(ClassInterfaceType.None)]
-    [Guid("D8092AB4-A515-4AC6-AE0D-3776857D9097")]
-    public class TorteTiaUiPrAngleClass : ITorteTiaUiPrAngle, TorteTiaUiPrAngle
+    [Guid("CC86B28F-0EDC-42FF-A1EB-B5194A68E4F9")]
+    public class MxDrawUiPrDistClass : IMxDrawUiPrDist, MxDrawUiPrDist
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743812)]
@@ -19,23 +19,26 @@ namespace ElviTia
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743818)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern TorteTiaCustomEntity InitUserDraw([In][MarshalAs(UnmanagedType.BStr)] string sGuid);
+        public virtual extern MxDrawCustomEntity InitUserDraw([In][MarshalAs(UnmanagedType.BStr)] string sGuid);
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743819)]
-        public virtual extern void setExData([In][MarshalAs(UnmanagedType.Interface)] TorteTiaResbuf pVal);
+        public virtual extern void setExData([In][MarshalAs(UnmanagedType.Interface)] MxDrawResbuf pVal);
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743820)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern TorteTiaResbuf getExData();
+        public virtual extern MxDrawResbuf getExData();
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743821)]
         [return: ComAliasName("ElviTia.MCAD_McUiPrStatus")]
         public virtual extern MCAD_McUiPrStatus go();
         [MethodImpl(MethodImplOptions.InternalCall)]
-        [DispId(1610809346)]
+        [DispId(1610809344)]
+        public virtual extern void setDefault([In] double def);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(1610809347)]
         public virtual extern double value();
         [MethodImpl(MethodImplOptions.InternalCall)]
-        [DispId(1610809355)]
-        public virtual extern void setDefault([In] double def, [In][MarshalAs(UnmanagedType.BStr)] string pszDefAngPrompt);
+        [DispId(1610809348)]
+        public virtual extern void setRange([In] double dMin, [In] double dMax);
     }
 }

@@ -7,7 +7,7 @@ namespace ElviTia
     [TypeLibType(TypeLibTypeFlags.FCanCreate)]
     [Guid("CF44EC9F-20C3-447E-BD13-C8BDFCEAF7BF")]
     [ClassInterface(ClassInterfaceType.None)]
-    public class TorteTiaUiPrPointClass : ITorteTiaUiPrPoint, TorteTiaUiPrPoint
+    public class MxDrawUiPrPointClass : IMxDrawUiPrPoint, MxDrawUiPrPoint
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743812)]
@@ -19,14 +19,14 @@ namespace ElviTia
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743818)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern TorteTiaCustomEntity InitUserDraw([In][MarshalAs(UnmanagedType.BStr)] string sGuid);
+        public virtual extern MxDrawCustomEntity InitUserDraw([In][MarshalAs(UnmanagedType.BStr)] string sGuid);
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743819)]
-        public virtual extern void setExData([In][MarshalAs(UnmanagedType.Interface)] TorteTiaResbuf pVal);
+        public virtual extern void setExData([In][MarshalAs(UnmanagedType.Interface)] MxDrawResbuf pVal);
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743820)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern TorteTiaResbuf getExData();
+        public virtual extern MxDrawResbuf getExData();
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743821)]
         [return: ComAliasName("ElviTia.MCAD_McUiPrStatus")]
@@ -34,7 +34,7 @@ namespace ElviTia
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610809346)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern TorteTiaPoint value();
+        public virtual extern MxDrawPoint value();
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610809347)]
         public virtual extern void setUseBasePt([In] bool isUse);

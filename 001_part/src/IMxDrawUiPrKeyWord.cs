@@ -7,7 +7,7 @@ namespace ElviTia
     [TypeLibType(TypeLibTypeFlags.FCanCreate)]
     [ClassInterface(ClassInterfaceType.None)]
     [Guid("7829D46C-7A7F-4BBB-9F14-84A3D6CE4ABF")]
-    public class TorteTiaUiPrKeyWordClass : ITorteTiaUiPrKeyWord, TorteTiaUiPrKeyWord
+    public class MxDrawUiPrKeyWordClass : IMxDrawUiPrKeyWord, MxDrawUiPrKeyWord
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743812)]
@@ -19,14 +19,14 @@ namespace ElviTia
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743818)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern TorteTiaCustomEntity InitUserDraw([In][MarshalAs(UnmanagedType.BStr)] string sGuid);
+        public virtual extern MxDrawCustomEntity InitUserDraw([In][MarshalAs(UnmanagedType.BStr)] string sGuid);
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743819)]
-        public virtual extern void setExData([In][MarshalAs(UnmanagedType.Interface)] TorteTiaResbuf pVal);
+        public virtual extern void setExData([In][MarshalAs(UnmanagedType.Interface)] MxDrawResbuf pVal);
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743820)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern TorteTiaResbuf getExData();
+        public virtual extern MxDrawResbuf getExData();
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743821)]
         [return: ComAliasName("ElviTia.MCAD_McUiPrStatus")]

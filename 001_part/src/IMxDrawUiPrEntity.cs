@@ -4,10 +4,10 @@ using System.Runtime.InteropServices;
 namespace ElviTia
 {
     [ComImport]
-    [Guid("02B9356B-D713-452C-B8B3-B13C20AE13F9")]
     [TypeLibType(TypeLibTypeFlags.FCanCreate)]
     [ClassInterface(ClassInterfaceType.None)]
-    public class TorteTiaUiPrBaseClass : ITorteTiaUiPrBase, TorteTiaUiPrBase
+    [Guid("DAB7F310-1519-4131-80AC-918B4564A213")]
+    public class MxDrawUiPrEntityClass : IMxDrawUiPrEntity, MxDrawUiPrEntity
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743812)]
@@ -19,17 +19,28 @@ namespace ElviTia
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743818)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern TorteTiaCustomEntity InitUserDraw([In][MarshalAs(UnmanagedType.BStr)] string sGuid);
+        public virtual extern MxDrawCustomEntity InitUserDraw([In][MarshalAs(UnmanagedType.BStr)] string sGuid);
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743819)]
-        public virtual extern void setExData([In][MarshalAs(UnmanagedType.Interface)] TorteTiaResbuf pVal);
+        public virtual extern void setExData([In][MarshalAs(UnmanagedType.Interface)] MxDrawResbuf pVal);
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743820)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern TorteTiaResbuf getExData();
+        public virtual extern MxDrawResbuf getExData();
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743821)]
         [return: ComAliasName("ElviTia.MCAD_McUiPrStatus")]
         public virtual extern MCAD_McUiPrStatus go();
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(1610809346)]
+        [return: MarshalAs(UnmanagedType.Interface)]
+        public virtual extern MxDrawPoint pickPoint();
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(1610809347)]
+        public virtual extern void setFilter([In][MarshalAs(UnmanagedType.Interface)] MxDrawResbuf pFilter);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [DispId(1610809348)]
+        [return: MarshalAs(UnmanagedType.Interface)]
+        public virtual extern MxDrawEntity Entity();
     }
 }

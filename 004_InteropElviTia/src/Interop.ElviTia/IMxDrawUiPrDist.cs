@@ -3,10 +3,10 @@ namespace ElviTia
     using System.Runtime.InteropServices;
 
     [ComImport]
-    [TypeLibType(4288)]
+    [Guid("E1B32720-68A8-49C6-82E1-4B920714B7C5")]
     [InterfaceType(ComInterfaceType.InterfaceIsDual)]
-    [Guid("5C59D4EC-0758-48F6-ADFB-04D2B1EA3D9C")]
-    public interface ITorteTiaUiPrString : ITorteTiaUiPrBase
+    [TypeLibType(4288)]
+    public interface IMxDrawUiPrDist : IMxDrawUiPrBase
     {
         [DispId(0x60020004)]
         [return: MarshalAs(UnmanagedType.BStr)]
@@ -15,17 +15,20 @@ namespace ElviTia
         bool isKeyWordPicked([In, MarshalAs(UnmanagedType.BStr)] string matchKeyWord);
         [DispId(0x6002000a)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        TorteTiaCustomEntity InitUserDraw([In, MarshalAs(UnmanagedType.BStr)] string sGuid);
+        MxDrawCustomEntity InitUserDraw([In, MarshalAs(UnmanagedType.BStr)] string sGuid);
         [DispId(0x6002000b)]
-        void setExData([In, MarshalAs(UnmanagedType.Interface)] TorteTiaResbuf pVal);
+        void setExData([In, MarshalAs(UnmanagedType.Interface)] MxDrawResbuf pVal);
         [DispId(0x6002000c)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        TorteTiaResbuf getExData();
+        MxDrawResbuf getExData();
         [DispId(0x6002000d)]
         [return: ComAliasName("ElviTia.MCAD_McUiPrStatus")]
         MCAD_McUiPrStatus go();
-        [DispId(0x60030002)]
-        [return: MarshalAs(UnmanagedType.BStr)]
-        string value();
+        [DispId(0x60030000)]
+        void setDefault([In] double def);
+        [DispId(0x60030003)]
+        double value();
+        [DispId(0x60030004)]
+        void setRange([In] double dMin, [In] double dMax);
     }
 }

@@ -3,10 +3,10 @@ namespace ElviTia
     using System.Runtime.InteropServices;
 
     [ComImport]
-    [Guid("CBBC180E-9830-431A-96CA-B7C34B5E0440")]
+    [Guid("B53F06C5-4E7B-491B-AAB2-1B4CEFC01FB1")]
     [TypeLibType(4288)]
     [InterfaceType(ComInterfaceType.InterfaceIsDual)]
-    public interface ITorteTiaUiPrDouble : ITorteTiaUiPrBase
+    public interface IMxDrawUiPrInt : IMxDrawUiPrBase
     {
         [DispId(0x60020004)]
         [return: MarshalAs(UnmanagedType.BStr)]
@@ -15,20 +15,20 @@ namespace ElviTia
         bool isKeyWordPicked([In, MarshalAs(UnmanagedType.BStr)] string matchKeyWord);
         [DispId(0x6002000a)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        TorteTiaCustomEntity InitUserDraw([In, MarshalAs(UnmanagedType.BStr)] string sGuid);
+        MxDrawCustomEntity InitUserDraw([In, MarshalAs(UnmanagedType.BStr)] string sGuid);
         [DispId(0x6002000b)]
-        void setExData([In, MarshalAs(UnmanagedType.Interface)] TorteTiaResbuf pVal);
+        void setExData([In, MarshalAs(UnmanagedType.Interface)] MxDrawResbuf pVal);
         [DispId(0x6002000c)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        TorteTiaResbuf getExData();
+        MxDrawResbuf getExData();
         [DispId(0x6002000d)]
         [return: ComAliasName("ElviTia.MCAD_McUiPrStatus")]
         MCAD_McUiPrStatus go();
         [DispId(0x60030002)]
-        void setDefault([In] double def);
+        int value();
         [DispId(0x60030003)]
-        void setRange([In] double dMin, [In] double dMax);
-        [DispId(0x60030008)]
-        double value();
+        void setRange([In] int lMin, [In] int lMax);
+        [DispId(0x60030004)]
+        void setDefault([In] int def);
     }
 }

@@ -4,10 +4,10 @@ using System.Runtime.InteropServices;
 namespace ElviTia
 {
     [ComImport]
-    [TypeLibType(TypeLibTypeFlags.FCanCreate)]
     [ClassInterface(ClassInterfaceType.None)]
-    [Guid("CC86B28F-0EDC-42FF-A1EB-B5194A68E4F9")]
-    public class TorteTiaUiPrDistClass : ITorteTiaUiPrDist, TorteTiaUiPrDist
+    [Guid("95C44C28-22E0-4823-8C98-C3C0DA41DA3B")]
+    [TypeLibType(TypeLibTypeFlags.FCanCreate)]
+    public class MxDrawUiPrStringClass : IMxDrawUiPrString, MxDrawUiPrString
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743812)]
@@ -19,26 +19,21 @@ namespace ElviTia
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743818)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern TorteTiaCustomEntity InitUserDraw([In][MarshalAs(UnmanagedType.BStr)] string sGuid);
+        public virtual extern MxDrawCustomEntity InitUserDraw([In][MarshalAs(UnmanagedType.BStr)] string sGuid);
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743819)]
-        public virtual extern void setExData([In][MarshalAs(UnmanagedType.Interface)] TorteTiaResbuf pVal);
+        public virtual extern void setExData([In][MarshalAs(UnmanagedType.Interface)] MxDrawResbuf pVal);
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743820)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern TorteTiaResbuf getExData();
+        public virtual extern MxDrawResbuf getExData();
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743821)]
         [return: ComAliasName("ElviTia.MCAD_McUiPrStatus")]
         public virtual extern MCAD_McUiPrStatus go();
         [MethodImpl(MethodImplOptions.InternalCall)]
-        [DispId(1610809344)]
-        public virtual extern void setDefault([In] double def);
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [DispId(1610809347)]
-        public virtual extern double value();
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [DispId(1610809348)]
-        public virtual extern void setRange([In] double dMin, [In] double dMax);
+        [DispId(1610809346)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        public virtual extern string value();
     }
 }

@@ -3,10 +3,10 @@ namespace ElviTia
     using System.Runtime.InteropServices;
 
     [ComImport]
-    [Guid("E1B32720-68A8-49C6-82E1-4B920714B7C5")]
+    [Guid("EF590D97-DCC9-46ED-A025-E54EE7E91348")]
     [InterfaceType(ComInterfaceType.InterfaceIsDual)]
     [TypeLibType(4288)]
-    public interface ITorteTiaUiPrDist : ITorteTiaUiPrBase
+    public interface IMxDrawUiPrPoint : IMxDrawUiPrBase
     {
         [DispId(0x60020004)]
         [return: MarshalAs(UnmanagedType.BStr)]
@@ -15,20 +15,19 @@ namespace ElviTia
         bool isKeyWordPicked([In, MarshalAs(UnmanagedType.BStr)] string matchKeyWord);
         [DispId(0x6002000a)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        TorteTiaCustomEntity InitUserDraw([In, MarshalAs(UnmanagedType.BStr)] string sGuid);
+        MxDrawCustomEntity InitUserDraw([In, MarshalAs(UnmanagedType.BStr)] string sGuid);
         [DispId(0x6002000b)]
-        void setExData([In, MarshalAs(UnmanagedType.Interface)] TorteTiaResbuf pVal);
+        void setExData([In, MarshalAs(UnmanagedType.Interface)] MxDrawResbuf pVal);
         [DispId(0x6002000c)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        TorteTiaResbuf getExData();
+        MxDrawResbuf getExData();
         [DispId(0x6002000d)]
         [return: ComAliasName("ElviTia.MCAD_McUiPrStatus")]
         MCAD_McUiPrStatus go();
-        [DispId(0x60030000)]
-        void setDefault([In] double def);
+        [DispId(0x60030002)]
+        [return: MarshalAs(UnmanagedType.Interface)]
+        MxDrawPoint value();
         [DispId(0x60030003)]
-        double value();
-        [DispId(0x60030004)]
-        void setRange([In] double dMin, [In] double dMax);
+        void setUseBasePt([In] bool isUse);
     }
 }

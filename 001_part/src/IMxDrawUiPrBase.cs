@@ -4,10 +4,10 @@ using System.Runtime.InteropServices;
 namespace ElviTia
 {
     [ComImport]
-    [ClassInterface(ClassInterfaceType.None)]
-    [Guid("95C44C28-22E0-4823-8C98-C3C0DA41DA3B")]
+    [Guid("02B9356B-D713-452C-B8B3-B13C20AE13F9")]
     [TypeLibType(TypeLibTypeFlags.FCanCreate)]
-    public class TorteTiaUiPrStringClass : ITorteTiaUiPrString, TorteTiaUiPrString
+    [ClassInterface(ClassInterfaceType.None)]
+    public class MxDrawUiPrBaseClass : IMxDrawUiPrBase, MxDrawUiPrBase
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743812)]
@@ -19,21 +19,17 @@ namespace ElviTia
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743818)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern TorteTiaCustomEntity InitUserDraw([In][MarshalAs(UnmanagedType.BStr)] string sGuid);
+        public virtual extern MxDrawCustomEntity InitUserDraw([In][MarshalAs(UnmanagedType.BStr)] string sGuid);
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743819)]
-        public virtual extern void setExData([In][MarshalAs(UnmanagedType.Interface)] TorteTiaResbuf pVal);
+        public virtual extern void setExData([In][MarshalAs(UnmanagedType.Interface)] MxDrawResbuf pVal);
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743820)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern TorteTiaResbuf getExData();
+        public virtual extern MxDrawResbuf getExData();
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743821)]
         [return: ComAliasName("ElviTia.MCAD_McUiPrStatus")]
         public virtual extern MCAD_McUiPrStatus go();
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [DispId(1610809346)]
-        [return: MarshalAs(UnmanagedType.BStr)]
-        public virtual extern string value();
     }
 }

@@ -3,10 +3,10 @@ namespace ElviTia
     using System.Runtime.InteropServices;
 
     [ComImport]
-    [Guid("B53F06C5-4E7B-491B-AAB2-1B4CEFC01FB1")]
+    [Guid("5849C2B1-89A5-41C3-BD01-0899DC2A430D")]
     [TypeLibType(4288)]
     [InterfaceType(ComInterfaceType.InterfaceIsDual)]
-    public interface ITorteTiaUiPrInt : ITorteTiaUiPrBase
+    public interface IMxDrawUiPrKeyWord : IMxDrawUiPrBase
     {
         [DispId(0x60020004)]
         [return: MarshalAs(UnmanagedType.BStr)]
@@ -15,20 +15,19 @@ namespace ElviTia
         bool isKeyWordPicked([In, MarshalAs(UnmanagedType.BStr)] string matchKeyWord);
         [DispId(0x6002000a)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        TorteTiaCustomEntity InitUserDraw([In, MarshalAs(UnmanagedType.BStr)] string sGuid);
+        MxDrawCustomEntity InitUserDraw([In, MarshalAs(UnmanagedType.BStr)] string sGuid);
         [DispId(0x6002000b)]
-        void setExData([In, MarshalAs(UnmanagedType.Interface)] TorteTiaResbuf pVal);
+        void setExData([In, MarshalAs(UnmanagedType.Interface)] MxDrawResbuf pVal);
         [DispId(0x6002000c)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        TorteTiaResbuf getExData();
+        MxDrawResbuf getExData();
         [DispId(0x6002000d)]
         [return: ComAliasName("ElviTia.MCAD_McUiPrStatus")]
         MCAD_McUiPrStatus go();
-        [DispId(0x60030002)]
-        int value();
-        [DispId(0x60030003)]
-        void setRange([In] int lMin, [In] int lMax);
-        [DispId(0x60030004)]
-        void setDefault([In] int def);
+        [DispId(0x60030000)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string value();
+        [DispId(0x60030001)]
+        void setDefault([In, MarshalAs(UnmanagedType.BStr)] string def, [In, MarshalAs(UnmanagedType.BStr)] string pszDefKeyPrompt);
     }
 }

@@ -5,9 +5,9 @@ namespace ElviTia
 {
     [ComImport]
     [ClassInterface(ClassInterfaceType.None)]
+    [Guid("C7C985FE-6CD3-40F4-A943-E704C82D7C95")]
     [TypeLibType(TypeLibTypeFlags.FCanCreate)]
-    [Guid("613C63C3-5614-443E-A420-6DF8009025A9")]
-    public class TorteTiaUiPrIntClass : ITorteTiaUiPrInt, TorteTiaUiPrInt
+    public class MxDrawUiPrDoubleClass : IMxDrawUiPrDouble, MxDrawUiPrDouble
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743812)]
@@ -19,26 +19,26 @@ namespace ElviTia
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743818)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern TorteTiaCustomEntity InitUserDraw([In][MarshalAs(UnmanagedType.BStr)] string sGuid);
+        public virtual extern MxDrawCustomEntity InitUserDraw([In][MarshalAs(UnmanagedType.BStr)] string sGuid);
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743819)]
-        public virtual extern void setExData([In][MarshalAs(UnmanagedType.Interface)] TorteTiaResbuf pVal);
+        public virtual extern void setExData([In][MarshalAs(UnmanagedType.Interface)] MxDrawResbuf pVal);
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743820)]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern TorteTiaResbuf getExData();
+        public virtual extern MxDrawResbuf getExData();
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743821)]
         [return: ComAliasName("ElviTia.MCAD_McUiPrStatus")]
         public virtual extern MCAD_McUiPrStatus go();
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610809346)]
-        public virtual extern int value();
+        public virtual extern void setDefault([In] double def);
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610809347)]
-        public virtual extern void setRange([In] int lMin, [In] int lMax);
+        public virtual extern void setRange([In] double dMin, [In] double dMax);
         [MethodImpl(MethodImplOptions.InternalCall)]
-        [DispId(1610809348)]
-        public virtual extern void setDefault([In] int def);
+        [DispId(1610809352)]
+        public virtual extern double value();
     }
 }

@@ -1,0 +1,295 @@
+// STAND-IN for the MxDraw CAD control (MxDrawXLib, here namespace ElviTia), a CAD system that is not
+// rebuilt. This file holds the database objects and entities (line, polyline, circle, arc, text, mtext,
+// block reference): plain managed objects kept in an in-memory drawing (MxDrawDatabaseClass).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+
+namespace ElviTia
+{
+    public interface IMxDrawMcDbObject
+    {
+        string ObjectName { get; }
+        string Dxf0 { get; }
+        long ObjectID { get; }
+        string handle { get; }
+        void Erase();
+        bool SetProp(string pszName, MxDrawResbuf pVal);
+        MxDrawResbuf GetProp(string pszName);
+        bool SetxDataString(string pszAppName, int lItem, string pszVal);
+        bool GetxDataString(string pszAppName, int lItem, out string pszVal);
+        string GetxDataString2(string pszAppName, int lItem);
+    }
+
+    public interface IMxDrawCurve : IMxDrawEntity
+    {
+        double GetLength2();
+        bool IsClosed();
+        bool GetArea(out double pArea);
+        MxDrawPoint GetStartPoint();
+        MxDrawPoint GetEndPoint();
+    }
+
+    public interface IMxDrawCircle : IMxDrawCurve
+    {
+        MxDrawPoint Center { get; set; }
+        double Radius { get; set; }
+    }
+
+    public interface IMxDrawArc : IMxDrawCircle
+    {
+        double StartAngle { get; set; }
+        double EndAngle { get; set; }
+    }
+
+    public interface IMxDrawText : IMxDrawEntity
+    {
+        string TextString { get; set; }
+        MxDrawPoint Position { get; set; }
+        MxDrawPoint AlignmentPoint { get; set; }
+        double Height { get; set; }
+        double Rotation { get; set; }
+    }
+
+    public interface IMxDrawMText : IMxDrawEntity
+    {
+        string Contents { get; set; }
+    }
+
+    public interface IMxDrawCustomEntity : IMxDrawEntity { }
+
+    public interface IMxDrawBlockReference : IMxDrawEntity
+    {
+        MxDrawPoint Position { get; set; }
+        double Rotation { get; set; }
+    }
+
+    [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F10"), CoClass(typeof(MxDrawMcDbObjectClass))]
+    public interface MxDrawMcDbObject : IMxDrawMcDbObject { }
+    [ComImport, Guid("0FF37334-4356-4A2F-B70E-06EFDF62AE94"), CoClass(typeof(MxDrawEntityClass))]
+    public interface MxDrawEntity : IMxDrawEntity { MxDrawPoints GetBoundingBox2(); }
+    [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F11"), CoClass(typeof(MxDrawCurveClass))]
+    public interface MxDrawCurve : IMxDrawCurve { }
+    [ComImport, Guid("63366EDD-8F22-4BB8-9D5B-A5B47211B559"), CoClass(typeof(MxDrawLineClass))]
+    public interface MxDrawLine : IMxDrawLine { }
+    [ComImport, Guid("0D5B311A-21E4-44B7-B6EB-71489F920077"), CoClass(typeof(MxDrawPolylineClass))]
+    public interface MxDrawPolyline : IMxDrawPolyline { void GetWidthsAt(int index, out double dStartWidth, out double dEndWidth); }
+    [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F12"), CoClass(typeof(MxDrawCircleClass))]
+    public interface MxDrawCircle : IMxDrawCircle { }
+    [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F13"), CoClass(typeof(MxDrawArcClass))]
+    public interface MxDrawArc : IMxDrawArc { }
+    [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F14"), CoClass(typeof(MxDrawTextClass))]
+    public interface MxDrawText : IMxDrawText { }
+    [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F15"), CoClass(typeof(MxDrawMTextClass))]
+    public interface MxDrawMText : IMxDrawMText { }
+    [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F16"), CoClass(typeof(MxDrawBlockReferenceClass))]
+    public interface MxDrawBlockReference : IMxDrawBlockReference { }
+
+    [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F17"), CoClass(typeof(MxDrawCustomEntityClass))]
+    public interface MxDrawCustomEntity : IMxDrawCustomEntity { }
+
+    public class MxDrawMcDbObjectClass : MxDrawMcDbObject
+    {
+        readonly Dictionary<string, MxDrawResbuf> props = new Dictionary<string, MxDrawResbuf>();
+        readonly Dictionary<string, Dictionary<int, string>> xdata = new Dictionary<string, Dictionary<int, string>>();
+
+        // Set when the object is added to a drawing; 0 for an object no drawing holds.
+        internal MxDrawDatabaseClass Database;
+        public long ObjectID { get; internal set; }
+        public string handle => ObjectID == 0 ? "" : ObjectID.ToString("X");
+        public virtual string ObjectName => "McDbObject";
+        public virtual string Dxf0 => "";
+
+        public void Erase() => Database?.Remove(this);
+        public bool SetProp(string pszName, MxDrawResbuf pVal) { props[pszName] = pVal; return true; }
+        public MxDrawResbuf GetProp(string pszName) => props.TryGetValue(pszName, out var v) ? v : null;
+
+        public bool SetxDataString(string pszAppName, int lItem, string pszVal)
+        {
+            if (!xdata.TryGetValue(pszAppName, out var app)) xdata[pszAppName] = app = new Dictionary<int, string>();
+            app[lItem] = pszVal;
+            return true;
+        }
+
+        public bool GetxDataString(string pszAppName, int lItem, out string pszVal)
+        {
+            pszVal = GetxDataString2(pszAppName, lItem);
+            return pszVal != null;
+        }
+
+        public string GetxDataString2(string pszAppName, int lItem) =>
+            xdata.TryGetValue(pszAppName, out var app) && app.TryGetValue(lItem, out var v) ? v : null;
+    }
+
+    public class MxDrawEntityClass : MxDrawMcDbObjectClass, MxDrawEntity
+    {
+        public override string ObjectName => "McDbEntity";
+        public MCAD_COLOR colorIndex { get; set; } = MCAD_COLOR.mcByLayer;
+        public string Layer { get; set; } = "0";
+        public bool Visible { get; set; } = true;
+        public MCAD_LWEIGHT Lineweight { get; set; } = MCAD_LWEIGHT.mcLnWtByLayer;
+        public string TextStyle { get; set; } = "";
+        public string LineType { get; set; } = "ByLayer";
+
+        // The points whose extents are the entity's bounding box.
+        internal virtual IEnumerable<MxDrawPoint> ExtentPoints() => Enumerable.Empty<MxDrawPoint>();
+
+        public void GetBoundingBox(out MxDrawPoint minPoint, out MxDrawPoint maxPoint)
+        {
+            var pts = ExtentPoints().ToList();
+            if (pts.Count == 0) { minPoint = maxPoint = null; return; }
+            minPoint = MxDrawPointClass.At(pts.Min(p => p.x), pts.Min(p => p.y), pts.Min(p => p.z));
+            maxPoint = MxDrawPointClass.At(pts.Max(p => p.x), pts.Max(p => p.y), pts.Max(p => p.z));
+        }
+
+        public MxDrawPoints GetBoundingBox2()
+        {
+            var box = new MxDrawPointsClass();
+            GetBoundingBox(out var min, out var max);
+            if (min != null) { box.Points.Add(min); box.Points.Add(max); }
+            return box;
+        }
+    }
+
+    public class MxDrawCurveClass : MxDrawEntityClass, MxDrawCurve
+    {
+        public override string ObjectName => "McDbCurve";
+        public virtual double GetLength2() => 0;
+        public virtual bool IsClosed() => false;
+        public virtual MxDrawPoint GetStartPoint() => null;
+        public virtual MxDrawPoint GetEndPoint() => null;
+        public bool GetArea(out double pArea) { pArea = Area(); return IsClosed(); }
+        internal virtual double Area() => 0;
+    }
+
+    public class MxDrawLineClass : MxDrawCurveClass, MxDrawLine
+    {
+        public override string ObjectName => "McDbLine";
+        public override string Dxf0 => "LINE";
+        public MxDrawPoint StartPoint { get; set; } = new MxDrawPointClass();
+        public MxDrawPoint EndPoint { get; set; } = new MxDrawPointClass();
+        public double LinetypeScale { get; set; } = 1;
+        public override double GetLength2() => StartPoint.DistanceTo(EndPoint);
+        public override MxDrawPoint GetStartPoint() => MxDrawPointClass.Copy(StartPoint);
+        public override MxDrawPoint GetEndPoint() => MxDrawPointClass.Copy(EndPoint);
+        internal override IEnumerable<MxDrawPoint> ExtentPoints() => new[] { StartPoint, EndPoint };
+    }
+
+    // Vertices are kept with their bulge and widths; lengths and areas take the straight segments.
+    public class MxDrawPolylineClass : MxDrawCurveClass, MxDrawPolyline
+    {
+        internal readonly List<(MxDrawPoint Point, double Bulge, double StartWidth, double EndWidth)> Vertices =
+            new List<(MxDrawPoint, double, double, double)>();
+
+        public override string ObjectName => "McDbPolyline";
+        public override string Dxf0 => "LWPOLYLINE";
+        public bool IsClosedStatus { get; set; }
+        public int NumVerts => Vertices.Count;
+        public MxDrawPoint GetPointAt(int index) => MxDrawPointClass.Copy(Vertices[index].Point);
+        public override bool IsClosed() => IsClosedStatus;
+        public override MxDrawPoint GetStartPoint() => NumVerts == 0 ? null : GetPointAt(0);
+        public override MxDrawPoint GetEndPoint() => NumVerts == 0 ? null : GetPointAt(IsClosedStatus ? 0 : NumVerts - 1);
+        internal override IEnumerable<MxDrawPoint> ExtentPoints() => Vertices.Select(v => v.Point);
+
+        public void AddVertexAt(MxDrawPoint point, double bulge = 0.0, double startWidth = -1.0, double endWidth = -1.0) =>
+            Vertices.Add((MxDrawPointClass.Copy(point), bulge, startWidth, endWidth));
+
+        public void GetWidthsAt(int index, out double dStartWidth, out double dEndWidth)
+        {
+            dStartWidth = Vertices[index].StartWidth;
+            dEndWidth = Vertices[index].EndWidth;
+        }
+
+        public override double GetLength2()
+        {
+            double len = 0;
+            for (int i = 1; i < NumVerts; i++) len += Vertices[i - 1].Point.DistanceTo(Vertices[i].Point);
+            return IsClosedStatus && NumVerts > 1 ? len + Vertices[NumVerts - 1].Point.DistanceTo(Vertices[0].Point) : len;
+        }
+
+        internal override double Area()
+        {
+            double twice = 0;
+            for (int i = 0; i < NumVerts; i++)
+            {
+                MxDrawPoint a = Vertices[i].Point, b = Vertices[(i + 1) % NumVerts].Point;
+                twice += a.x * b.y - b.x * a.y;
+            }
+            return Math.Abs(twice) / 2;
+        }
+    }
+
+    public class MxDrawCircleClass : MxDrawCurveClass, MxDrawCircle
+    {
+        public override string ObjectName => "McDbCircle";
+        public override string Dxf0 => "CIRCLE";
+        public MxDrawPoint Center { get; set; } = new MxDrawPointClass();
+        public double Radius { get; set; }
+        public override bool IsClosed() => true;
+        public override double GetLength2() => 2 * Math.PI * Radius;
+        internal override double Area() => Math.PI * Radius * Radius;
+        internal override IEnumerable<MxDrawPoint> ExtentPoints() => new[]
+        {
+            MxDrawPointClass.At(Center.x - Radius, Center.y - Radius, Center.z),
+            MxDrawPointClass.At(Center.x + Radius, Center.y + Radius, Center.z),
+        };
+    }
+
+    // Angles in radians, counter-clockwise from StartAngle to EndAngle.
+    public class MxDrawArcClass : MxDrawCircleClass, MxDrawArc
+    {
+        public override string ObjectName => "McDbArc";
+        public override string Dxf0 => "ARC";
+        public double StartAngle { get; set; }
+        public double EndAngle { get; set; }
+        double Sweep => ((EndAngle - StartAngle) % (2 * Math.PI) + 2 * Math.PI) % (2 * Math.PI);
+        MxDrawPoint AtAngle(double a) => MxDrawPointClass.At(Center.x + Radius * Math.Cos(a), Center.y + Radius * Math.Sin(a), Center.z);
+        public override bool IsClosed() => false;
+        public override double GetLength2() => Radius * Sweep;
+        internal override double Area() => Radius * Radius * (Sweep - Math.Sin(Sweep)) / 2;
+        public override MxDrawPoint GetStartPoint() => AtAngle(StartAngle);
+        public override MxDrawPoint GetEndPoint() => AtAngle(EndAngle);
+        internal override IEnumerable<MxDrawPoint> ExtentPoints()
+        {
+            yield return GetStartPoint();
+            yield return GetEndPoint();
+            for (int q = 0; q < 4; q++)
+                if (((q * Math.PI / 2 - StartAngle) % (2 * Math.PI) + 2 * Math.PI) % (2 * Math.PI) <= Sweep) yield return AtAngle(q * Math.PI / 2);
+        }
+    }
+
+    // The bounding box of a text is its insertion point: the stand-in has no fonts to measure text with.
+    public class MxDrawTextClass : MxDrawEntityClass, MxDrawText
+    {
+        public override string ObjectName => "McDbText";
+        public override string Dxf0 => "TEXT";
+        public string TextString { get; set; } = "";
+        public MxDrawPoint Position { get; set; } = new MxDrawPointClass();
+        public MxDrawPoint AlignmentPoint { get; set; } = new MxDrawPointClass();
+        public double Height { get; set; }
+        public double Rotation { get; set; }
+        internal override IEnumerable<MxDrawPoint> ExtentPoints() => new[] { Position };
+    }
+
+    public class MxDrawMTextClass : MxDrawEntityClass, MxDrawMText
+    {
+        public override string ObjectName => "McDbMText";
+        public override string Dxf0 => "MTEXT";
+        public string Contents { get; set; } = "";
+    }
+
+    public class MxDrawBlockReferenceClass : MxDrawEntityClass, MxDrawBlockReference
+    {
+        public override string ObjectName => "McDbBlockReference";
+        public override string Dxf0 => "INSERT";
+        public MxDrawPoint Position { get; set; } = new MxDrawPointClass();
+        public double Rotation { get; set; }
+        internal override IEnumerable<MxDrawPoint> ExtentPoints() => new[] { Position };
+    }
+
+    public class MxDrawCustomEntityClass : MxDrawEntityClass, MxDrawCustomEntity
+    {
+        public override string ObjectName => "McDbCustomEntity";
+    }
+}
