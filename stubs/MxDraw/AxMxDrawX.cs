@@ -1,7 +1,10 @@
 // STAND-IN for the MxDraw CAD control (the ActiveX control AxMxDrawXLib.AxMxDrawX), a CAD system that is
 // not rebuilt. This file holds the control as a plain Windows Forms control over an in-memory drawing
 // (MxDrawDatabaseClass): the Draw* calls add entities with the current drawing settings and return their
-// ids, and its events. It opens and saves no DWG files and paints nothing.
+// ids, and its events. It opens and saves no DWG files (nor block files: InsertBlock defines no block, so
+// DrawBlockReference finds none), paints nothing, and keeps no undo history (Cal "Mx_UndoMark" marks nothing).
+// Its view and user-interface settings are kept as set. Cal/CallEx run the control functions that callers use
+// and refuse any other (NotSupportedException).
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -14,6 +17,8 @@ namespace AxMxDrawXLib
         readonly MxDrawDatabaseClass database = new MxDrawDatabaseClass();
         readonly List<MxDrawPoint> path = new List<MxDrawPoint>();
         bool pathClosed;
+        readonly List<string> dwgSearchPaths = new List<string>();
+        readonly Dictionary<string, int> sysVars = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
 
         public AxMxDrawX()
         {
@@ -35,6 +40,22 @@ namespace AxMxDrawXLib
         public string LayerName { get; set; } = "0";
         public string TextStyle { get; set; } = "Standard";
 
+        // View and user-interface settings: the stand-in shows nothing, it keeps them.
+        public string Iniset { get; set; } = "";
+        public bool IsFirstRunPan { get; set; } = true;
+        public bool EnableUndo { get; set; }
+        public bool DynToolTip { get; set; }
+        public bool EditGripPoint { get; set; } = true;
+        public bool EnableDeleteKey { get; set; } = true;
+        public bool ShowCommandWindow { get; set; } = true;
+        public bool ShowMenuBar { get; set; } = true;
+        public bool ShowModelBar { get; set; } = true;
+        public bool ShowPropertyWindow { get; set; } = true;
+        public bool ShowStatusBar { get; set; } = true;
+        public bool ShowToolBars { get; set; } = true;
+        public bool IsDrawCoord { get; set; } = true;
+        public void SetSysVarLong(string pszName, int lVal) => sysVars[pszName] = lVal;
+
         // Selection sets and result buffers read the current control's drawing.
         public void MakeCurrentOcx() => MxDrawDatabaseClass.Current = database;
         public object GetDatabase() => database;
@@ -45,9 +66,64 @@ namespace AxMxDrawXLib
         public void DoCommand(int iCommandId) =>
             ImplementCommandEvent?.Invoke(this, new _DMxDrawXEvents_ImplementCommandEventEvent(iCommandId));
 
-        public void AddLayer(string pszName) => database.AddLayer(pszName);
+        public long AddLayer(string pszName) => database.AddLayer(pszName).ObjectID;
         public void UpdateDisplay() => Invalidate();
         public void ZoomAll() => Invalidate();
+        public void ZoomWindow(double dX1, double dY1, double dX2, double dY2) => Invalidate();
+
+        public object Cal(string pszCmd)
+        {
+            switch (pszCmd.Trim())
+            {
+                case "Mx_UndoMark": return null;
+                case "Mx_ClearDwgFileSearchPath": dwgSearchPaths.Clear(); return null;
+                default: throw new NotSupportedException("MxDraw stand-in: no control function " + pszCmd);
+            }
+        }
+
+        // Mx_Explode answers the result code (0) then the ids of the pieces it adds, as callers read it.
+        public object CallEx(string pszCmd, MxDrawResbuf pParam)
+        {
+            switch (pszCmd.Trim())
+            {
+                case "Mx_AddDwgFileSearchPath":
+                    for (int i = 0; i < pParam.Count; i++) dwgSearchPaths.Add(pParam.AtString(i));
+                    return null;
+                case "Mx_Explode":
+                    var result = new MxDrawResbufClass();
+                    result.AddLong(0);
+                    for (int i = 0; i < pParam.Count; i++)
+                    {
+                        var ent = database.ObjectIdToObject(pParam.AtObjectId(i));
+                        var pieces = ent is MxDrawBlockReference blk ? blk.Explode() : ent?.GetProp("ExplodeEx");
+                        for (int j = 0; pieces != null && j < pieces.Count; j++)
+                            result.AddObjectId(pieces.AtObject(j) is MxDrawEntityClass piece && piece.ObjectID == 0 ? database.Add(piece).ObjectID : pieces.AtObjectId(j));
+                    }
+                    return result;
+                default: throw new NotSupportedException("MxDraw stand-in: no control function " + pszCmd);
+            }
+        }
+
+        // The stand-in reads no DWG files: no block is defined (0).
+        public int InsertBlock(string pszDwgFileName, string pszBlkName) => 0;
+
+        // No block definitions exist (see InsertBlock): there is no block named pszBlkName to reference.
+        public long DrawBlockReference(double dPosX, double dPosY, string pszBlkName, double dScale, double dAng) => 0;
+
+        // Adds an entity that is in no drawing yet (e.g. a piece of GetProp "ExplodeEx") as it is.
+        public long DrawEntity(MxDrawMcDbObject pEntity)
+        {
+            var ent = (MxDrawEntityClass)pEntity;
+            if (ent.ObjectID == 0) database.Add(ent);
+            return ent.ObjectID;
+        }
+
+        // The arc from (dX1, dY1) through (dMidX, dMidY) to (dX2, dY2); 0 when the points lie on one line.
+        public long DrawArc2(double dX1, double dY1, double dMidX, double dMidY, double dX2, double dY2)
+        {
+            var arc = MxDrawArcClass.Through(MxDrawPointClass.At(dX1, dY1), MxDrawPointClass.At(dMidX, dMidY), MxDrawPointClass.At(dX2, dY2));
+            return arc == null ? 0 : Add(arc);
+        }
 
         // The stand-in writes no DWG files: nothing is saved.
         public bool SaveDwgFile(string pszFileName) => false;
@@ -88,6 +164,16 @@ namespace AxMxDrawXLib
             path.Clear();
             pathClosed = false;
             return Add(pl);
+        }
+
+        // Makes a solid hatch bounded by the path, and starts a new path.
+        public long DrawPathToHatch(double dPatternScale)
+        {
+            var hatch = new MxDrawHatchClass();
+            hatch.Loops.Add(new List<MxDrawPoint>(path));
+            path.Clear();
+            pathClosed = false;
+            return Add(hatch);
         }
 
         long Add(MxDrawEntityClass ent)

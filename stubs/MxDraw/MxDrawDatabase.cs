@@ -1,6 +1,7 @@
 // STAND-IN for the MxDraw CAD control (MxDrawXLib, here namespace ElviTia), a CAD system that is not
 // rebuilt. This file holds the drawing database: the in-memory store of objects by id and handle, the
-// layer and linetype tables, the named-objects dictionary and its XRecords.
+// layer and linetype tables, the named-objects dictionary and its XRecords, and MxDrawModifyTheColor, which
+// gives every entity of a drawing one true colour.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +16,7 @@ namespace ElviTia
         MxDrawLayerTable GetLayerTable();
         MxDrawLinetypeTable GetLinetypeTable();
         MxDrawDictionary GetNamedObjectsDictionary();
+        MxDrawResbuf GetProp(string pszName);
     }
 
     public interface IMxDrawSymbolTable : IMxDrawMcDbObject { }
@@ -30,6 +32,18 @@ namespace ElviTia
         bool IsLocked { get; set; }
         bool IsFrozen { get; set; }
         long LinetypeObjectId { get; set; }
+        MxDrawMcCmColor Color { get; set; }
+        MCAD_LWEIGHT Lineweight { get; set; }
+    }
+
+    public interface IMxDrawMcCmColor
+    {
+        MCAD_COLOR colorIndex { get; set; }
+    }
+
+    public interface IMxDrawModifyTheColor
+    {
+        void Do(MxDrawDatabase pDatabase, int lColor);
     }
 
     public interface IMxDrawLinetypeTableRecord : IMxDrawSymbolTableRecord
@@ -59,6 +73,10 @@ namespace ElviTia
     public interface MxDrawDictionary : IMxDrawDictionary { }
     [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F23"), CoClass(typeof(MxDrawXRecordClass))]
     public interface MxDrawXRecord : IMxDrawXRecord { }
+    [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F24"), CoClass(typeof(MxDrawMcCmColorClass))]
+    public interface MxDrawMcCmColor : IMxDrawMcCmColor { }
+    [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F25"), CoClass(typeof(MxDrawModifyTheColorClass))]
+    public interface MxDrawModifyTheColor : IMxDrawModifyTheColor { }
 
     // The in-memory drawing: every object added gets the next id, and its handle is that id in hex.
     public class MxDrawDatabaseClass : MxDrawDatabase
@@ -104,6 +122,15 @@ namespace ElviTia
         public MxDrawLinetypeTable GetLinetypeTable() => linetypes;
         public MxDrawDictionary GetNamedObjectsDictionary() => namedObjects;
 
+        // "getMaxDrawOrder": the highest "drawOrder" property (SetProp) of the entities, 0 if none has one.
+        public MxDrawResbuf GetProp(string pszName)
+        {
+            if (pszName != "getMaxDrawOrder") return null;
+            var result = new MxDrawResbufClass();
+            result.AddLong(Entities.Select(e => e.GetProp("drawOrder")).Where(r => r != null && r.Count > 0).Select(r => r.AtLong(0)).DefaultIfEmpty(0).Max());
+            return result;
+        }
+
         internal MxDrawLayerTableRecordClass AddLayer(string name)
         {
             var layer = layers.Find(name);
@@ -144,6 +171,22 @@ namespace ElviTia
         public bool IsLocked { get; set; }
         public bool IsFrozen { get; set; }
         public long LinetypeObjectId { get; set; }
+        public MxDrawMcCmColor Color { get; set; } = new MxDrawMcCmColorClass { colorIndex = MCAD_COLOR.mcWhite };
+        public MCAD_LWEIGHT Lineweight { get; set; } = MCAD_LWEIGHT.mcLnWtByLwDefault;
+    }
+
+    public class MxDrawMcCmColorClass : MxDrawMcCmColor
+    {
+        public MCAD_COLOR colorIndex { get; set; } = MCAD_COLOR.mcByLayer;
+    }
+
+    // lColor is an RGB value (0xBBGGRR); the entities keep it as their true colour.
+    public class MxDrawModifyTheColorClass : MxDrawModifyTheColor
+    {
+        public void Do(MxDrawDatabase pDatabase, int lColor)
+        {
+            foreach (var ent in ((MxDrawDatabaseClass)pDatabase).Entities) ent.TrueColor = lColor;
+        }
     }
 
     public class MxDrawLinetypeTableClass : MxDrawSymbolTableClass<MxDrawLinetypeTableRecordClass>, MxDrawLinetypeTable

@@ -1,6 +1,10 @@
 // STAND-IN for the MxDraw CAD control (MxDrawXLib, here namespace ElviTia), a CAD system that is not
 // rebuilt. This file holds the database objects and entities (line, polyline, circle, arc, text, mtext,
-// block reference): plain managed objects kept in an in-memory drawing (MxDrawDatabaseClass).
+// block reference): plain managed objects kept in an in-memory drawing (MxDrawDatabaseClass). The coclass
+// interfaces follow the entity classes (MxDrawLine is an MxDrawCurve is an MxDrawEntity), as callers pass them.
+// GetProp("ExplodeEx") gives the pieces of a polyline (lines and arcs) and of a dimension, not yet in the drawing.
+// Block definitions come only from DWG files (InsertBlock), which the stand-in does not read: every block it
+// knows is empty, so exploding a block reference gives nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,31 +67,38 @@ namespace ElviTia
     {
         MxDrawPoint Position { get; set; }
         double Rotation { get; set; }
+        MxDrawScale3d ScaleFactors { get; set; }
+        MxDrawBlockTableRecord BlockTableRecord { get; }
+        MxDrawResbuf Explode();
     }
+
+    public interface IMxDrawBlockTableRecord : IMxDrawSymbolTableRecord { }
 
     [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F10"), CoClass(typeof(MxDrawMcDbObjectClass))]
     public interface MxDrawMcDbObject : IMxDrawMcDbObject { }
     [ComImport, Guid("0FF37334-4356-4A2F-B70E-06EFDF62AE94"), CoClass(typeof(MxDrawEntityClass))]
-    public interface MxDrawEntity : IMxDrawEntity { MxDrawPoints GetBoundingBox2(); }
+    public interface MxDrawEntity : IMxDrawEntity, MxDrawMcDbObject { MxDrawPoints GetBoundingBox2(); }
     [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F11"), CoClass(typeof(MxDrawCurveClass))]
-    public interface MxDrawCurve : IMxDrawCurve { }
+    public interface MxDrawCurve : IMxDrawCurve, MxDrawEntity { }
     [ComImport, Guid("63366EDD-8F22-4BB8-9D5B-A5B47211B559"), CoClass(typeof(MxDrawLineClass))]
-    public interface MxDrawLine : IMxDrawLine { }
+    public interface MxDrawLine : IMxDrawLine, MxDrawCurve { }
     [ComImport, Guid("0D5B311A-21E4-44B7-B6EB-71489F920077"), CoClass(typeof(MxDrawPolylineClass))]
-    public interface MxDrawPolyline : IMxDrawPolyline { void GetWidthsAt(int index, out double dStartWidth, out double dEndWidth); }
+    public interface MxDrawPolyline : IMxDrawPolyline, MxDrawCurve { void GetWidthsAt(int index, out double dStartWidth, out double dEndWidth); }
     [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F12"), CoClass(typeof(MxDrawCircleClass))]
-    public interface MxDrawCircle : IMxDrawCircle { }
+    public interface MxDrawCircle : IMxDrawCircle, MxDrawCurve { }
     [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F13"), CoClass(typeof(MxDrawArcClass))]
-    public interface MxDrawArc : IMxDrawArc { }
+    public interface MxDrawArc : IMxDrawArc, MxDrawCircle { }
     [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F14"), CoClass(typeof(MxDrawTextClass))]
-    public interface MxDrawText : IMxDrawText { }
+    public interface MxDrawText : IMxDrawText, MxDrawEntity { }
     [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F15"), CoClass(typeof(MxDrawMTextClass))]
-    public interface MxDrawMText : IMxDrawMText { }
+    public interface MxDrawMText : IMxDrawMText, MxDrawEntity { }
     [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F16"), CoClass(typeof(MxDrawBlockReferenceClass))]
-    public interface MxDrawBlockReference : IMxDrawBlockReference { }
+    public interface MxDrawBlockReference : IMxDrawBlockReference, MxDrawEntity { }
 
     [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F17"), CoClass(typeof(MxDrawCustomEntityClass))]
-    public interface MxDrawCustomEntity : IMxDrawCustomEntity { }
+    public interface MxDrawCustomEntity : IMxDrawCustomEntity, MxDrawEntity { }
+    [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F18"), CoClass(typeof(MxDrawBlockTableRecordClass))]
+    public interface MxDrawBlockTableRecord : IMxDrawBlockTableRecord { }
 
     public class MxDrawMcDbObjectClass : MxDrawMcDbObject
     {
@@ -103,7 +114,7 @@ namespace ElviTia
 
         public void Erase() => Database?.Remove(this);
         public bool SetProp(string pszName, MxDrawResbuf pVal) { props[pszName] = pVal; return true; }
-        public MxDrawResbuf GetProp(string pszName) => props.TryGetValue(pszName, out var v) ? v : null;
+        public virtual MxDrawResbuf GetProp(string pszName) => props.TryGetValue(pszName, out var v) ? v : null;
 
         public bool SetxDataString(string pszAppName, int lItem, string pszVal)
         {
@@ -131,6 +142,8 @@ namespace ElviTia
         public MCAD_LWEIGHT Lineweight { get; set; } = MCAD_LWEIGHT.mcLnWtByLayer;
         public string TextStyle { get; set; } = "";
         public string LineType { get; set; } = "ByLayer";
+        // An RGB colour given by MxDrawModifyTheColor; null while the entity has its colour index only.
+        internal int? TrueColor;
 
         // The points whose extents are the entity's bounding box.
         internal virtual IEnumerable<MxDrawPoint> ExtentPoints() => Enumerable.Empty<MxDrawPoint>();
@@ -171,6 +184,8 @@ namespace ElviTia
         public MxDrawPoint EndPoint { get; set; } = new MxDrawPointClass();
         public double LinetypeScale { get; set; } = 1;
         public override double GetLength2() => StartPoint.DistanceTo(EndPoint);
+        internal static MxDrawLineClass Between(MxDrawPoint a, MxDrawPoint b) =>
+            new MxDrawLineClass { StartPoint = MxDrawPointClass.Copy(a), EndPoint = MxDrawPointClass.Copy(b) };
         public override MxDrawPoint GetStartPoint() => MxDrawPointClass.Copy(StartPoint);
         public override MxDrawPoint GetEndPoint() => MxDrawPointClass.Copy(EndPoint);
         internal override IEnumerable<MxDrawPoint> ExtentPoints() => new[] { StartPoint, EndPoint };
@@ -199,6 +214,23 @@ namespace ElviTia
         {
             dStartWidth = Vertices[index].StartWidth;
             dEndWidth = Vertices[index].EndWidth;
+        }
+
+        // Each segment as a line, or as an arc where its bulge (tan of a quarter of the swept angle) is not 0.
+        public override MxDrawResbuf GetProp(string pszName)
+        {
+            if (pszName != "ExplodeEx") return base.GetProp(pszName);
+            var pieces = new MxDrawResbufClass();
+            int segments = IsClosedStatus ? NumVerts : NumVerts - 1;
+            for (int i = 0; i < segments; i++)
+            {
+                MxDrawPoint a = Vertices[i].Point, b = Vertices[(i + 1) % NumVerts].Point;
+                double bulge = Vertices[i].Bulge;
+                var piece = bulge == 0 ? (MxDrawEntityClass)MxDrawLineClass.Between(a, b) : MxDrawArcClass.FromBulge(a, b, bulge);
+                piece.Layer = Layer; piece.colorIndex = colorIndex; piece.LineType = LineType; piece.Lineweight = Lineweight;
+                pieces.AddObject(piece);
+            }
+            return pieces;
         }
 
         public override double GetLength2()
@@ -249,6 +281,29 @@ namespace ElviTia
         public override double GetLength2() => Radius * Sweep;
         internal override double Area() => Radius * Radius * (Sweep - Math.Sin(Sweep)) / 2;
         public override MxDrawPoint GetStartPoint() => AtAngle(StartAngle);
+
+        // The arc from a to b whose bulge is tan(sweep / 4), counter-clockwise for a positive bulge.
+        internal static MxDrawArcClass FromBulge(MxDrawPoint a, MxDrawPoint b, double bulge)
+        {
+            double sweep = 4 * Math.Atan(bulge), half = a.DistanceTo(b) / 2;
+            double ux = (b.x - a.x) / (2 * half), uy = (b.y - a.y) / (2 * half), h = half / Math.Tan(sweep / 2);
+            var c = MxDrawPointClass.At((a.x + b.x) / 2 - uy * h, (a.y + b.y) / 2 + ux * h, a.z);
+            double angA = Math.Atan2(a.y - c.y, a.x - c.x), angB = Math.Atan2(b.y - c.y, b.x - c.x);
+            return new MxDrawArcClass { Center = c, Radius = Math.Abs(half / Math.Sin(sweep / 2)), StartAngle = bulge > 0 ? angA : angB, EndAngle = bulge > 0 ? angB : angA };
+        }
+
+        // The arc from p1 through pm to p2; null when the three points lie on one line.
+        internal static MxDrawArcClass Through(MxDrawPoint p1, MxDrawPoint pm, MxDrawPoint p2)
+        {
+            double d = 2 * (p1.x * (pm.y - p2.y) + pm.x * (p2.y - p1.y) + p2.x * (p1.y - pm.y));
+            if (Math.Abs(d) < 1e-12) return null;
+            double s1 = p1.x * p1.x + p1.y * p1.y, sm = pm.x * pm.x + pm.y * pm.y, s2 = p2.x * p2.x + p2.y * p2.y;
+            var c = MxDrawPointClass.At((s1 * (pm.y - p2.y) + sm * (p2.y - p1.y) + s2 * (p1.y - pm.y)) / d,
+                                        (s1 * (p2.x - pm.x) + sm * (p1.x - p2.x) + s2 * (pm.x - p1.x)) / d);
+            double ang1 = Math.Atan2(p1.y - c.y, p1.x - c.x), ang2 = Math.Atan2(p2.y - c.y, p2.x - c.x);
+            bool ccw = d > 0;   // p1, pm, p2 turn counter-clockwise
+            return new MxDrawArcClass { Center = c, Radius = c.DistanceTo(p1), StartAngle = ccw ? ang1 : ang2, EndAngle = ccw ? ang2 : ang1 };
+        }
         public override MxDrawPoint GetEndPoint() => AtAngle(EndAngle);
         internal override IEnumerable<MxDrawPoint> ExtentPoints()
         {
@@ -285,7 +340,18 @@ namespace ElviTia
         public override string Dxf0 => "INSERT";
         public MxDrawPoint Position { get; set; } = new MxDrawPointClass();
         public double Rotation { get; set; }
+        public MxDrawScale3d ScaleFactors { get; set; } = new MxDrawScale3dClass();
+        public MxDrawBlockTableRecord BlockTableRecord { get; } = new MxDrawBlockTableRecordClass();
+        // The ids of the copies of the block's entities that exploding adds to the drawing: none, the block is empty.
+        public MxDrawResbuf Explode() => new MxDrawResbufClass();
         internal override IEnumerable<MxDrawPoint> ExtentPoints() => new[] { Position };
+    }
+
+    // Its properties (GetProp "pathName", the block's file) return what was set.
+    public class MxDrawBlockTableRecordClass : MxDrawMcDbObjectClass, MxDrawBlockTableRecord
+    {
+        public override string ObjectName => "McDbBlockTableRecord";
+        public string Name { get; set; } = "";
     }
 
     public class MxDrawCustomEntityClass : MxDrawEntityClass, MxDrawCustomEntity

@@ -1,5 +1,6 @@
 // STAND-IN for the MxDraw CAD control (MxDrawXLib, here namespace ElviTia), a CAD system that is not
-// rebuilt. This file holds the geometry values: points, point lists and the result buffer (MxDrawResbuf).
+// rebuilt. This file holds the geometry values: points, point lists, scale factors and the result buffer
+// (MxDrawResbuf), which also carries objects that are in no drawing yet (exploded pieces, hatch boundaries).
 // Coclass interfaces carry [CoClass] on plain managed classes, so `new MxDrawPoint()` runs under Mono.
 using System;
 using System.Collections.Generic;
@@ -34,6 +35,23 @@ namespace ElviTia
         internal static MxDrawPoint Copy(MxDrawPoint p) => p == null ? null : At(p.x, p.y, p.z);
     }
 
+    public interface IMxDrawScale3d
+    {
+        double sx { get; set; }
+        double sy { get; set; }
+        double sz { get; set; }
+    }
+
+    [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F03"), CoClass(typeof(MxDrawScale3dClass))]
+    public interface MxDrawScale3d : IMxDrawScale3d { }
+
+    public class MxDrawScale3dClass : MxDrawScale3d
+    {
+        public double sx { get; set; } = 1;
+        public double sy { get; set; } = 1;
+        public double sz { get; set; } = 1;
+    }
+
     public interface IMxDrawPoints
     {
         int Count { get; }
@@ -63,8 +81,10 @@ namespace ElviTia
         public int Count => Items.Count;
         public int AtLong(int lItem) => Convert.ToInt32(Items[lItem].Key);
         public string AtString(int lItem) => Convert.ToString(Items[lItem].Key);
-        public long AtObjectId(int lItem) => Convert.ToInt64(Items[lItem].Key);
-        public MxDrawMcDbObject AtObject(int lItem) => MxDrawDatabaseClass.Current?.ObjectIdToObject(AtObjectId(lItem));
+        public long AtObjectId(int lItem) => Items[lItem].Key is MxDrawMcDbObject o ? o.ObjectID : Convert.ToInt64(Items[lItem].Key);
+        public MxDrawMcDbObject AtObject(int lItem) =>
+            Items[lItem].Key as MxDrawMcDbObject ?? MxDrawDatabaseClass.Current?.ObjectIdToObject(AtObjectId(lItem));
+        internal void AddObject(MxDrawMcDbObject obj) => Items.Add(new KeyValuePair<object, int>(obj, RtObjectId));
         public void AddLong(int lVal) => Items.Add(new KeyValuePair<object, int>(lVal, RtLong));
         public void AddString(string pszVal) => Items.Add(new KeyValuePair<object, int>(pszVal, RtString));
         public void AddStringEx(string pszVal, int lDataType = -10) => Items.Add(new KeyValuePair<object, int>(pszVal, lDataType));

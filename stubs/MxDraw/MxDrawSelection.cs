@@ -1,6 +1,7 @@
 // STAND-IN for the MxDraw CAD control (MxDrawXLib, here namespace ElviTia), a CAD system that is not
 // rebuilt. This file holds the selection set, which selects from the current control's in-memory drawing,
-// and the coclass interfaces of the user prompts (MxDrawUiPr*, classes in 001_part).
+// and the coclass interfaces of the user prompts (MxDrawUiPr*, classes in 001_part) and of MxDrawUtility.
+// The stand-in has no user: MxDrawUtility's prompts get no input and return null, as when the user cancels.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +10,11 @@ using System.Runtime.InteropServices;
 namespace ElviTia
 {
     [ComImport, Guid("A020BE47-FE0C-4D58-BEAE-85B50F147079"), CoClass(typeof(MxDrawSelectionSetClass))]
-    public interface MxDrawSelectionSet : IMxDrawSelectionSet { }
+    public interface MxDrawSelectionSet : IMxDrawSelectionSet
+    {
+        // The mode alone (callers select all entities so), without points and filter.
+        void Select2(MCAD_McSelect mode);
+    }
 
     // Window selects the entities whose bounding box lies inside the rectangle point1-point2, Crossing
     // those whose bounding box meets it, All every visible entity. The stand-in has no user and no
@@ -21,6 +26,8 @@ namespace ElviTia
 
         public int Count => selected.Count;
         public MxDrawEntity Item(int index) => selected[index];
+
+        public void Select2(MCAD_McSelect mode) => Select2(mode, null, null);
 
         public void Select2(MCAD_McSelect mode, object point1, object point2, object filterType = null, object filterData = null)
         {
@@ -65,6 +72,20 @@ namespace ElviTia
     {
         double value();
         void setDefault(double def, string pszDefAngPrompt);
+    }
+
+    public interface IMxDrawUtility
+    {
+        MxDrawPoint GetCorner(MxDrawPoint basePoint, string pszPrompt);
+    }
+
+    [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F31"), CoClass(typeof(MxDrawUtilityClass))]
+    public interface MxDrawUtility : IMxDrawUtility { }
+
+    public class MxDrawUtilityClass : MxDrawUtility
+    {
+        // The user's second corner of a rectangle from basePoint: none without a user.
+        public MxDrawPoint GetCorner(MxDrawPoint basePoint, string pszPrompt) => null;
     }
 
     [ComImport, Guid("15489E96-33B9-4835-A070-88138B0557AF"), CoClass(typeof(MxDrawUiPrBaseClass))]

@@ -6,7 +6,6 @@ namespace ElviTia
 {
     [ComImport]
     [Guid("9D534308-91B2-4F11-8585-E3664B808850")]
-    [TypeIdentifier]
     public interface IMxDrawDictionary : IMxDrawMcDbObject
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -49,7 +48,6 @@ namespace ElviTia
     //     MxDrawKMDimension封装类
     [ComImport]
     [Guid("8A9CBCF3-EC92-438B-8AD7-9266865BC6BA")]
-    [TypeIdentifier]
     public interface IMxDrawDimension : IMxDrawEntity
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -75,7 +73,6 @@ namespace ElviTia
     //     MxDrawKMEntity封装类
     [ComImport]
     [Guid("0FF37334-4356-4A2F-B70E-06EFDF62AE94")]
-    [TypeIdentifier]
     public interface IMxDrawEntity : IMxDrawMcDbObject
     {
         [DispId(1610743808)]
@@ -197,7 +194,6 @@ namespace ElviTia
     }
     [ComImport]
     [Guid("62BD4338-5C10-43B4-AD46-8BBBA0E2AC72")]
-    [TypeIdentifier]
     public interface IMxDrawLayerTable : IMxDrawSymbolTable
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -212,7 +208,6 @@ namespace ElviTia
     }
     [ComImport]
     [Guid("E940808A-3D8D-449D-8FE1-474A865B93C2")]
-    [TypeIdentifier]
     public interface IMxDrawLayerTableIterator
     {
         [MethodImpl(MethodImplOptions.InternalCall)]

@@ -6,7 +6,6 @@ namespace ElviTia
 {
     [Guid("63366EDD-8F22-4BB8-9D5B-A5B47211B559")]
     [ComImport]
-    [TypeIdentifier]
     public interface IMxDrawLine : IMxDrawCurve
     {
         [DispId(1610809345)]
@@ -125,7 +124,6 @@ namespace ElviTia
 
     [Guid("0D5B311A-21E4-44B7-B6EB-71489F920077")]
     [ComImport]
-    [TypeIdentifier]
     public interface IMxDrawPolyline : IMxDrawCurve
     {
         [DispId(1610743813)]
@@ -205,7 +203,6 @@ namespace ElviTia
 
     [Guid("29575A7B-944D-4228-ABC3-31B54D887E3A")]
     [ComImport]
-    [TypeIdentifier]
     public interface IMxDrawResbuf
     {
         [DispId(1610743808)]
@@ -253,7 +250,6 @@ namespace ElviTia
 
     [Guid("A020BE47-FE0C-4D58-BEAE-85B50F147079")]
     [ComImport]
-    [TypeIdentifier]
     public interface IMxDrawSelectionSet
     {
         [DispId(1610743808)]
@@ -276,7 +272,6 @@ namespace ElviTia
 
     [Guid("AB2B6069-AB35-4D23-AEAF-9AEC27EF397B")]
     [ComImport]
-    [TypeIdentifier]
     public interface IMxDrawLinetypeTable : IMxDrawSymbolTable
     {
         [DispId(1610940418)]
@@ -286,7 +281,6 @@ namespace ElviTia
     }
 
     [Guid("88856392-C4AD-4051-AD18-8933959AE16C")]
-    [TypeIdentifier("c8c8006c-a26a-42e4-abcc-6ab1fab4ff38", "MxDrawXLib.MCAD_LWEIGHT")]
     public enum MCAD_LWEIGHT : int
     {
         mcLnWt000 = 0,
@@ -319,7 +313,6 @@ namespace ElviTia
     }
 
     [Guid("7678A357-0465-4845-A357-BB38F81A9E52")]
-    [TypeIdentifier("c8c8006c-a26a-42e4-abcc-6ab1fab4ff38", "MxDrawXLib.MCAD_COLOR")]
     public enum MCAD_COLOR : int
     {
         mcByBlock = 0,
@@ -334,7 +327,6 @@ namespace ElviTia
     }
 
     [Guid("C88886F0-30B1-46CC-9687-7A586E824AE6")]
-    [TypeIdentifier("c8c8006c-a26a-42e4-abcc-6ab1fab4ff38", "MxDrawXLib.MCAD_McUiPrStatus")]
     public enum MCAD_McUiPrStatus : int
     {
         mcCancel = 0,
@@ -344,7 +336,6 @@ namespace ElviTia
     }
 
     [Guid("0B30E0A6-45A9-4BD9-AB82-411FDDAC085B")]
-    [TypeIdentifier("c8c8006c-a26a-42e4-abcc-6ab1fab4ff38", "MxDrawXLib.MCAD_McSelect")]
     public enum MCAD_McSelect : int
     {
         mcSelectionSetWindow = 0,
