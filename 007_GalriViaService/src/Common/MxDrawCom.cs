@@ -3,20 +3,15 @@ using System.Collections.Generic;
 using GalriVia.Common;
 using GalriVia.Common.PublicEntity;
 using GalriVia.EngineModel;
-using GalriVia.Common.MxdrawMCAD;
-using GalriVia.Common.MxdrawMX;
 using System.Linq.Expressions;
 using System.Linq;
 using GalriVia.Common.Relation;
-using GalriVia.Common.EnumRelation;
-using GalriVia.Common.MxDrawModel;
+using static GalriVia.Common.EnumRelation;
 using Newtonsoft.Json;
-using GalriVia.Common.Calculation;
-using GalriVia.Common.Bend;
 
 namespace GalriVia.Service
 {
-    public class Build
+    public partial class Build
     {
         #region 图形识别及关系类型
         /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalriVia.Common;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Common.PublicEntity;
 using GalriVia.Common.Relation;
 

@@ -5,9 +5,7 @@ namespace GalriVia.Service
     using GalriVia.Common;
     using GalriVia.Common.AppEntity;
     using GalriVia.Common.AppEntity.Structure;
-    using GalriVia.Common.ModelEntity;
     using GalriVia.Common.PublicEntity;
-    using GalriVia.Common.SettingsEntity;
     using GalriVia.EngineModel;
     using System;
     using System.Collections.Generic;

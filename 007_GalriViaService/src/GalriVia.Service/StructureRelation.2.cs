@@ -2,11 +2,7 @@ using System.Linq;
 using GalriVia.Common;
 using GalriVia.Common.AppEntity;
 using GalriVia.Common.PublicEntity;
-using GalriVia.ExternalEntity;
-using GalriVia.Common.AppEntity.SystemPara;
-using GalriVia.Common.ModelEntity;
 using GalriVia.Common.AppEntity.Structure;
-using GalriVia.Common.Entity.Struct;
 namespace GalriVia.Service
 {
     public partial class StructureRelation

@@ -8,7 +8,7 @@ namespace GalriVia.Service
     using System.Collections.Generic;
     using System.Linq;
 
-    public class StructureRelation
+    public partial class StructureRelation
     {
         private void DebugDrawSplitCross(XZ_BeamRow rowBeam, Dictionary<string, List<XZAppBeam>> midLineHandleToBeamListDic, List<XZLine> rowBeamHasBreakLineList, List<XZLine> rowBeamMidLineList)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalriVia.Common.AppEntity.Structure;
-using GalriVia.Common.AppEntity.Handgraph;
 using GalriVia.Common.PublicEntity;
 using GalriVia.Common.AppEntity;
 using GalriVia.Common;

@@ -5,7 +5,7 @@ using AxMxDrawXLib;
 using GalriVia.Common;
 using GalriVia.Common.AppEntity;
 using GalriVia.Common.PublicEntity;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Common.AppEntity.Structure;
 
 namespace GalriVia.Service
@@ -15,17 +15,23 @@ namespace GalriVia.Service
         /// <summary>
         /// 全局beamList
         /// </summary>
+        #if false // declared, initialized, in base/WELVADEX/.../StructureRelation.cs
         public List<XZAppBeam> beamList;
+        #endif
 
         /// <summary>
         /// 构建建筑单元的 行梁
         /// </summary>
+        #if false // declared, initialized, in base/WELVADEX/.../StructureRelation.cs
         public List<XZ_BeamRow> allRowBeamList;
+        #endif
 
         /// <summary>
         /// 起始块编号,找到的块编号集合
         /// </summary>
+        #if false // declared, initialized, in base/WELVADEX/.../StructureRelation.cs
         Dictionary<string, List<string>> startBeamHandleToFindedBeamHandlesDic;
+        #endif
         /// <summary>
         /// 构建 行梁
         /// </summary>

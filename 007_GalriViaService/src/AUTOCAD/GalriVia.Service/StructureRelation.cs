@@ -9,7 +9,6 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Text.RegularExpressions;
 using GalriVia.Common.AppEntity;
-using GalriVia.Common.ComFactory;
 
 namespace GalriVia.Service
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GalriVia.Common.Relation;
 using GalriVia.Common.PublicEntity;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Common;
 using GalriVia.Common.AppEntity;
 using GalriVia.Common.AppEntity.Structure;

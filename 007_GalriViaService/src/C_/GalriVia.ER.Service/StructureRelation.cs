@@ -5,10 +5,10 @@ using System.Linq;
 using GalriVia.Common.AppEntity;
 using GalriVia.Common.AppEntity.Structure;
 using GalriVia.Common.PublicEntity;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 namespace GalriVia.Service
 {
-    public class StructureRelation
+    public partial class StructureRelation
     {
 
 

@@ -1,15 +1,9 @@
 using System;
 using AxMxDrawXLib;
 using GalriVia.Common;
-using GalriVia.EngineModel.DwgEntity;
 using GalriVia.Common.AppEntity;
-using GalriVia.Common.XData;
-using GalriVia.Common.Constant;
 using GalriVia.Common.AppEntity.Structure;
 using GalriVia.Common.PublicEntity;
-using GalriVia.Common.AppEntity.ArchitecturalCore;
-using GalriVia.Common.Constant.Structure;
-using GalriVia.Common.Constant.ArchitecturalCore;
 
 namespace GalriVia.Service
 {

@@ -2,7 +2,7 @@ using AxMxDrawXLib;
 using ElviTia;
 using GalriVia.Common.AppEntity;
 using GalriVia.Common.AppEntity.Structure;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Common.PublicEntity;
 using GalriVia.Common.Relation;
 using GalriVia.Common;

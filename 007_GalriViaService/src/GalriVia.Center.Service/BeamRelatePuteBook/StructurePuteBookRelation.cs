@@ -4,25 +4,31 @@ using System.Linq;
 using GalriVia.Common.AppEntity.Structure;
 
 using GalriVia.Common;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Common.PublicEntity;
 using GalriVia.Common.Relation;
 
 namespace GalriVia.Service
 {
-    public class StructurePuteBookRelation
+    public partial class StructurePuteBookRelation
     {
         /// <summary>
         /// 墙体 key：Handle
         /// </summary>
+        #if false // declared, initialized, in GalriVia.API/GalriVia.Service/StructurePuteBookRelation.cs
         Dictionary<string, XZAppWall> wallHandleDict;
+        #endif
 
         /// <summary>
         /// 柱子 key：Handle 
         /// </summary>
+        #if false // declared, initialized, in GalriVia.API/GalriVia.Service/StructurePuteBookRelation.cs
         Dictionary<string, XZAppPillar> pillarHandleDict;
+        #endif
 
+        #if false // declared, initialized, in GalriVia.API/GalriVia.Service/StructurePuteBookRelation.cs
         public List<XZAppBeam> beamList;
+        #endif
 
         /// <summary>
         /// 检查梁的左右支座，以及是否按墙体、柱反向入梁

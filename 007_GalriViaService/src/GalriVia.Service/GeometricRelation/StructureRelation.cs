@@ -6,7 +6,7 @@ namespace GalriVia.Service
     using GalriVia.Common;
     using GalriVia.Common.AppEntity;
     using GalriVia.Common.AppEntity.Structure;
-    using GalriVia.Common.EnumRelation;
+    using static GalriVia.Common.EnumRelation;
     using GalriVia.Common.PublicEntity;
     using AxMxDrawXLib;
 

@@ -2,13 +2,10 @@ using System;
 using System.Linq;
 using ElviTia;
 using GalriVia.Common;
-using GalriVia.Common.DBLiteEntity;
 using GalriVia.Common.PublicEntity;
 using GalriVia.Common.Relation;
 using GalriVia.EngineModel;
 using GalriVia.EngineModel.RuleEntity;
-using GalriVia.EngineModel.RuleEntity.RuleConditionEntity;
-using GalriVia.Service.Service;
 
 namespace GalriVia.Service
 {

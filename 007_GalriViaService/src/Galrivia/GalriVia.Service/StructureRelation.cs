@@ -7,7 +7,7 @@ using AxMxDrawXLib;
 using GalriVia.Common.AppEntity;
 using Newtonsoft.Json;
 using GalriVia.Common;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 
 namespace GalriVia.Service
 {

@@ -4,9 +4,7 @@ using System.Linq;
 using GalriVia.EngineModel;
 using GalriVia.Common;
 using GalriVia.Common.PublicEntity;
-using GalriVia.Common.AppEntity.Graph;
 using GalriVia.Common.AppEntity.Structure;
-using GalriVia.Common.Serializer;
 
 namespace GalriVia.Service
 {
@@ -428,6 +426,126 @@ namespace GalriVia.Service
             if (openLocalDebug)
             {
                 ApplicationLogHelper.Info(".......................Leave Function BuildContinuousBeams........................");
+            }
+        }
+
+        /// <summary>
+        /// 根据梁的语义信息来确定梁端的支座：梁两端的端线中点落在柱或墙内（含容差）时，记为该端的支座
+        /// </summary>
+        private void FindBeamEndBear()
+        {
+            List<XZAppObject> bearList = new List<XZAppObject>();
+            bearList.AddRange(pillarList);
+            bearList.AddRange(wallList);
+            foreach (XZAppBeam beam in beamList)
+            {
+                if (beam.TopLineList.Count == 0 || beam.BottomLineList.Count == 0)
+                    continue;
+                XZObject topLine = beam.TopLineList.First();
+                XZObject bottomLine = beam.BottomLineList.First();
+                XZPoint startPoint = new XZPoint((topLine.MinPoint.x + bottomLine.MinPoint.x) / 2, (topLine.MinPoint.y + bottomLine.MinPoint.y) / 2);
+                XZPoint endPoint = new XZPoint((topLine.MaxPoint.x + bottomLine.MaxPoint.x) / 2, (topLine.MaxPoint.y + bottomLine.MaxPoint.y) / 2);
+                XZAppObject startBear = bearList.Find(a => ConSet.IsPointInPolyLine(startPoint.x, startPoint.y, a.Points, 10f));
+                XZAppObject endBear = bearList.Find(a => ConSet.IsPointInPolyLine(endPoint.x, endPoint.y, a.Points, 10f));
+                if (startBear != null)
+                {
+                    beam.IsStartZhu = true;
+                    beam.StartZhuHandle = startBear.handle;
+                }
+                if (endBear != null)
+                {
+                    beam.IsEndZhu = true;
+                    beam.EndZhuHandle = endBear.handle;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 空框：跨上没有任何集中标注与原位标注文本
+        /// </summary>
+        private bool isEmptyCross(XZ_BeamCross beamCross)
+        {
+            return beamCross.top_group_texts.Count == 0 && beamCross.bottom_group_texts.Count == 0
+                && beamCross.top_left_texts.Count == 0 && beamCross.top_center_texts.Count == 0 && beamCross.top_right_texts.Count == 0
+                && beamCross.bottom_left_texts.Count == 0 && beamCross.bottom_center_texts.Count == 0 && beamCross.bottom_right_texts.Count == 0;
+        }
+
+        /// <summary>
+        /// 按集中标注把行梁的框分组为连续梁：每个集中标注所在的框带出其标注的跨数。
+        /// isLeftSearch：从最左侧开始，只取以集中标注开头的完整分组，遇到不能分组的框即停止；
+        /// isRightSearch：框已反向排列（从最右侧开始），集中标注在分组的末尾，分组按原方向加入。
+        /// 两种搜索都把取走的跨数与框记入outRelaseKuaAndCrossDic。
+        /// </summary>
+        private void SetRowBeamToContinuousBeams(List<XZ_BeamCross> beamCrossList, int concontrateAllKuaNumber, bool isLeftSearch, bool isRightSearch,
+            Dictionary<int, List<XZ_BeamCross>> outRelaseKuaAndCrossDic, bool openLocalDebug = false)
+        {
+            int index = 0;
+            int relaseKuaNumber = 0;
+            int remainKuaNumber = concontrateAllKuaNumber;
+            List<XZ_BeamCross> relaseCrossList = new List<XZ_BeamCross>();
+            while (index < beamCrossList.Count && remainKuaNumber > 0)
+            {
+                int markIndex = beamCrossList.FindIndex(index, a => a.top_group_texts.Count > 0 || a.bottom_group_texts.Count > 0);
+                if (markIndex < 0)
+                    break;
+                XZAppTextGroup textGroup = new XZAppTextGroup();
+                textGroup.TextList.AddRange(beamCrossList[markIndex].top_group_texts.Count > 0 ? beamCrossList[markIndex].top_group_texts : beamCrossList[markIndex].bottom_group_texts);
+                int kuaNumber = Math.Max(1, Math.Min(GetCrossNumber(textGroup), remainKuaNumber));
+                int endIndex;
+                if (isRightSearch)
+                {
+                    //反向时集中标注位于分组的最后一个框
+                    if (markIndex - index + 1 > kuaNumber)
+                        break;
+                    endIndex = markIndex;
+                }
+                else
+                {
+                    if (isLeftSearch && markIndex != index)
+                        break;
+                    endIndex = Math.Max(markIndex, Math.Min(index + kuaNumber, beamCrossList.Count) - 1);
+                    for (int i = markIndex + 1; i <= endIndex; i++)
+                    {
+                        if (beamCrossList[i].top_group_texts.Count > 0 || beamCrossList[i].bottom_group_texts.Count > 0)
+                        {
+                            endIndex = i - 1;
+                            break;
+                        }
+                    }
+                }
+                List<XZ_BeamCross> groupCrossList = beamCrossList.GetRange(index, endIndex - index + 1);
+                relaseCrossList.AddRange(groupCrossList);
+                if (isRightSearch)
+                {
+                    groupCrossList.Reverse();
+                }
+
+                XZ_ContinuousBeam continuousBeam = new XZ_ContinuousBeam();
+                foreach (XZ_BeamCross tempBeamCross in groupCrossList)
+                {
+                    continuousBeam.CrossList.Add(tempBeamCross);
+                    continuousBeam.BeamList.AddRange(tempBeamCross.BeamList);
+                }
+                continuousBeam.TopMinPoint = continuousBeam.BeamList.First().TopLineList.First().MinPoint;
+                continuousBeam.TopMaxPoint = continuousBeam.BeamList.Last().TopLineList.Last().MaxPoint;
+                continuousBeam.BottomMinPoint = continuousBeam.BeamList.First().BottomLineList.First().MinPoint;
+                continuousBeam.BottomMaxPoint = continuousBeam.BeamList.Last().BottomLineList.Last().MaxPoint;
+                continuousBeam.IsHorizontalLiang = continuousBeam.BeamList.First().IsHorizontal;
+                continuousBeam.HasPillar = continuousBeam.BeamList[0].IsStartZhu || continuousBeam.BeamList[0].IsEndZhu;
+                continuousBeam.ConcentratedNumber = kuaNumber;
+                allContinuousBeamList.Add(continuousBeam);
+                if (openLocalDebug)
+                {
+                    ApplicationLogHelper.Info("continuous beam from cross " + index + " to " + endIndex + ", kua number = " + kuaNumber);
+                }
+
+                relaseKuaNumber += kuaNumber;
+                remainKuaNumber -= kuaNumber;
+                index = endIndex + 1;
+            }
+            if ((isLeftSearch || isRightSearch) && outRelaseKuaAndCrossDic != null && relaseCrossList.Count > 0)
+            {
+                outRelaseKuaAndCrossDic.Add(relaseKuaNumber, relaseCrossList);
             }
         }
 

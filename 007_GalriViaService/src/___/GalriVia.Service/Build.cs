@@ -6,12 +6,12 @@ using GalriVia.Common;
 using GalriVia.EngineModel;
 using GalriVia.Common.PublicEntity;
 using GalriVia.Common.Relation;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.EngineModel.RuleEntity;
 
 namespace GalriVia.Service
 {
-    public class Build
+    public partial class Build
     {
         /// <summary>
         /// 合并所有匹配上的图元包含的线，并移除起点和终点的共用图元

@@ -11,25 +11,10 @@ using System.Linq;
 
 using GalriVia.Common;
 using GalriVia.Common.PublicEntity;
-using GalriVia.EngineModel.Service;
 using GalriVia.Service;
 using GalriVia.Common.AppEntity;
 using GalriVia.Service;
-using GalriVia.EngineModel.Service;
-using GalriVia.Service.Model;
-using GalriVia.Common.AppEntity.ArchDrawing;
-using GalriVia.Service.Assist;
-using GalriVia.Service.Model;
 using GalriVia.Common.AppEntity.Structure;
-using GalriVia.Common.AppEntity.DataBase;
-using GalriVia.Common.AppEntity.JumpControl.Identificator;
-using GalriVia.Common.AppEntity.JumpControl.Identificator.NoMark;
-using GalriVia.Common.AppEntity.JumpControl.Finishedlog;
-using GalriVia.Common.AppEntity.JumpControl.Finishedlog.BaseData;
-using GalriVia.Common.AppEntity.JumpControl.Finishedlog.NBeam;
-using GalriVia.Common.AppEntity.JumpControl.Finishedlog.Paragraph;
-using GalriVia.Service.ThreeDInterface;
-using GalriVia.Service.SeismicJA2COMRDLLUsages;
 
 
 namespace GalriVia.Service

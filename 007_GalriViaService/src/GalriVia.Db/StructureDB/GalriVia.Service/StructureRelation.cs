@@ -8,11 +8,17 @@ using GalriVia.Common;
 using GalriVia.Common.AppEntity.Structure;
 namespace GalriVia.Service
 {
-    public class StructureRelation
+    public partial class StructureRelation
     {
+        #if false // declared, initialized, in base/WELVADEX/.../StructureRelation.cs
         public List<XZAppTextGroup> allTextGroupList;
+        #endif
+        #if false // declared, initialized, in base/WELVADEX/.../StructureRelation.cs
         public List<XZAppTextGroup> hasSearchedTextGroupList;
+        #endif
+        #if false // declared, initialized, in base/WELVADEX/.../StructureRelation.cs
         public List<XZText> unUsedTextList;
+        #endif
         private void SetUsedTextGroupList()
         {
             List<XZAppTextGroup> unSearchedTextGroupList = new List<XZAppTextGroup>();

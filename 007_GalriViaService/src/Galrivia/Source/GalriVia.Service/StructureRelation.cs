@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using GalriVia.Common;
 using GalriVia.Common.AppEntity;
-using GalriVia.Common.AppEntity.Common;
-using GalriVia.Common.AppEntity.Crossbeam;
 using GalriVia.Common.AppEntity.Structure;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Common.PublicEntity;
 using GalriVia.EngineModel;
 using System.Security;
 using AxMxDrawXLib;
 using Newtonsoft.Json.Linq;
-using GalriVia.Common.PublicEntity.CadInfo.RebarBase;
 
 namespace GalriVia.Service
 {
@@ -968,5 +965,17 @@ namespace GalriVia.Service
             }
             //debug end
         }
+
+        /// <summary>
+        /// 柱或墙是否可能与该跨构成关系：跨内的梁以其为支座，或跨的端点落在其范围内（含容差）
+        /// </summary>
+        private bool CheckPillarOrWallBuildCrossMayExist(XZ_BeamCross cross, XZAppObject pillarOrWall)
+        {
+            if (cross.BeamList.Exists(a => (a.IsStartZhu && a.StartZhuHandle == pillarOrWall.handle) || (a.IsEndZhu && a.EndZhuHandle == pillarOrWall.handle)))
+                return true;
+            XZPoint[] crossEndPoints = { cross.TopMinPoint, cross.TopMaxPoint, cross.BottomMinPoint, cross.BottomMaxPoint };
+            return crossEndPoints.Any(a => a != null && ConSet.IsPointInPolyLine(a.x, a.y, pillarOrWall.Points, 10f));
+        }
+
     }
 }

@@ -5,9 +5,8 @@ using System.Linq;
 using GalriVia.Common;
 using GalriVia.Common.AppEntity;
 using GalriVia.Common.AppEntity.Architecture;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Common.PublicEntity;
-using GalriVia.Common.AppEntity.ArchitectureMessage;
 using Newtonsoft.Json;
 namespace GalriVia.Service
 {

@@ -4,10 +4,7 @@ using System.Text.RegularExpressions;
 using AxMxDrawXLib;
 using GalriVia.Common;
 using GalriVia.Common.PublicEntity;
-using GalriVia.Common.AppEntity.Base;
 using GalriVia.Common.AppEntity.Structure;
-using GalriVia.Common.AppEntity.SpaceEnv;
-using GalriVia.EngineModel.Space;
 
 namespace GalriVia.Service
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using GalriVia.Common;
 using GalriVia.Common.PublicEntity;
 using GalriVia.Common.Relation;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 namespace GalriVia.Service
 {
     public partial class Build

@@ -3,18 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 
 using GalriVia.Common;
-using GalriVia.Common.Tool;
 using GalriVia.Common.PublicEntity;
 using GalriVia.Common.AppEntity;
 using GalriVia.Common.AppEntity.Structure;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using AxMxDrawXLib;
 using GalriVia.EngineModel;
-using GalriVia.Common.Data;
 
 namespace GalriVia.Service
 {
-    public class StructureRelation
+    public partial class StructureRelation
     {
         private void SetTextMarkToBeamCross()
         {

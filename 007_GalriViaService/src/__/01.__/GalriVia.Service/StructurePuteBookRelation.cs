@@ -6,24 +6,10 @@ using System.Collections.Generic;
 using System.Linq;
 using GalriVia.Common;
 using GalriVia.Common.AppEntity.Architecture;
-using GalriVia.Common.AppEntity.Electric;
 using GalriVia.Common.AppEntity.Structure;
-using GalriVia.Common.AppEntity.Water;
-using GalriVia.Common.Config;
-using GalriVia.Common.CustomerHandle;
-using GalriVia.Common.DataBase;
-using GalriVia.Common.DataBase.BLL;
-using GalriVia.Common.DataBase.DAL;
-using GalriVia.Common.DataBase.Model;
-using GalriVia.Common.Log;
 using GalriVia.Common.PublicEntity;
 using GalriVia.Common.Relation;
-using GalriVia.Common.StructureEntity;
 using static GalriVia.Common.EnumRelation;
-using GalriVia.Common.MEP;
-using GalriVia.Common.Internal;
-using GalriVia.EngModel.Service;
-using GalriVia.Service.Model;
 
 namespace GalriVia.Service
 {

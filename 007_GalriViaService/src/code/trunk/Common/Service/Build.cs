@@ -5,15 +5,11 @@ using GalriVia.Common;
 using GalriVia.Common.PublicEntity;
 using System.Windows;
 using GalriVia.EngineModel;
-using GalriVia.Common.Business;
 using System.Windows.Forms;
 using System.Diagnostics;
 using GalriVia.Common.Relation;
-using GalriVia.MxDrawXLib;
 using GalriVia.EngineModel.RuleEntity;
-using GalriVia.EngineModel.Common;
-using GalriVia.Common.EnumRelation;
-using GalriVia.Service.Common;
+using static GalriVia.Common.EnumRelation;
 using ElviTia;
 namespace GalriVia.Service
 {

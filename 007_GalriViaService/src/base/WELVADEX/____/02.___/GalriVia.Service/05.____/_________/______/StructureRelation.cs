@@ -5,12 +5,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using GalriVia.Common;
-using GalriVia.Common.AppEntity.Extensions;
 using GalriVia.Common.AppEntity.Structure;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Common.PublicEntity;
 using GalriVia.Common.Relation;
-using GalriVia.EngineModel.Structure;
 
 
 namespace GalriVia.Service

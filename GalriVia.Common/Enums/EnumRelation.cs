@@ -1,0 +1,153 @@
+using System;
+
+namespace GalriVia.Common
+{
+    /// <summary>
+    /// 引擎与界面共用的枚举（以 using static GalriVia.Common.EnumRelation 引入，或写作 EnumRelation.XZ_xxx）
+    /// </summary>
+    public static class EnumRelation
+    {
+        /// <summary>CAD 图元类型</summary>
+        public enum XZ_ECadItem
+        {
+            Line,
+            PLine,
+            Text,
+            MText,
+            DimLine,
+            Point,
+            Geometry,
+            ParalleLine,
+            Wall,
+            Cross,
+            XZCADTEXTRECTANGLE,
+            多义线 = PLine,
+            孤点 = Point,
+        }
+
+        /// <summary>所有对象（几何与语义的归属对象）</summary>
+        public enum XZ_EAllObect
+        {
+            Point,
+            Line,
+            Text,
+            Contour,
+            Border,
+            Beam,
+            Pillar,
+            Wall,
+            Mark,
+            TG,
+            TGBG,
+            CommonMarkBeam,
+            ConcentratedMarkBeam,
+            SD_EIndependentText,
+            SD_SymbolText,
+            XZ_EAO_Door,
+            XZ_EAO_AirwellDoor,
+            TEXT = Text,
+            XZBEAM = Beam,
+            Column = Pillar,
+            梁 = Beam,
+            柱 = Pillar,
+            墙 = Wall,
+            标识 = Mark,
+        }
+
+        /// <summary>审查流程中的节点</summary>
+        public enum XZ_ENodes
+        {
+            None,
+            BuildingStructure,
+            Beam,
+            BeamCross,
+            BeamCrossRelation,
+            BeamLayoutUpdate,
+            ScanningLayout,
+            GeneratBeamCalc,
+            XZ_EN_LayoutReasonableness_2_3_4,
+            梁正在跨中板带之前,
+        }
+
+        /// <summary>审查专业</summary>
+        public enum XZ_ESubject
+        {
+            None,
+            Plate,
+            Book,
+        }
+
+        /// <summary>语义/几何的形状类型</summary>
+        public enum XZ_GeometryType
+        {
+            COMMON_GEOMETRY,
+            RECTANGLE,
+            PARALLELLINE,
+            Text,
+            TextGroup,
+            Spline,
+        }
+
+        /// <summary>标注线相对文字组的位置（可组合）</summary>
+        [Flags]
+        public enum XZ_ELineTextLocation
+        {
+            Default = 0,
+            LeftWidth = 1,
+            RightWidth = 2,
+            TopWidth = 4,
+            BottomWidth = 8,
+            CenterWidth = 16,
+            Vertical = LeftWidth | RightWidth,
+        }
+
+        /// <summary>文字组的查找方向</summary>
+        public enum XZ_TEXTSearchDirection
+        {
+            None,
+            Up,
+            Below,
+            Both,
+            Horizontal,
+        }
+
+        /// <summary>CAD 颜色索引</summary>
+        public enum XZ_EColor
+        {
+            yellow = 2,
+            blue = 5,
+            white = 7,
+        }
+
+        public enum XZ_ERoomCategory
+        {
+            XZ_ERC_Residential,
+        }
+
+        public enum XZ_ERoomType
+        {
+            XZ_ERT_LIVING,
+            XZ_ERT_BEDROOM,
+            XZ_ERT_KITCHEN,
+            XZ_ERT_BATHROOM,
+            XZ_ERT_BALCONY,
+            XZ_ERT_CORRIDOR,
+            XZ_ERT_STAIR,
+            XZ_ERT_ELEVATOR,
+            XZ_ERT_STAIR_FRONT_ROOM,
+            XZ_ERT_ELEVATOR_FRONT_ROOM,
+            XZ_ERT_COMBINED_FRONT_ROOM,
+            XZ_ERT_STORAGE_ROOM,
+            XZ_ERT_READING_ROOM,
+            XZ_ERT_SHAFT_OF_PIPE,
+        }
+    }
+
+    /// <summary>CAD 颜色索引（调试绘制用）</summary>
+    public enum MxDrawColor : short
+    {
+        Yellow = 2,
+        Cyan = 4,
+        White = 7,
+    }
+}
