@@ -9,6 +9,14 @@ namespace GalriVia.Common.PublicEntity
     /// </summary>
     public class XZObject
     {
+        private static int newHandleCount = 0;
+
+        /// <summary>新建对象先取一个引擎内唯一的标识（引擎以新建的线、行梁、跨的 handle 为字典键），CAD 对象再以其句柄覆盖</summary>
+        public XZObject()
+        {
+            handle = "XZ" + System.Threading.Interlocked.Increment(ref newHandleCount);
+        }
+
         /// <summary>CAD 句柄（或引擎生成的标识）</summary>
         public string handle { get; set; }
         public XZ_ECadItem Type { get; set; }
@@ -18,6 +26,8 @@ namespace GalriVia.Common.PublicEntity
         public string LineWidth { get; set; }
         /// <summary>是否实线（填充边线）</summary>
         public bool IsSolidLine { get; set; }
+        /// <summary>CAD 图元是否可见</summary>
+        public bool Visible { get; set; } = true;
 
         /// <summary>线为两端点；文字为基线两端；几何为外包框的两角</summary>
         public XZPoint MinPoint { get; set; }
@@ -66,6 +76,8 @@ namespace GalriVia.Common.PublicEntity
         public XZLine()
         {
             Type = XZ_ECadItem.Line;
+            MinPoint = new XZPoint();
+            MaxPoint = new XZPoint();
         }
 
         public XZLine(XZPoint startPoint, XZPoint endPoint) : this()
@@ -90,6 +102,8 @@ namespace GalriVia.Common.PublicEntity
 
         /// <summary>引擎延长或新建的线</summary>
         public bool IsNewCreat { get; set; }
+        /// <summary>虚线（线型有划线）</summary>
+        public bool IsXuLine { get; set; }
 
         /// <summary>与 X 轴夹角不大于 45 度</summary>
         public bool IsHorizontalLine => ConSet.isHorizLineXZ(MinPoint, MaxPoint);
@@ -116,6 +130,10 @@ namespace GalriVia.Common.PublicEntity
         public XZPoint Position { get; set; }
         /// <summary>文字外包框的中点</summary>
         public XZPoint PtTextMid1 { get; set; }
+        /// <summary>CAD 文字的对齐点</summary>
+        public XZPoint AlignmentPoint { get; set; }
+        /// <summary>文字外包框的中点（界面读入时写入）</summary>
+        public XZPoint MiddlePoint { get; set; }
         /// <summary>文字在标注中的位置（L/M/R/G 或首个文字的句柄）</summary>
         public string Location { get; set; }
     }

@@ -21,6 +21,8 @@ namespace GalriVia.Common
             Wall,
             Cross,
             XZCADTEXTRECTANGLE,
+            Arc,
+            Circle,
             多义线 = PLine,
             孤点 = Point,
         }
@@ -67,6 +69,17 @@ namespace GalriVia.Common
             GeneratBeamCalc,
             XZ_EN_LayoutReasonableness_2_3_4,
             梁正在跨中板带之前,
+            // 界面的审查节点（图纸清洗、切线、计算书图、板、基础）
+            FrameClean,
+            ToneClean,
+            ToneCutLine,
+            RulerCutLine,
+            BalanceCutLine,
+            BookChart,
+            Book,
+            Slab,
+            Foundation4,
+            Foundation9,
         }
 
         /// <summary>审查专业</summary>
@@ -75,6 +88,15 @@ namespace GalriVia.Common
             None,
             Plate,
             Book,
+            Architecture,
+        }
+
+        /// <summary>界面上的第几张图（主图、计算书对比图、第三张图）</summary>
+        public enum XZ_ChartOrderNumber
+        {
+            First,
+            Second,
+            Third,
         }
 
         /// <summary>语义/几何的形状类型</summary>

@@ -288,7 +288,7 @@ namespace GalriVia.Service
                 {
                     
                     //在foundBeamSemantic中查找对应的beamAttr
-                    XZAppBeam beamAttr = beamList.Find(a => a.TopLineList.Contains(foundBeamSemantic));
+                    XZAppBeam beamAttr = beamList.Find(a => a.SemanticsObj == foundBeamSemantic);
                     if (beamAttr != null)
                     {
                         beamAttr.ConcentratedTexts = concentratedMark;

@@ -23,8 +23,8 @@ namespace GalriVia.Common.AppEntity.Structure
         /// <summary>起点/终点是否支承在柱（墙）上，及支座句柄</summary>
         public bool IsStartZhu { get; set; }
         public bool IsEndZhu { get; set; }
-        public string StartZhuHandle { get; set; } = "";
-        public string EndZhuHandle { get; set; } = "";
+        public string StartZhuHandle { get; set; }
+        public string EndZhuHandle { get; set; }
 
         /// <summary>左上、左下、右上、右下端的支座类型（Z 柱，Q 墙，L 梁）</summary>
         public string LCT { get; set; } = "";

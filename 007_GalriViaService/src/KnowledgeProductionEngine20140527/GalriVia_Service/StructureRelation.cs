@@ -451,13 +451,31 @@ namespace GalriVia.Service
                 {
                     beam.IsStartZhu = true;
                     beam.StartZhuHandle = startBear.handle;
+                    beam.LCT = beam.LCD = BearType(startBear);
+                }
+                else if (beamList.Exists(a => a != beam && ConSet.IsPointInPolyLine(startPoint.x, startPoint.y, a.Points, 10f)))
+                {
+                    beam.LCT = beam.LCD = "L";
                 }
                 if (endBear != null)
                 {
                     beam.IsEndZhu = true;
                     beam.EndZhuHandle = endBear.handle;
+                    beam.RCT = beam.RCD = BearType(endBear);
+                }
+                else if (beamList.Exists(a => a != beam && ConSet.IsPointInPolyLine(endPoint.x, endPoint.y, a.Points, 10f)))
+                {
+                    beam.RCT = beam.RCD = "L";
                 }
             }
+        }
+
+        /// <summary>
+        /// 支座类型：Z 柱，Q 墙（梁支座为 L）
+        /// </summary>
+        private static string BearType(XZAppObject bear)
+        {
+            return bear is XZAppWall ? "Q" : "Z";
         }
 
         /// <summary>
