@@ -9,6 +9,24 @@ namespace ElviTia
     [Guid("DAB7F310-1519-4131-80AC-918B4564A213")]
     public class MxDrawUiPrEntityClass : IMxDrawUiPrEntity, MxDrawUiPrEntity
     {
+        [DispId(1610743808)]
+        public virtual extern string message
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+        [DispId(1610809344)]
+        public virtual extern bool isAllowNone
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743812)]
         [return: MarshalAs(UnmanagedType.BStr)]

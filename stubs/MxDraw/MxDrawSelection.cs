@@ -97,7 +97,13 @@ namespace ElviTia
     [ComImport, Guid("CBBC180E-9830-431A-96CA-B7C34B5E0440"), CoClass(typeof(MxDrawUiPrDoubleClass))]
     public interface MxDrawUiPrDouble : IMxDrawUiPrDouble { }
     [ComImport, Guid("5BA5F9C4-708D-4E21-8F7D-9737DAA46D2A"), CoClass(typeof(MxDrawUiPrEntityClass))]
-    public interface MxDrawUiPrEntity : IMxDrawUiPrEntity { }
+    public interface MxDrawUiPrEntity : IMxDrawUiPrEntity
+    {
+        /// <summary>选择时的提示文字</summary>
+        string message { get; set; }
+        /// <summary>是否允许不选（回车结束）</summary>
+        bool isAllowNone { get; set; }
+    }
     [ComImport, Guid("B53F06C5-4E7B-491B-AAB2-1B4CEFC01FB1"), CoClass(typeof(MxDrawUiPrIntClass))]
     public interface MxDrawUiPrInt : IMxDrawUiPrInt { }
     [ComImport, Guid("5849C2B1-89A5-41C3-BD01-0899DC2A430D"), CoClass(typeof(MxDrawUiPrKeyWordClass))]

@@ -393,7 +393,7 @@ namespace GalriVia.App.BLL
                     rotation = rotation < 0 ? 2 * Math.PI + rotation : rotation;
                     rotation = rotation < 0 ? 2 * Math.PI + rotation : rotation;
 
-                    MxDrawPoint o16 = (MxDrawPoint)Activator.CreateInstance(System.Type.GetTypeFromCLSID(new Guid("9D13D2DA-8DE9-45BC-A5F2-4A38BC41AD6E")));
+                    MxDrawPoint o16 = new MxDrawPoint();
                     o16.x = minPoint.x;
                     o16.y = maxPoint.y;
 

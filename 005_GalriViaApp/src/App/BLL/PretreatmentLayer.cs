@@ -12,7 +12,7 @@ using GalriVia.App.Common;
 using GalriVia.CM.Data.BaseEntity;
 namespace GalriVia.App.BLL
 {
-    public class PretreatmentLayer
+    public partial class PretreatmentLayer
     {
         private static Dictionary<string, string> layerLineType = new Dictionary<string, string>();
         private static Dictionary<string, int> layerLineDash = new Dictionary<string, int>();
@@ -501,10 +501,8 @@ namespace GalriVia.App.BLL
                     string tmpHandle = tmpAddLineDict.Keys.ElementAt(index2);
                     MxDrawLine tmpLine = tmpAddLineDict.Values.ElementAt(index2);
                     int locationXY = 20;
-                    MxDrawPoint ptMin = (MxDrawPoint)Activator.CreateInstance(Type.GetTypeFromCLSID(
-                    new Guid("9D13D2DA-8DE9-45BC-A5F2-4A38BC41AD6E")));
-                    MxDrawPoint ptMax = (MxDrawPoint)Activator.CreateInstance(Type.GetTypeFromCLSID(
-                    new Guid("9D13D2DA-8DE9-45BC-A5F2-4A38BC41AD6E")));
+                    MxDrawPoint ptMin = new MxDrawPoint();
+                    MxDrawPoint ptMax = new MxDrawPoint();
                     ptMin.x = Math.Min(tmpLine.StartPoint.x, tmpLine.EndPoint.x) - locationXY;
                     ptMin.y = Math.Min(tmpLine.StartPoint.y, tmpLine.EndPoint.y) - locationXY;
                     ptMax.x = Math.Max(tmpLine.StartPoint.x, tmpLine.EndPoint.x) + locationXY;
@@ -673,8 +671,7 @@ namespace GalriVia.App.BLL
             {
                 MxDrawSolid mxSolid = (MxDrawSolid)entity;
                 IMxDrawPolyline mxPolyLine =
-                     (MxDrawPolyline)Activator.CreateInstance(Type.GetTypeFromCLSID(
-                    new Guid("7D649A44-F5B9-41E1-85C4-637E5AAFA915")));
+                     new MxDrawPolyline();
                 mxPolyLine.AddVertexAt(mxSolid.GetPointAt(0), 0, -1, -1);
                 mxPolyLine.AddVertexAt(mxSolid.GetPointAt(1), 0, -1, -1);
                 mxPolyLine.AddVertexAt(mxSolid.GetPointAt(3), 0, -1, -1);
@@ -795,8 +792,7 @@ namespace GalriVia.App.BLL
         private MxDrawSelectionSet GetRectEnt(ref AxMxDrawX curMxDrawX,MxDrawPoint ptMin, MxDrawPoint ptMax)
         {
             curMxDrawX.MakeCurrentOcx();
-            MxDrawSelectionSet mxSet = (MxDrawSelectionSet)Activator.CreateInstance(Type.GetTypeFromCLSID(
-                        new Guid("40A24B41-473D-4022-9000-0A600440A63D")));
+            MxDrawSelectionSet mxSet = new MxDrawSelectionSet();
             mxSet.Select2(MCAD_McSelect.mcSelectionSetWindow, ptMin, ptMax, null, null);
             if (mxSet.Count > 0)
             {
@@ -849,10 +845,8 @@ namespace GalriVia.App.BLL
             double minY = 0.0;
             double maxX = 0.0;
             double maxY = 0.0;
-            MxDrawPoint ptMin = (MxDrawPoint)Activator.CreateInstance(Type.GetTypeFromCLSID(
-                    new Guid("9D13D2DA-8DE9-45BC-A5F2-4A38BC41AD6E")));
-            MxDrawPoint ptMax = (MxDrawPoint)Activator.CreateInstance(Type.GetTypeFromCLSID(
-                    new Guid("9D13D2DA-8DE9-45BC-A5F2-4A38BC41AD6E")));
+            MxDrawPoint ptMin = new MxDrawPoint();
+            MxDrawPoint ptMax = new MxDrawPoint();
             if (entity is MxDrawSolid)
             {
                 try
@@ -957,10 +951,8 @@ namespace GalriVia.App.BLL
                 int locationXY = 20;
                 string tmpHandle = tmpAddLineDict.Keys.ElementAt(i);
                 MxDrawLine tmpLine = tmpAddLineDict.Values.ElementAt(i);
-                MxDrawPoint ptMin = (MxDrawPoint)Activator.CreateInstance(Type.GetTypeFromCLSID(
-                new Guid("9D13D2DA-8DE9-45BC-A5F2-4A38BC41AD6E")));
-                MxDrawPoint ptMax = (MxDrawPoint)Activator.CreateInstance(Type.GetTypeFromCLSID(
-                new Guid("9D13D2DA-8DE9-45BC-A5F2-4A38BC41AD6E")));
+                MxDrawPoint ptMin = new MxDrawPoint();
+                MxDrawPoint ptMax = new MxDrawPoint();
                 ptMin.x = Math.Min(tmpLine.StartPoint.x, tmpLine.EndPoint.x) - locationXY;
                 ptMin.y = Math.Min(tmpLine.StartPoint.y, tmpLine.EndPoint.y) - locationXY;
                 ptMax.x = Math.Max(tmpLine.StartPoint.x, tmpLine.EndPoint.x) + locationXY;

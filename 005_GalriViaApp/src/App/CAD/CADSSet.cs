@@ -46,8 +46,8 @@ namespace GalriVia.App.CAD
         public static bool isLineInLineNotRepeat(MxDrawLine longline, MxDrawLine newShort)
         {
             double x = 0, y = 0, x2 = 0, y2 = 0;
-            ConSet.CalPfoot(newShort.StartPoint.x, newShort.StartPoint.y, longline.StartPoint.x, longline.StartPoint.y, longline.EndPoint.x, longline.EndPoint.y, ref x, ref y);
-            ConSet.CalPfoot(newShort.EndPoint.x, newShort.EndPoint.y, longline.StartPoint.x, longline.StartPoint.y, longline.EndPoint.x, longline.EndPoint.y, ref x2, ref y2);
+            ConSet.CalPfoot(newShort.StartPoint.x, newShort.StartPoint.y, longline.StartPoint.x, longline.StartPoint.y, longline.EndPoint.x, longline.EndPoint.y, out x, out y);
+            ConSet.CalPfoot(newShort.EndPoint.x, newShort.EndPoint.y, longline.StartPoint.x, longline.StartPoint.y, longline.EndPoint.x, longline.EndPoint.y, out x2, out y2);
             MxDrawPoint ptL1 = new MxDrawPointClass();
             ptL1.x = x;
             ptL1.y = y;
@@ -250,7 +250,7 @@ namespace GalriVia.App.CAD
             lines.RemoveAt(0);
             while (lines.Count > 0)
             {
-               MxDrawLine newLine = lines.Find(a => CADSSet.IsPtInLineNewMX(currentPoint, a.StartPoint, a.EndPoint, 1, 0.005));
+               MxDrawLine newLine = lines.Find(a => ConSet.IsPtInLineNewMX(currentPoint, a.StartPoint, a.EndPoint, 1, 0.005));
                if (newLine == null)
                    return false;
                 if (Math.Round(newLine.StartPoint.DistanceTo(currentPoint), MidpointRounding.ToEven) == 0)

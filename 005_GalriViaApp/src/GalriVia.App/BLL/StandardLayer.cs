@@ -9,7 +9,7 @@ using System.Drawing;
 using System.Reflection;
 using ElviTia;
 using GalriVia.Common;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Common.PublicEntity;
 using GalriVia.App.CAD;
 using GalriVia.App.Model;
@@ -40,7 +40,7 @@ namespace GalriVia.App.BLL
         {
             this.initData();
             this.pretreate = _pretreate;
-            if (Common.Fabric.CurNode == XZ_ENodes.Book && Common.Fabric.IsComputeBookChartStep)
+            if (Fabric.CurNode == XZ_ENodes.Book && Fabric.IsComputeBookChartStep)
             {
                 Fabric.axMxDrawXBook.MakeCurrentOcx();
                 this.db = Fabric.axMxDrawXBook.GetDatabase() as MxDrawDatabase;
@@ -90,9 +90,9 @@ namespace GalriVia.App.BLL
                 sw.Stop();
                 progress += progressStep2;
                 Console.WriteLine("=========================Init Line And Text:" + sw.ElapsedMilliseconds + "ms");
-                if(Common.Fabric.DebugStatus && Common.Fabric.DebugSaveFileStandardLayerAfterInitLineAndTextNew)
+                if(Fabric.DebugStatus && Fabric.DebugSaveFileStandardLayerAfterInitLineAndTextNew)
                 {
-                    Common.Fabric.axMxDrawX1.SaveDwgFile(@"e:/DebugSaveFileStandardLayerAfterInitLineAndTextNew.dwg");
+                    Fabric.axMxDrawX1.SaveDwgFile(@"e:/DebugSaveFileStandardLayerAfterInitLineAndTextNew.dwg");
                 }
 
                 sw.Restart();
@@ -100,9 +100,9 @@ namespace GalriVia.App.BLL
                 sw.Stop();
                 progress += progressStep3;
                 Console.WriteLine("=========================Connect Line:" + sw.ElapsedMilliseconds + "ms");
-                if(Common.Fabric.DebugStatus && Common.Fabric.DebugSaveFileStandardLayerAfterConnectLine)
+                if(Fabric.DebugStatus && Fabric.DebugSaveFileStandardLayerAfterConnectLine)
                 {
-                    Common.Fabric.axMxDrawX1.SaveDwgFile(@"e:/DebugSaveFileStandardLayerAfterConnectLine.dwg");
+                    Fabric.axMxDrawX1.SaveDwgFile(@"e:/DebugSaveFileStandardLayerAfterConnectLine.dwg");
                 }
 
                 sw.Restart();
@@ -114,9 +114,9 @@ namespace GalriVia.App.BLL
                 sw.Stop();
                 progress += progressStep4;
                 Console.WriteLine("=========================Break Line:" + sw.ElapsedMilliseconds + "ms");
-                if(Common.Fabric.DebugStatus && Common.Fabric.DebugSaveFileStandardLayerAfterBreakAndRemoveInHatchLine)
+                if(Fabric.DebugStatus && Fabric.DebugSaveFileStandardLayerAfterBreakAndRemoveInHatchLine)
                 {
-                    Common.Fabric.axMxDrawX1.SaveDwgFile(@"e:/DebugSaveFileStandardLayerAfterBreakAndRemoveInHatchLine.dwg");
+                    Fabric.axMxDrawX1.SaveDwgFile(@"e:/DebugSaveFileStandardLayerAfterBreakAndRemoveInHatchLine.dwg");
                 }
 
                 sw.Restart();
@@ -132,7 +132,7 @@ namespace GalriVia.App.BLL
                 MethodBase mybase = trace.GetFrame(1).GetMethod();
                 int num = ex.StackTrace.IndexOf("行号");
                 string msg = ex.Message + "[" + DateTime.Now.ToString("HH:mm:ss") + "]" + ex.StackTrace;
-                throw new Common.Fabric.MyException("标准化异常:" + msg);
+                throw new Fabric.MyException("标准化异常:" + msg);
                 
             }
         }
@@ -678,7 +678,7 @@ namespace GalriVia.App.BLL
            
             newLine.IsSolidLine = newLine.IsSolidLine;
 
-            if(Common.Fabric.DebugStatus && (hdl.Equals("C116")||hdl.Equals("140B9")))
+            if(Fabric.DebugStatus && (hdl.Equals("C116")||hdl.Equals("140B9")))
             {
                 hdl.ToString();
             }
@@ -825,7 +825,7 @@ namespace GalriVia.App.BLL
             {
                 Fabric.SetProgessBar((String)tipStr, (int)meter + step * i / count, 0);
                 var ent = lineLenList[i];
-                if(Common.Fabric.DebugStatus)
+                if(Fabric.DebugStatus)
                 {
                     var checkPt = new XZPoint();
                     var checkPt2 = new XZPoint();
@@ -1216,7 +1216,7 @@ namespace GalriVia.App.BLL
                 }
                 else
                 {
-                    Common.ApplicationLogHelper.Englog("########## ent == null");
+                    ApplicationLogHelper.Englog("########## ent == null");
                 }
                 deleteAllLineList.Add(kp.handle);
                 handleToObjectDict.Remove(kp.handle);
@@ -1606,7 +1606,7 @@ namespace GalriVia.App.BLL
                                     List<XZPoint> horizPts = new List<XZPoint>();
                                     double ftX = 0,ftY = 0;
                                     XZObject checkLine = SameLines.First();
-                                    ConSet.CalPfoot(subSearchLine.MinPoint.x, subSearchLine.MinPoint.y, checkLine.MinPoint.x, checkLine.MinPoint.y, checkLine.MaxPoint.x, checkLine.MaxPoint.y, ref ftX, ref ftY);
+                                    ConSet.CalPfoot(subSearchLine.MinPoint.x, subSearchLine.MinPoint.y, checkLine.MinPoint.x, checkLine.MinPoint.y, checkLine.MaxPoint.x, checkLine.MaxPoint.y, out ftX, out ftY);
                                     XZPoint vertivalInterPt = new XZPoint();
                                     vertivalInterPt.x = ftX;
                                     vertivalInterPt.y = ftY;

@@ -1,5 +1,5 @@
 using ElviTia;
-using GalriVia.Common.RealEntity;
+using GalriVia.Common.PublicEntity;
 
 namespace GalriVia.App.Model
 {

@@ -1,8 +1,5 @@
 using ElviTia;
-using GalriVia.Common.RealEntity;
-using GalriVia.Common.Spatial;
-using GalriVia.Model.Common;
-using GalriVia.Model.SpatialTopology;
+using GalriVia.Common.PublicEntity;
 
 namespace GalriVia.App.Model
 {

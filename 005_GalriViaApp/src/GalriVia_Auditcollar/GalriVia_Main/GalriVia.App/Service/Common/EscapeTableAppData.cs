@@ -1,14 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Threading.Tasks;
 using Newtonsoft.Json;
 using log4net;
 using GalriVia.CM.Data;
 using GalriVia.CM.Data.BaseEntity;
 using GalriVia.CM.Data.BaseEntity.Escape;
 using GalriVia.CM.Data.BaseEntity.Structure;
-using GalriVia.CM.Data.CommunityData;
-using GalriVia.CM.Data.Direct;
 using GalriVia.CM.Data.EngineOutPut;
 
 namespace GalriVia.App.Service
