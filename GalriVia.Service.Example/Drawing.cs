@@ -130,6 +130,8 @@ namespace GalriVia.Service.Example
             XZSemantic semantic = new XZSemantic { handle = handle, Geometry_ID = handle, OwnerObject = owner };
             semantic.SubObjectList.AddRange(subObjects);
             SetOutline(semantic, points);
+            semantic.MinPoint = semantic.MinPointLeftBottom;
+            semantic.MaxPoint = semantic.MaxPointRightTop;
             return semantic;
         }
 

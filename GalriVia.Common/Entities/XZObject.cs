@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using static GalriVia.Common.EnumRelation;
 
 namespace GalriVia.Common.PublicEntity
@@ -20,6 +21,8 @@ namespace GalriVia.Common.PublicEntity
         /// <summary>CAD 句柄（或引擎生成的标识）</summary>
         public string handle { get; set; }
         public XZ_ECadItem Type { get; set; }
+        /// <summary>构件语义的类型名（XZ_EComSemantic 的名字，如 "door"、"wall"）</summary>
+        public string type { get; set; }
         public string Layer { get; set; }
         public string colorIndex { get; set; }
         public string LineType { get; set; }
@@ -151,7 +154,25 @@ namespace GalriVia.Common.PublicEntity
         public bool IsClosed { get; set; }
         public bool IsSolidGeometry { get; set; }
         public string SolidGeometryName { get; set; }
-        public XZPoint Centroid { get; set; }
+        private XZPoint centroid;
+        /// <summary>重心：未设置时取轮廓（不足三点时取 MinPoint/MaxPoint）的中心并记下，引擎可再改写其坐标</summary>
+        public XZPoint Centroid
+        {
+            get
+            {
+                if (centroid == null)
+                {
+                    if (Points != null && Points.Count >= 3)
+                        centroid = new XZPoint(Points.Average(a => a.x), Points.Average(a => a.y));
+                    else if (MinPoint != null && MaxPoint != null)
+                        centroid = new XZPoint((MinPoint.x + MaxPoint.x) / 2, (MinPoint.y + MaxPoint.y) / 2);
+                    else
+                        centroid = new XZPoint();
+                }
+                return centroid;
+            }
+            set => centroid = value;
+        }
         public List<XZPoint> BoundingBox { get; set; } = new List<XZPoint>();
         public List<XZObject> SubObjectList { get; set; } = new List<XZObject>();
         public List<XZObject> LineList { get; set; } = new List<XZObject>();
@@ -169,11 +190,20 @@ namespace GalriVia.Common.PublicEntity
     /// <summary>语义对象：几何图元按规则组成的构件（梁、柱、墙、标注……）</summary>
     public class XZSemantic : XZGeometryEnity
     {
+        /// <summary>新建的语义先有外包框两角，引擎逐个写入其坐标</summary>
+        public XZSemantic()
+        {
+            MinPoint = new XZPoint();
+            MaxPoint = new XZPoint();
+        }
+
         public XZ_EAllObect OwnerObject { get; set; }
         /// <summary>文字组外框的左、上、右、下四条线</summary>
         public List<XZObject> TextGroupRecLineList { get; set; } = new List<XZObject>();
         /// <summary>没有组成语义的子对象</summary>
         public List<XZObject> UnusedSubObject { get; set; } = new List<XZObject>();
+        /// <summary>规整前的轮廓点</summary>
+        public List<XZPoint> UnusedPoints { get; set; } = new List<XZPoint>();
         public int LocationNumber { get; set; }
         public double MaxSide { get; set; }
         public double MinSide { get; set; }

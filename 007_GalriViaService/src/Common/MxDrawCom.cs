@@ -59,7 +59,7 @@ namespace GalriVia.Service
             }
 
             List<XZ_RelationEntity> allFoundRelations = Fabric.geometry_RelationDic[singleItem].Where(a =>
-             ((XZGeometryEnity)a.REntity).SubObjectList[0].Type == XZ_ECadItem.Text).ToList();
+             a.REntity is XZGeometryEnity).ToList();
             allFoundRelations = allFoundRelations.Where(a =>
             ((XZGeometryEnity)a.REntity).SubObjectList[0].Type == XZ_ECadItem.Text).ToList();
             List<XZ_RelationEntity> upperList = new List<XZ_RelationEntity>();

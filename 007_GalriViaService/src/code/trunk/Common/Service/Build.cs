@@ -57,7 +57,7 @@ namespace GalriVia.Service
             Dictionary<string, List<XZObject>> allTgDic = new Dictionary<string, List<XZObject>>();
             foreach (var item in Fabric.geometryLayerAllObjectList)
             {
-                if (item.Type == XZ_ECadItem.Geometry)
+                if (item.Type == XZ_ECadItem.XZCADTEXTRECTANGLE)
                 {
                     var geo = (XZGeometryEnity)item;
                     if (geometryIDList.Contains(geo.Geometry_ID))
