@@ -21,17 +21,17 @@ namespace GalriVia.Common
         }
 
         /// <summary>画一条线，可在中点标注句柄等文字，lineWidth 为线宽</summary>
-        public static void DrawLineDebug(XZPoint start, XZPoint end, AxMxDrawX axMxDrawX = null, string handle = "",
+        public static long DrawLineDebug(XZPoint start, XZPoint end, AxMxDrawX axMxDrawX = null, string handle = "",
             string text1 = "", string text2 = "", string text3 = "", double lineWidth = 0)
         {
             AxMxDrawX ax = Target(axMxDrawX);
             if (ax == null || start == null || end == null)
-                return;
+                return 0;
             double oldWidth = ax.LineWidth;
             ax.LineWidth = lineWidth;
             ax.PathMoveTo(start.x, start.y);
             ax.PathLineTo(end.x, end.y);
-            ax.DrawPathToPolyline();
+            long id = ax.DrawPathToPolyline();
             ax.LineWidth = oldWidth;
 
             string label = string.Join(" ", new[] { handle, text1, text2, text3 }.Where(s => !string.IsNullOrEmpty(s)));
@@ -40,6 +40,7 @@ namespace GalriVia.Common
                 double angle = System.Math.Atan2(end.y - start.y, end.x - start.x) * 180 / System.Math.PI;
                 ax.DrawText((start.x + end.x) / 2, (start.y + end.y) / 2, label, 100, angle, 1, 2);
             }
+            return id;
         }
 
         /// <summary>画出点列围成的多边形（closed 为真时首尾相连）</summary>

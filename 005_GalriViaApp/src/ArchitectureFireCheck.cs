@@ -5,7 +5,7 @@ using GalriVia.Common.AppEntity.Architecture;
 using GalriVia.Common.PublicEntity;
 using System;
 using System.Linq;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 
 namespace GalriVia.App.Service
 {
@@ -403,8 +403,8 @@ namespace GalriVia.App.Service
                 double dist1 = 0;
                 double dist2 = 0;
                 //取出入户门到拓扑图距离最近二个点
-                XZPoint pt_1 = ConSet.getTheMostDistantPoint(centurePt1, TempPointList, ref dist1);
-                XZPoint pt_2 = ConSet.getTheMostDistantPoint(centurePt2, TempPointList, ref dist2);
+                XZPoint pt_1 = ConSet.getTheMostDistantPoint(centurePt1, TempPointList, out dist1);
+                XZPoint pt_2 = ConSet.getTheMostDistantPoint(centurePt2, TempPointList, out dist2);
                 //得到入户门的离拓扑图最近的交点
 
                 if (dist1 > dist2)
@@ -420,8 +420,8 @@ namespace GalriVia.App.Service
                 List<XZPoint> tempHomePoint1 = new List<XZPoint>();
                 List<XZPoint> tempHomePoint2 = new List<XZPoint>();
 
-                ConSet.getTwoPointsDistance(TempPointList, homeDoorPoint, centurePt1, ref tempHomePoint1);
-                ConSet.getTwoPointsDistance(TempPointList, homeDoorPoint, centurePt2, ref tempHomePoint2);
+                ConSet.getTwoPointsDistance(TempPointList, homeDoorPoint, centurePt1, out tempHomePoint1);
+                ConSet.getTwoPointsDistance(TempPointList, homeDoorPoint, centurePt2, out tempHomePoint2);
 
                 //计算当前疏散距离
                 double DoorGuideMaxDis1 = linesLength(tempHomePoint1);

@@ -47,6 +47,13 @@ namespace GalriVia.Common
             SD_SymbolText,
             XZ_EAO_Door,
             XZ_EAO_AirwellDoor,
+            // 建筑审查的构件（窗、栏杆、弧墙、幕墙、窗台/飘窗构件、组合构件）
+            XZ_EAO_Window,
+            Railing,
+            ArcWall,
+            CurtainWall,
+            Sill,
+            CompositeRoom,
             TEXT = Text,
             XZBEAM = Beam,
             Column = Pillar,
@@ -54,6 +61,21 @@ namespace GalriVia.Common
             柱 = Pillar,
             墙 = Wall,
             标识 = Mark,
+            // 建筑审查各版本文件里的别名
+            Door = XZ_EAO_Door,
+            door = XZ_EAO_Door,
+            DOOR = XZ_EAO_Door,
+            doorLine = XZ_EAO_Door,
+            Window = XZ_EAO_Window,
+            WINDOW = XZ_EAO_Window,
+            wall = Wall,
+            _SINGLEBEARINGWALL = Wall,
+            curtainWall = CurtainWall,
+            _CURTAINWALL = CurtainWall,
+            sill = Sill,
+            _WINDOWOBJ = Sill,
+            bayWindow = CompositeRoom,
+            组合房间 = CompositeRoom,
         }
 
         /// <summary>审查流程中的节点</summary>
@@ -108,6 +130,10 @@ namespace GalriVia.Common
             Text,
             TextGroup,
             Spline,
+            /// <summary>闭合区域</summary>
+            Area,
+            LINE,
+            Rectangle = RECTANGLE,
         }
 
         /// <summary>标注线相对文字组的位置（可组合）</summary>
@@ -144,6 +170,13 @@ namespace GalriVia.Common
         public enum XZ_ERoomCategory
         {
             XZ_ERC_Residential,
+            /// <summary>普通户型（参与公摊）</summary>
+            normal,
+            /// <summary>飘窗</summary>
+            window,
+            RC_RESIDENCE = XZ_ERC_Residential,
+            security = normal,
+            unsecurity = window,
         }
 
         public enum XZ_ERoomType
@@ -162,6 +195,24 @@ namespace GalriVia.Common
             XZ_ERT_STORAGE_ROOM,
             XZ_ERT_READING_ROOM,
             XZ_ERT_SHAFT_OF_PIPE,
+            [System.ComponentModel.Description("入户门厅")]
+            XZ_ERT_ENTRANCE,
+            [System.ComponentModel.Description("整栋建筑")]
+            Drawing,
+            [System.ComponentModel.Description("户型")]
+            Family,
+            [System.ComponentModel.Description("飘窗")]
+            bayWindow,
+            [System.ComponentModel.Description("阳光房")]
+            _SUNROOM,
+            RT_ELEVATORHALL = XZ_ERT_ELEVATOR,
+            RT_STAIRWELL = XZ_ERT_STAIR,
+            RT_KITCHEN = XZ_ERT_KITCHEN,
+            RT_PARLOR = XZ_ERT_LIVING,
+            RT_BEDROOM = XZ_ERT_BEDROOM,
+            RT_ENTRANCE = XZ_ERT_ENTRANCE,
+            _BUILDING = Drawing,
+            _BAYWINDOW = bayWindow,
         }
     }
 

@@ -17,6 +17,8 @@ namespace GalriVia.Common.Relation
         Intersect,
         OverLap,
         SubSense,
+        LineParallel,
+        LineOverlap = OverLap,
     }
 
     public enum XZ_RelationRecToRec
@@ -25,6 +27,19 @@ namespace GalriVia.Common.Relation
         TopProjected,
         MiddleProjected,
         BottomProjected,
+        // 建筑审查：两矩形（门窗、墙）的相对关系
+        EntityEntityUndefined,
+        EntityNoneOverlap,
+        EntityCollinear,
+        EntityEntityOverlapIn,
+        EntityEntityOverlapCross,
+        EntityEntityOverlapSame,
+        LeftContain,
+        RightContain,
+        垂直,
+        相切 = EntityCollinear,
+        相交 = EntityEntityOverlapCross,
+        相等 = EntityEntityOverlapSame,
     }
 
     public enum XZ_RelationRecToParallel
@@ -38,5 +53,8 @@ namespace GalriVia.Common.Relation
         None,
         IsProjected,
         VerticalMaxDistanceMatched,
+        Embed,
+        ByEmbed,
+        悬空,
     }
 }

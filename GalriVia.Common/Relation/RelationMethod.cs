@@ -9,7 +9,7 @@ namespace GalriVia.Common.Relation
     /// <summary>
     /// 建立两个对象之间的关系（关系值、夹角、距离、方位）
     /// </summary>
-    public static class RelationMethod
+    public static partial class RelationMethod
     {
         /// <summary>
         /// 两线的关系：相交 Intersect；平行且间距不大于 verticalMaxDistance、投影重叠时，

@@ -27,6 +27,10 @@ namespace GalriVia.Common.Relation
         public double VerticalDistance { get; set; }
         /// <summary>相关对象相对主对象的方位</summary>
         public XZ_RelationDirection Direction { get; set; }
+        /// <summary>两对象相切、重合处的线（两方各自的边线）</summary>
+        public List<XZObject> IntersectionObjects { get; set; } = new List<XZObject>();
+        /// <summary>两对象各处重合段的端点</summary>
+        public List<List<XZPoint>> IntersectionPointsGroupList { get; set; } = new List<List<XZPoint>>();
 
         /// <summary>对象 -> 从它看的（关系值，夹角）</summary>
         public Dictionary<XZObject, KeyValuePair<int, float>> REntityPValueDict { get; set; } = new Dictionary<XZObject, KeyValuePair<int, float>>();

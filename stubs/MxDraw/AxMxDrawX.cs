@@ -77,6 +77,7 @@ namespace AxMxDrawXLib
             {
                 case "Mx_UndoMark": return null;
                 case "Mx_ClearDwgFileSearchPath": dwgSearchPaths.Clear(); return null;
+                case "ExApp_RotatePaper": return null; // 没有打开的图纸，无可旋转
                 default: throw new NotSupportedException("MxDraw stand-in: no control function " + pszCmd);
             }
         }
@@ -127,6 +128,12 @@ namespace AxMxDrawXLib
 
         // The stand-in writes no DWG files: nothing is saved.
         public bool SaveDwgFile(string pszFileName) => false;
+
+        // The stand-in reads no DWG files: nothing is opened (false); its drawing is always model space,
+        // with no layouts to switch to from the command line.
+        public bool OpenDwgFile(string pszFileName) => false;
+        public bool IsModelSpace() => true;
+        public void SendStringToExecute(string pszString) => throw new NotSupportedException("MxDraw stand-in: no command line for " + pszString);
 
         public long DrawLine(double dX1, double dY1, double dX2, double dY2) =>
             Add(new MxDrawLineClass { StartPoint = MxDrawPointClass.At(dX1, dY1), EndPoint = MxDrawPointClass.At(dX2, dY2) });

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using GalriVia.Common;
 using log4net;
 using static GalriVia.Common.EnumRelation;
@@ -61,6 +63,59 @@ namespace GalriVia.App.Common
         /// <summary>外部参照的查找目录</summary>
         public static List<string> refrencePathList = new List<string>();
 
+        #region 服务与用户（地址的根取自 layer.ini 的 [Setting] domain）
+
+        private static string apiRoot;
+        /// <summary>服务地址的根：layer.ini 的 [Setting] domain，没有时为默认地址</summary>
+        public static string API_ROOT
+        {
+            get
+            {
+                if (apiRoot == null)
+                {
+                    string domain = new Ini(INI_FILE).Read("Setting", "domain");
+                    apiRoot = string.IsNullOrWhiteSpace(domain) ? DEFAULT_API_ROOT : domain;
+                }
+                return apiRoot;
+            }
+            set { apiRoot = value; }
+        }
+        /// <summary>默认服务地址（layer.ini 没有 domain 时）</summary>
+        public const string DEFAULT_API_ROOT = "http://www.galrivia-api.example";
+        /// <summary>各接口所在的地址（即 API_ROOT）</summary>
+        public static string API_URL_2018 { get => API_ROOT; set => API_ROOT = value; }
+        public static string API_SUB_AccountCheckPower = HttpUtility.API_SUB_AccountCheckPower;
+        public static string API_SUB_LiangQiangtiaoBind = HttpUtility.API_SUB_LiangQiangtiaoBind;
+        /// <summary>配置文件 layer.ini</summary>
+        public static string INI_FILE => Path.Combine(HttpUtility.INI_PATH, "layer.ini");
+        /// <summary>用户文件（头像等）的目录</summary>
+        public static string USER_PATH
+        {
+            get
+            {
+                string path = Path.Combine(HttpUtility.INI_PATH, "user");
+                if (!Directory.Exists(path))
+                    Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+        /// <summary>客户端版本（主、次、修订三段）</summary>
+        public static string APP_VERSION = typeof(Commons).Assembly.GetName().Version.ToString(3);
+        /// <summary>登录令牌（layer.ini 的 [Setting] token）</summary>
+        public static string TOKEN = string.Empty;
+        /// <summary>公告地址、QQ 群（服务器的启动配置）</summary>
+        public static string NOTICE_URL = string.Empty;
+        public static string QQ_GROUP_NUM = string.Empty;
+        public static string QQ_GROUP_NAME = string.Empty;
+        /// <summary>主窗口隐藏、子窗口打开中</summary>
+        public static bool openChildWindow = false;
+        /// <summary>启动时清空日志</summary>
+        public static bool DebugClearLog = false;
+        /// <summary>预处理前选择集的图元数</summary>
+        public static int EntityCountPretreatedBefore = 0;
+
+        #endregion
+
         #region 各控件的图纸范围
 
         public static double m_AXMinX, m_AXMinY, m_AXMaxX, m_AXMaxY;
@@ -93,6 +148,24 @@ namespace GalriVia.App.Common
         public static List<string> getRefrence()
         {
             return Commons.refrencePathList;
+        }
+
+        /// <summary>用默认浏览器打开网址</summary>
+        public static void openHelpUrl(string url)
+        {
+            Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
+        }
+
+        /// <summary>选择保存位置：filter 为文件类型，fileName 为默认文件名；取消时为空串</summary>
+        public static string openOutFile(string filter, string fileName)
+        {
+            System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog();
+            dialog.Filter = filter;
+            dialog.RestoreDirectory = true;
+            dialog.FileName = fileName;
+            if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                return dialog.FileName;
+            return string.Empty;
         }
     }
 }

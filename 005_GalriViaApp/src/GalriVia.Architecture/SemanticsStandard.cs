@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalriVia.Common.RealEntity;
+using GalriVia.Common.PublicEntity;
 using GalriVia.Common;
-using GalriVia.Common.EnumRelation;
-using GalriVia.Common.MxDrawSet;
-using GalriVia.RuleMethod;
+using static GalriVia.Common.EnumRelation;
 using ElviTia;
 
 namespace GalriVia.App.Views.Architecture

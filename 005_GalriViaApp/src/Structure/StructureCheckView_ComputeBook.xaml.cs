@@ -13,29 +13,14 @@ using System.Runtime.InteropServices;
 using GalriVia.App.CAD;
 using GalriVia.App.Common;
 using GalriVia.App.Controls;
-using GalriVia.App.Models;
 using GalriVia.App.Views.Pop;
-using GalriVia.App.Views.Windows;
 using GalriVia.Common;
-using GalriVia.Common.DBOperate;
 using GalriVia.Common.PublicEntity;
-using GalriVia.Common.Structure;
 using System.Windows.Media.Imaging;
 using System.Net;
 using System.Runtime.Remoting;
-using GalriVia.Common.Json;
-using GalriVia.Common.ES;
 using System.Net.NetworkInformation;
-using GalriVia.Common.FileHelper;
-using Microsoft.VisualBasic.FileIO;
-using GalriVia.Common.StructureDetail;
-using GalriVia.Common.Structure.PublicService;
-using GalriVia.App.Common.PublicMethod;
-using GalriVia.Common.ESOperate;
-using GALRIVIA_APP_AUTOCAD;
 using System.Windows.Threading;
-using IXVATEC.Common;
-using GalriVia.Common.Log;
 
 namespace GalriVia.App.Views.Structure
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using GalriVia.Common.PublicEntity;
 using static GalriVia.Common.EnumRelation;
 
@@ -19,6 +20,16 @@ namespace GalriVia.Common.AppEntity.Architecture
         public List<List<XZPoint>> Paths { get; set; } = new List<List<XZPoint>>();
         /// <summary>前室通往户门的最短线</summary>
         public XZObject FrontRoomShortLine { get; set; }
+        /// <summary>房间名称</summary>
+        public string RoomTitle { get; set; }
+        public XZPoint Centroid { get; set; }
+        /// <summary>公摊面积</summary>
+        public double PoolArea { get; set; }
+        /// <summary>内轴线（Paths[1]）围成的面积（平方米）</summary>
+        public virtual double AxisArea
+        {
+            get { return Paths.Count > 1 ? ConSet.CalculateArea(Paths[1]) / 1000000.0 : 0; }
+        }
     }
 
     /// <summary>楼梯间</summary>
@@ -32,8 +43,15 @@ namespace GalriVia.Common.AppEntity.Architecture
     }
 
     /// <summary>套型（一户）</summary>
-    public class XZAppFamily : XZAppObject
+    public class XZAppFamily : XZAppRoom
     {
+        /// <summary>飘窗房间</summary>
+        public List<XZAppRoom> WindowList { get; set; } = new List<XZAppRoom>();
+        /// <summary>户型的内轴线面积：各房间内轴线面积之和</summary>
+        public override double AxisArea
+        {
+            get { return RoomList.Sum(a => a.AxisArea); }
+        }
         public XZ_ERoomCategory FamilyCategory { get; set; }
         public List<XZAppRoom> RoomList { get; set; } = new List<XZAppRoom>();
         /// <summary>入户门</summary>

@@ -104,7 +104,7 @@ namespace GalriVia.App.Views
                 nc.Add("mark", Remarktext.Text.ToString());
                 nc.Add("file_name", fileName);
                 nc.Add("file_info", upload.file_info);
-                string md5 =GetMachineInfo.GetMD5X2(HttpUtility.TOKEN.ToString() +"10"+kzLevel.ToString()+ hntChar.ToString()+ Remarktext.Text.ToString() +fileName.ToString()+ upload.file_info.ToString());
+                string md5 =HttpUtility.GetMD5X2(HttpUtility.TOKEN.ToString() +"10"+kzLevel.ToString()+ hntChar.ToString()+ Remarktext.Text.ToString() +fileName.ToString()+ upload.file_info.ToString());
                 nc.Add("sign", md5);
                 jsondata = HttpUtility.HttpPostNew(HttpUtility.API_URL_2018 + "/api/v3.3.5/agent/submit", nc, 45000);
                 if (jsondata == "" || jsondata == "-1000")

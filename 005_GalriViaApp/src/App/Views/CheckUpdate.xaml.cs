@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using GalriVia.Common;
-using GalriVia.App.Model.Structure.Common;
 using GalriVia.App.Common;
 using GalriVia.App.Model.Structure;
 namespace GalriVia.App.Views
@@ -77,7 +76,7 @@ namespace GalriVia.App.Views
             this.trd.IsBackground = true;
 
             //写更新标志到配置文件
-            var ini = new EDE.Common.Ini(Path.Combine(HttpUtility.INI_PATH, "layer.ini"));
+            var ini = new Ini(Path.Combine(HttpUtility.INI_PATH, "layer.ini"));
             ini.Write("Setting", "Updated", "1");
             this.trd.Start();
         }

@@ -11,10 +11,9 @@ using GalriVia.Common;
 using Newtonsoft.Json;
 using AxMxDrawXLib;
 using Microsoft.Win32;
-using GalriVia.App.Views.ViewPopup;
 using System.Windows.Threading;
 using GalriVia.App.Statistics;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.App.Views.Windows;
 using GalriVia.App.Controls;
 

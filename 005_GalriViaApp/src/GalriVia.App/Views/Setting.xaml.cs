@@ -1,6 +1,5 @@
-using EDE.Common;
 using GalriVia.Common;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.App.Controls;
 using GalriVia.App.Statistics;
 using GalriVia.App.Views.Windows;

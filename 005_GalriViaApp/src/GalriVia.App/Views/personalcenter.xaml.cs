@@ -13,7 +13,8 @@ using GalriVia.App.Common;
 using GalriVia.App.Views.Windows;
 using GalriVia.Common;
 using GalriVia.App.Statistics;
-using GalriVia.Common.EnumRelation;
+using GalriVia.App.Model.Structure;
+using static GalriVia.Common.EnumRelation;
 
 #endregion
 
@@ -24,6 +25,8 @@ namespace GalriVia.App.Views
     /// </summary>
     public partial class PersonalCenter : Controls.BaseClass
     {
+        private UserInfo m_userInfo;
+
         public PersonalCenter(UserInfo _userinfo, int flag = 0)
         {
             InitializeComponent();
@@ -154,9 +157,9 @@ namespace GalriVia.App.Views
                 NameValueCollection parVal = new NameValueCollection();
                 string ver = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
                 parVal.Add("token", token);
-                parVal.Add("machineOS", GetMachineInfo.GetOSVersion());
+                parVal.Add("machineOS", HttpUtility.GetOsVersion());
                 parVal.Add("version", ver);
-                string mysign = GetMachineInfo.GetMD5X2(token.ToString() + GetMachineInfo.GetOSVersion().ToString() + ver.ToString());
+                string mysign = HttpUtility.GetMD5X2(token.ToString() + HttpUtility.GetOsVersion().ToString() + ver.ToString());
                 parVal.Add("sign", mysign);
 
                 string retStr = HttpUtility.HttpPostNew(HttpUtility.API_URL_2018 + "/api/v3.3.5/account/token", parVal, 45000);

@@ -1,9 +1,7 @@
 using AxMxDrawXLib;
-using CScreeen;
 using log4net;
 using ElviTia;
 using Newtonsoft.Json;
-using Spire.Pdf;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -15,24 +13,15 @@ using System.IO;
 using System.Linq;
 using System.Management;
 using System.Windows;
-using GalriVia.App.Adapter;
 using GalriVia.App.BLL;
 using GalriVia.App.Controls;
-using GalriVia.App.Helper;
 using GalriVia.App.Service;
 using GalriVia.App.Views;
 using GalriVia.App.Views.Structure;
-using GalriVia.App.Views.Windows;
 using GalriVia.Common;
+using GalriVia.CM.Data.EngineInPut;
 using GalriVia.Common.DataStructure;
-using GalriVia.Common.DataStructure.EngineInPut;
-using GalriVia.Common.DataStructure.PublicData;
-using GalriVia.Common.DataStructure.UI;
-using GalriVia.Common.EnumRelation;
-using GalriVia.Common.Resource;
-using GalriVia.EngineControl;
-using GalriVia.EngineControl.ElementLayer;
-using GalriVia.EngineControl.MxData;
+using static GalriVia.Common.EnumRelation;
 
 namespace GalriVia.App.Views.Structure
 {
@@ -762,7 +751,7 @@ namespace GalriVia.App.Views.Structure
 
         #region 调用引擎
 
-        public void DoStandardLayer(int meter, int step, string tip, ref EngineInData engineInPutData)
+        public void DoStandardLayer(int meter, int step, string tip, ref EGInData engineInPutData)
         {
             if (Fabric.IsComputeBookChartStep)
                 engineInPutData.RectangleRange = new RectangleRange(Fabric.m_AXMinX_Book, Fabric.m_AXMinY_Book, Fabric.m_AXMaxX_Book, Fabric.m_AXMaxY_Book);

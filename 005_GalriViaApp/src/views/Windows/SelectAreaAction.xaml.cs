@@ -1,4 +1,3 @@
-using IXVATEC.Common;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;

@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalriVia.Common.RealEntity.Architecture;
-using GalriVia.Common.RealEntity;
+using GalriVia.Common.PublicEntity;
 using GalriVia.Common.Relation;
 using GalriVia.Common;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 
 namespace GalriVia.App.Views.Architecture
 {
@@ -66,7 +65,7 @@ namespace GalriVia.App.Views.Architecture
             {
                 foreach (XZ_Room sRoom in fam.RoomList)
                 {
-                    foreach (XZObject bayWindowRoom in sRoom.ObjectList.Where(a => ((XZ_GeometryEnity)a).OwnerObject == XZ_EAllObect._WINDOWOBJ).ToList())
+                    foreach (XZObject bayWindowRoom in sRoom.ObjectList.Where(a => ((SemanticsNew)a).OwnerObject == XZ_EAllObect._WINDOWOBJ).ToList())
                     {
                         XZ_Room bayRoom = new XZ_Room();
                         bayRoom.Room_Type = XZ_ERoomType._BAYWINDOW;
@@ -100,8 +99,8 @@ namespace GalriVia.App.Views.Architecture
 
         public void GetWallAxisLine(XZObject innerWallLine, double vecDistance, XZ_Room room, ref XZObject outAxisLine)
         {
-            XZObject minAxisLine = new XZObject();
-            XZObject maxAxisLine = new XZObject();
+            XZObject minAxisLine = new XZLine();
+            XZObject maxAxisLine = new XZLine();
             double mMinX = 0;
             double mMinY = 0;
             double mMaxX = 0;
@@ -247,7 +246,7 @@ namespace GalriVia.App.Views.Architecture
                         else
                         { allInnerLines = ((XZ_GeometryEnity)semantic.SubObjectList[0]).SubObjectList; }
                         parallelLines = allInnerLines.FindAll(a =>
-                            ConSet.IsTwoLineParallel(roomLine, a, 0.01)
+                            ConSet.IsParallel(roomLine, a, 0.01)
                             && !ConSet.isTwoLineOnLineXZ(roomLine, a, 0.001) //也不可能在一条直线上
                             && ConSet.isDisjointLineProjectionRepeatXZ((XZLine)roomLine, (XZLine)a, ref outWallPoints, null)).ToList();
 
@@ -283,7 +282,7 @@ namespace GalriVia.App.Views.Architecture
 
                         if (axisLineList.Count >= 2)
                         {
-                            if (!ConSet.IsTwoLineParallel(axisLineList.Last(), axisLineList[axisLineList.Count - 2], 0.01))
+                            if (!ConSet.IsParallel(axisLineList.Last(), axisLineList[axisLineList.Count - 2], 0.01))
                             {
                                 XZPoint intersection = new XZPoint();
                                 ConSet.GetIntersection(axisLineList[axisLineList.Count - 2].MinPoint,
@@ -341,7 +340,7 @@ namespace GalriVia.App.Views.Architecture
                     }
                     //最后还剩两根线 ，判断是否平行
 
-                    if (!ConSet.IsTwoLineParallel(axisLineList.Last(), axisLineList.First(), 0.01))
+                    if (!ConSet.IsParallel(axisLineList.Last(), axisLineList.First(), 0.01))
                     {
                         XZPoint intersection = new XZPoint();
                         ConSet.GetIntersection(axisLineList.First().MinPoint,

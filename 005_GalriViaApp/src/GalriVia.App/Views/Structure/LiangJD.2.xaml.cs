@@ -9,7 +9,7 @@ namespace GalriVia.App.Views.Structure
         private async void beginCheck(object sender, RoutedEventArgs e)
         {
             //设置当前mxdrawxctrl为主窗口
-            GalriVia.MxDrawLib.MxOperation.axMxDrawXCurrent = GalriVia.MxDrawLib.MxOperation.axMxDrawX1;
+            GalriVia.MX.Library.MxOperation.axMxDrawXCurrent = GalriVia.MX.Library.MxOperation.axMxDrawX1;
             axMxDrawX.MakeCurrentOcx();
 
             ElviTia.IMxDrawSelectionSet gss = (ElviTia.IMxDrawSelectionSet)new ElviTia.MxDrawSelectionSet();
@@ -37,7 +37,7 @@ namespace GalriVia.App.Views.Structure
             if (!SaveAsDwgFile(tmpFilePathLPJ, false)) tmpFilePathLPJ = string.Empty;
             if (!SaveAsDwgFile(tmpFilePathJSS, true)) tmpFilePathJSS = string.Empty;
 
-            var engineInPutData = new GalriVia.Common.EngineInPut.EGInData();
+            var engineInPutData = new GalriVia.CM.Data.EngineInPut.EGInData();
             var organizeEngineInDataAPI = new GalriVia.App.BLL.OrganizeEngineInData(engineInPutData);
             organizeEngineInDataAPI.Start(1, 3, checkTextInfo);
 
@@ -53,7 +53,7 @@ namespace GalriVia.App.Views.Structure
 
                 System.Windows.MessageBox.Show("审查过程遇到错误，即将为你上报错误，感谢你的支持", "错误提示");
 
-                new Views.Pop.FeedBack(tmpFilePathLPJ, tmpFilePathJSS,
+                new Views.Windows.ErrorBackView(tmpFilePathLPJ, tmpFilePathJSS,
                     30,
                     error.ToString())
                 {
@@ -72,10 +72,10 @@ namespace GalriVia.App.Views.Structure
         {
             // 设置当前mxdrawxctrl为从窗口
             GalriVia.Common.Fabric.IsComputeBookChartStep = true;
-            GalriVia.MxDrawLib.MxOperation.axMxDrawXCurrent = GalriVia.MxDrawLib.MxOperation.axMxDrawX2;
+            GalriVia.MX.Library.MxOperation.axMxDrawXCurrent = GalriVia.MX.Library.MxOperation.axMxDrawX2;
             axMxDrawX2.MakeCurrentOcx();
 
-            var engineInPutData = new GalriVia.Common.EngineInPut.EGInData();
+            var engineInPutData = new GalriVia.CM.Data.EngineInPut.EGInData();
             var organizeEngineInDataAPI = new GalriVia.App.BLL.OrganizeEngineInData(engineInPutData);
             organizeEngineInDataAPI.Start(50, 2, checkTextInfo);
 
@@ -102,7 +102,7 @@ namespace GalriVia.App.Views.Structure
                 {
                     System.Windows.MessageBox.Show("审查过程遇到错误，即将为你上报错误，感谢你的支持", "错误提示2");
                     
-                    new Views.Pop.FeedBack(tmpFilePathLPJ, tmpFilePathJSS,
+                    new Views.Windows.ErrorBackView(tmpFilePathLPJ, tmpFilePathJSS,
                         30,
                         e.ToString())
                     {
@@ -122,14 +122,14 @@ namespace GalriVia.App.Views.Structure
         {
             try
             {
-                var engineInPutData = new GalriVia.Common.EngineInPut.EGInData();
+                var engineInPutData = new GalriVia.CM.Data.EngineInPut.EGInData();
                 await DoAsyncMainProcess(66, 34, checkTextInfo, engineInPutData);
             }
             catch (System.Exception error)
             {
                 System.Windows.MessageBox.Show("审查过程遇到错误，即将为你上报错误，感谢你的支持", "错误提示2");
 
-                new Views.Pop.FeedBack(tmpFilePathLPJ, tmpFilePathJSS,
+                new Views.Windows.ErrorBackView(tmpFilePathLPJ, tmpFilePathJSS,
                     30,
                     error.ToString())
                 {
@@ -144,7 +144,7 @@ namespace GalriVia.App.Views.Structure
             }
         }
 
-        async System.Threading.Tasks.Task DoAsyncMainProcess(int meter, int step, string tip, Common.EngineInPut.EGInData engineInPutData)
+        async System.Threading.Tasks.Task DoAsyncMainProcess(int meter, int step, string tip, GalriVia.CM.Data.EngineInPut.EGInData engineInPutData)
         {
             await System.Threading.Tasks.Task.Factory.StartNew(() =>
             {

@@ -8,25 +8,13 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using AxMxDrawXLib;
 using ElviTia;
-using GalriVia.Common.ConvertToExcel;
 using GalriVia.Common;
-using GalriVia.Common.Model;
 using System.Windows.Interop;
 using System.Runtime.InteropServices;
 using System.IO;
-using GalriVia.Common.Conn.Model;
-using Common.Services;
-using Common.Models;
-using GalriVia.App.Views.Selector.ChangeImageParse;
 using GalriVia.App.CAD;
 using GalriVia.App.Controls;
-using GalriVia.App.Controls.Quoters;
-using GalriVia.Common.SqlService;
-using Common.SystemHeaper;
-using Clouder = GalriVia.Common.Conn.Clouder;
 using GalriVia.App.Views.Structure;
-using GalriVia.App.Views.Electricity;
-using EDE.Common;
 
 namespace GalriVia.App.Views.Structure
 {

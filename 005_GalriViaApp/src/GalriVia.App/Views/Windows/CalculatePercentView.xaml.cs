@@ -1,4 +1,3 @@
-using GalriVia.App.Global;
 using System;
 using System.Text.RegularExpressions;
 using System.Windows;

@@ -1,4 +1,3 @@
-using GalriVia.App.Global;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

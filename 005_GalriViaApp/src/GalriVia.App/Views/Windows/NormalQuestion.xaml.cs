@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using IXVATEC.Common;
 using GalriVia.Common;
 
 namespace GalriVia.App.Views.Windows

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.IO;
-using IXVATEC.Common;
 using GalriVia.Common;
 using System.ComponentModel;
 

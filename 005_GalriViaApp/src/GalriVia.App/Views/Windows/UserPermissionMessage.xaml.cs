@@ -10,8 +10,8 @@ using System.Net;
 using System.Reflection;
 using System.Text;
 using GalriVia.App.Common;
-using Microsoft.Runtime.CompilerServices;
 using GalriVia.App.Statistics;
+using GalriVia.App.Model.Structure;
 using GalriVia.Common;
 using MessageBox = System.Windows.Forms.MessageBox;
 
@@ -237,17 +237,17 @@ namespace GalriVia.App.Views.Windows
                 uploadfile_info_2 = jssUpload.file_info;
             }
             
-            String sign = GetMachineInfo.GetMD5X2(HttpUtility.TOKEN.ToString() +
-                                        GetMachineInfo.GetOSVersion().ToString() +
-                                        GetMachineInfo.GetMerary().ToString() +
+            String sign = HttpUtility.GetMD5X2(HttpUtility.TOKEN.ToString() +
+                                        HttpUtility.GetOsVersion().ToString() +
+                                        HttpUtility.GetMemerySize().ToString() +
                                         Assembly.GetExecutingAssembly().GetName().Version.ToString() +
                                         this.Ex.ToString() +
                                         uploadfile_info.ToString());
             valueCollection.Add("token", HttpUtility.TOKEN);
-            GetMachineInfo.GetOSVersion();
-            valueCollection.Add("machineOS", GetMachineInfo.GetOSVersion());
-            GetMachineInfo.GetMerary();
-            valueCollection.Add("machineRAM", GetMachineInfo.GetMerary());
+            HttpUtility.GetOsVersion();
+            valueCollection.Add("machineOS", HttpUtility.GetOsVersion());
+            HttpUtility.GetMemerySize();
+            valueCollection.Add("machineRAM", HttpUtility.GetMemerySize());
             Assembly.GetExecutingAssembly().GetName().Version.ToString();
             valueCollection.Add("version", Assembly.GetExecutingAssembly().GetName().Version.ToString());
             this.Ex.ToString();

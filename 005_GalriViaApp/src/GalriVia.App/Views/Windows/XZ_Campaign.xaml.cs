@@ -11,7 +11,7 @@ using GalriVia.App.Common;
 using GalriVia.App.Controls;
 using GalriVia.App.Statistics;
 using GalriVia.Common;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 
 namespace GalriVia.App.Views.Windows
 {

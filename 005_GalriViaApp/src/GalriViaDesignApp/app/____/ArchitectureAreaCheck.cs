@@ -4,7 +4,7 @@ using System.Linq;
 using GalriVia.Common;
 using GalriVia.Common.AppEntity.Architecture;
 using GalriVia.Common.DataStructure.EngineOutPut;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Common.PublicEntity;
 
 namespace GalriVia.App.Service
@@ -112,8 +112,8 @@ namespace GalriVia.App.Service
         public void GetWallAxisLine(XZObject innerWallLine, double vecDistance,  XZAppRoom room, ref XZObject outAxisLine)
         {
             //根据内开间计算出对应的两条外边线
-            XZObject outLine1 = new XZObject();
-            XZObject outLine2 = new XZObject();
+            XZObject outLine1 = new XZLine();
+            XZObject outLine2 = new XZLine();
             double out_start_x1 = 0, out_start_y1 = 0, out_end_x1 = 0, out_end_y1 = 0;
             double out_start_x2 = 0, out_start_y2 = 0, out_end_x2 = 0, out_end_y2 = 0;
             ConSet.GetParallelLine(innerWallLine.MinPoint.x, innerWallLine.MinPoint.y, innerWallLine.MaxPoint.x, innerWallLine.MaxPoint.y, vecDistance,
@@ -237,7 +237,7 @@ namespace GalriVia.App.Service
                         {
                             subObjectLR2 = ((XZGeometryEnity)wallSemantic.SubObjectList[0]).SubObjectList;
                         }
-                        findAllWall = subObjectLR2.FindAll(a => ConSet.IsTwoLineParallel(item, a, 0.01) && !ConSet.isTwoLineOnLineXZ(item, a, 0.001) && ConSet.isDisjointLineProjectionRepeatXZ((XZLine)item, (XZLine)a, ref outWallPoints, null));
+                        findAllWall = subObjectLR2.FindAll(a => ConSet.IsParallel(item, a, 0.01) && !ConSet.isTwoLineOnLineXZ(item, a, 0.001) && ConSet.isDisjointLineProjectionRepeatXZ((XZLine)item, (XZLine)a, ref outWallPoints, null));
                         if (findAllWall.Count != 0)//找到外墙线
                         {
                             //获取到外墙线
@@ -274,7 +274,7 @@ namespace GalriVia.App.Service
 
                                 if (innerLineList.Count >= 2)
                                 {
-                                    if (!ConSet.IsTwoLineParallel(innerLineList.Last(), innerLineList[innerLineList.Count - 2], 0.01))//两根中轴线不平行
+                                    if (!ConSet.IsParallel(innerLineList.Last(), innerLineList[innerLineList.Count - 2], 0.01))//两根中轴线不平行
                                     {
                                         XZPoint temp = new XZPoint();//两条内轴线交点
                                         ConSet.GetIntersection(innerLineList[innerLineList.Count - 2].MinPoint, innerLineList[innerLineList.Count - 2].MaxPoint, innerLineList.Last().MinPoint, innerLineList.Last().MaxPoint, ref temp, 1, 0.005);//贴着外墙的中轴线交点
@@ -326,7 +326,7 @@ namespace GalriVia.App.Service
                 }
 
                 //添加最后的内轴线的交点，连成一个闭合的轴线多段线图形
-                if (!ConSet.IsTwoLineParallel(innerLineList.Last(), innerLineList.First(), 0.01))
+                if (!ConSet.IsParallel(innerLineList.Last(), innerLineList.First(), 0.01))
                 {
                     XZPoint temp = new XZPoint();//两条内轴线交点
                     ConSet.GetIntersection(innerLineList.First().MinPoint, innerLineList.First().MaxPoint, innerLineList.Last().MinPoint, innerLineList.Last().MaxPoint, ref temp, 1, 0.005);//贴着外墙的中轴线交点

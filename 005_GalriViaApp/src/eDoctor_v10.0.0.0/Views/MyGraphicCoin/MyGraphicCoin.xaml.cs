@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using GalriVia.Common;
 using GalriVia.App.Statistics;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.App.Views.Windows;
 using System.Collections.Specialized;
 using Newtonsoft.Json;

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Newtonsoft.Json;
 using GalriVia.Common;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.App.Statistics;
 using GalriVia.App.Views.Windows;
 

@@ -14,19 +14,12 @@ using GalriVia.App.BLL;
 using GalriVia.App.Common;
 using GalriVia.App.Controls;
 using GalriVia.App.Model.Structure;
-using GalriVia.App.Progress;
 using GalriVia.App.Service;
-using GalriVia.App.Setting;
-using GalriVia.App.Views.Auth;
 using GalriVia.Common;
-using GalriVia.Common.EngineInPut;
-using GalriVia.Common.EngineOutPut;
-using GalriVia.Common.EngineOutPut.Structure;
-using GalriVia.Common.EnumRelation;
-using GalriVia.Common.ExtentionMethod;
+using GalriVia.CM.Data.EngineInPut;
+using GalriVia.MX.Library;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Common.PublicEntity;
-using GalriVia.EngineControl;
-using GalriVia.MxDrawLib;
 
 namespace GalriVia.App.Views.Structure
 {
@@ -357,7 +350,7 @@ namespace GalriVia.App.Views.Structure
         {
             if (this.isPeijinSelect && this.isJssSelect)
             {
-                LiangJDSetting setting = new LiangJDSetting(this.upNumber, this.lowNumber);
+                ParamComputeBook setting = new ParamComputeBook(this.upNumber, this.lowNumber);
                 setting.Owner = this;
                 setting.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                 if (setting.ShowDialog().Value)
@@ -637,6 +630,7 @@ namespace GalriVia.App.Views.Structure
             }
         }
 
+#if false // beginCheck：保留 GalriVia.App/Views/Structure/LiangJD.2.xaml.cs 中更完整的一份
         private void beginCheck(object sender, RoutedEventArgs e)
         {
             this.axMxDrawX.MakeCurrentOcx();
@@ -662,12 +656,14 @@ namespace GalriVia.App.Views.Structure
             this.setUI(4);
             this.peiJinCheck();
         }
+#endif
 
         private async void peiJinCheck()
         {
             await DoAsyncMainProcess(0, 80, "24-26/105", base.getEngineInPutData(1, true));
         }
 
+#if false // DoAsyncMainProcess：保留 GalriVia.App/Views/Structure/LiangJD.2.xaml.cs 中更完整的一份
         public async Task DoAsyncMainProcess(int meter, int step, string tip, EGInData engineInPutData)
         {
             await TaskEx.Run(delegate
@@ -675,6 +671,7 @@ namespace GalriVia.App.Views.Structure
                 this.DoMainProcess(meter, step, tip, engineInPutData);
             });
         }
+#endif
 
         public void DoMainProcess(int meter, int step, string tip, EGInData engineInPutData)
         {

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalriVia.Common;
-using GalriVia.Common.RealEntity;
-using GalriVia.Common.EnumRelation;
+using GalriVia.Common.PublicEntity;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Common.Relation;
 using static GalriVia.Common.ConSet;
-using static GalriVia.Common.PubFunction;
-using GalriVia.Model.Requests.Check;
-using GalriVia.Common.BasicAlgo;
 
 namespace GalriVia.App.Views.Architecture
 {

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalriVia.Common;
-using GalriVia.Common.EnumRelation;
-using GalriVia.Common.RealEntity;
+using static GalriVia.Common.EnumRelation;
+using GalriVia.Common.PublicEntity;
 using GalriVia.Common.Relation;
 
 namespace GalriVia.App.Views.Architecture

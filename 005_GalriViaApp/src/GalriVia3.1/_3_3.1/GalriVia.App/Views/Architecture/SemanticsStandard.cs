@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalriVia.Common;
-using GalriVia.Common.RealEntity;
-using GalriVia.Common.EnumRelation;
+using GalriVia.Common.PublicEntity;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Common.Relation;
 
 namespace GalriVia.App.Views.Architecture
@@ -51,10 +51,10 @@ namespace GalriVia.App.Views.Architecture
                         double orthX = 0, orthY = 0, orthX1 = 0, orthY1 = 0;
                         ConSet.CalPfoot(firstLine.StartPoint.x, firstLine.StartPoint.y,
                             secondLine.StartPoint.x, secondLine.StartPoint.y, secondLine.EndPoint.x, secondLine.EndPoint.y,
-                            ref orthX, ref orthY);
+                            out orthX, out orthY);
                         ConSet.CalPfoot(firstLine.EndPoint.x, firstLine.EndPoint.y,
                             secondLine.StartPoint.x, secondLine.StartPoint.y, secondLine.EndPoint.x, secondLine.EndPoint.y,
-                            ref orthX1, ref orthY1);
+                            out orthX1, out orthY1);
                         secondLine.StartPoint.x = orthX;
                         secondLine.StartPoint.y = orthY;
                         secondLine.EndPoint.x = orthX1;
@@ -64,9 +64,9 @@ namespace GalriVia.App.Views.Architecture
                     {
                         double orthX = 0, orthY = 0, orthX1 = 0, orthY1 = 0;
                         ConSet.CalPfoot(secondLine.StartPoint.x, secondLine.StartPoint.y, firstLine.StartPoint.x, firstLine.StartPoint.y,
-                            firstLine.EndPoint.x, firstLine.EndPoint.y, ref orthX, ref orthY);
+                            firstLine.EndPoint.x, firstLine.EndPoint.y, out orthX, out orthY);
                         ConSet.CalPfoot(secondLine.EndPoint.x, secondLine.EndPoint.y, firstLine.StartPoint.x, firstLine.StartPoint.y,
-                            firstLine.EndPoint.x, firstLine.EndPoint.y, ref orthX1, ref orthY1);
+                            firstLine.EndPoint.x, firstLine.EndPoint.y, out orthX1, out orthY1);
                         firstLine.StartPoint.x = orthX;
                         firstLine.StartPoint.y = orthY;
                         firstLine.EndPoint.x = orthX1;
@@ -366,9 +366,9 @@ namespace GalriVia.App.Views.Architecture
                                 var footLine = new XZLine();
                                 double footX1 = 0, footY1 = 0, footX2 = 0, footY2 = 0;
                                 ConSet.CalPfoot(shortLine.MinPoint.x, shortLine.MinPoint.y, longLine.MinPoint.x, longLine.MinPoint.y,
-                                    longLine.MaxPoint.x, longLine.MaxPoint.y, ref footX1, ref footY1);
+                                    longLine.MaxPoint.x, longLine.MaxPoint.y, out footX1, out footY1);
                                 ConSet.CalPfoot(shortLine.MaxPoint.x, shortLine.MaxPoint.y, longLine.MinPoint.x, longLine.MinPoint.y,
-                                    longLine.MaxPoint.x, longLine.MaxPoint.y, ref footX2, ref footY2);
+                                    longLine.MaxPoint.x, longLine.MaxPoint.y, out footX2, out footY2);
                                 footLine.MinPoint = new XZPoint(footX1, footY1);
                                 footLine.MaxPoint = new XZPoint(footX2, footY2);
                                 leftLine.MinPoint = shortLine.MinPoint;
@@ -385,9 +385,9 @@ namespace GalriVia.App.Views.Architecture
                             var footLine = new XZLine();
                             double footX1 = 0, footY1 = 0, footX2 = 0, footY2 = 0;
                             ConSet.CalPfoot(shortLine.MinPoint.x, shortLine.MinPoint.y, longLine.MinPoint.x, longLine.MinPoint.y,
-                                longLine.MaxPoint.x, longLine.MaxPoint.y, ref footX1, ref footY1);
+                                longLine.MaxPoint.x, longLine.MaxPoint.y, out footX1, out footY1);
                             ConSet.CalPfoot(shortLine.MaxPoint.x, shortLine.MaxPoint.y, longLine.MinPoint.x, longLine.MinPoint.y,
-                                longLine.MaxPoint.x, longLine.MaxPoint.y, ref footX2, ref footY2);
+                                longLine.MaxPoint.x, longLine.MaxPoint.y, out footX2, out footY2);
                             footLine.MinPoint = new XZPoint(footX1, footY1);
                             footLine.MaxPoint = new XZPoint(footX2, footY2);
                             leftLine.MinPoint = shortLine.MinPoint;
@@ -514,9 +514,9 @@ namespace GalriVia.App.Views.Architecture
                         {
                             double footX1 = 0, footY1 = 0, footX2 = 0, footY2 = 0;
                             ConSet.CalPfoot(otherLine.MinPoint.x, otherLine.MinPoint.y, wallLine.MinPoint.x, wallLine.MinPoint.y,
-                                wallLine.MaxPoint.x, wallLine.MaxPoint.y, ref footX1, ref footY1);
+                                wallLine.MaxPoint.x, wallLine.MaxPoint.y, out footX1, out footY1);
                             ConSet.CalPfoot(otherLine.MaxPoint.x, otherLine.MaxPoint.y, wallLine.MinPoint.x, wallLine.MinPoint.y,
-                                wallLine.MaxPoint.x, wallLine.MaxPoint.y, ref footX2, ref footY2);
+                                wallLine.MaxPoint.x, wallLine.MaxPoint.y, out footX2, out footY2);
                             var footPoint1 = new XZPoint(footX1, footY1);
                             var footPoint2 = new XZPoint(footX2, footY2);
                             firstLine.MinPoint = otherLine.MinPoint;

@@ -17,37 +17,21 @@ using System.Threading.Tasks;
 using System.Windows.Threading;
 using System.Collections.Generic;
 using Newtonsoft.Json.Serialization;
-using GalriVia.App.Events;
 using GalriVia.App.Controls;
 using GalriVia.App.Service;
-using GalriVia.App.Utility;
 using GalriVia.App.Model.Structure;
 using GalriVia.Common;
-using GalriVia.Common.AI;
-using GalriVia.Common.Legacy;
-using GalriVia.Common.WorkPath;
+using GalriVia.CM.Data.EngineInPut;
 using GalriVia.Common.DataStructure;
 using GalriVia.Common.PublicEntity;
 using GalriVia.Common.AppEntity;
 using GalriVia.Common.AppEntity.Structure;
 using GalriVia.Common.Relation;
-using GalriVia.Common.DataStructure.PublicData;
-using GalriVia.App.Utility.Controls;
-using GalriVia.App.Utility.ExcelControl;
-using GalriVia.App.Utility.FileControl;
-using GalriVia.Common.EnumRelation;
-using GalriVia.App.Views.Data;
-using GalriVia.App.Views.Legacy;
-using GalriVia.App.Views.Initialize;
-using GalriVia.Common.DataStructure.EngineInPut;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Common.DataStructure.EngineOutPut;
 
-using EntityObject = GalriVia.Common.DataStructure.CadVirtualEntity.XZEntityObject;
 using log4net.Config;
-using GalriVia.App.Utility.NetControl;
-using GalriVia.EngineControl;
 using System.Runtime.CompilerServices;
-using GalriVia.App.Service.Structure;
 
 namespace GalriVia.App.Views.Structure
 {
@@ -59,7 +43,7 @@ namespace GalriVia.App.Views.Structure
         /// <summary>
         /// 异步审查主流程
         /// </summary>
-        public async Task DoAsyncMainProcess(int meter, int step, string tip, EngineInData engineInPutData)
+        public async Task DoAsyncMainProcess(int meter, int step, string tip, EGInData engineInPutData)
         {
             await Task.Factory.StartNew(() =>
             {
@@ -69,7 +53,7 @@ namespace GalriVia.App.Views.Structure
         /// <summary>
         /// 审查主流程
         /// </summary>
-        public void DoMainProcess(int meter, int step, string tip, EngineInData engineInPutData)
+        public void DoMainProcess(int meter, int step, string tip, EGInData engineInPutData)
         {
             int recognitionStep = step * 12 / 13;
             int checkStep = step * 2 / 65;

@@ -1,0 +1,63 @@
+using System.ComponentModel;
+
+namespace GalriVia.App.Statistics
+{
+    /// <summary>行为统计中记录的按钮与图标</summary>
+    internal enum WindowElements
+    {
+        [Description("活动任务-活动")]
+        CAMPAIGNTASK_BTN_CAMPAIGN,
+        [Description("活动任务-任务")]
+        CAMPAIGNTASK_BTN_TASK,
+        [Description("活动任务-开始任务")]
+        CAMPAIGNTASK_BTN_TASK_START,
+        [Description("个人中心-充值")]
+        PERSONAL_CENTER_BTN_RECHARGE,
+        [Description("个人中心-审查记录-跳转页")]
+        PERSONAL_CENTER_CHECKRECORD_BTN_APPOINTPAGE,
+        [Description("个人中心-审查记录-下一页")]
+        PERSONAL_CENTER_CHECKRECORD_BTN_NEXTPAGE,
+        [Description("个人中心-审查记录-上一页")]
+        PERSONAL_CENTER_CHECKRECORD_BTN_PREVIOUSPAGE,
+        [Description("个人中心-审查记录")]
+        PERSONAL_CENTER_IMG_CHECKRECORD,
+        [Description("个人中心-我的图币")]
+        PERSONAL_CENTER_IMG_COIN,
+        [Description("个人中心-我的优惠券")]
+        PERSONAL_CENTER_IMG_COUPON,
+        [Description("个人中心-消息中心")]
+        PERSONAL_CENTER_IMG_MESSAGECENTER,
+        [Description("个人中心-我的产品")]
+        PERSONAL_CENTER_IMG_MYPRODUCT,
+        [Description("个人中心-设置")]
+        PERSONAL_CENTER_IMG_SETTING,
+        [Description("个人中心-我的图币-跳转页")]
+        PERSONAL_CENTER_MYCOIN_BTN_APPOINTPAGE,
+        [Description("个人中心-我的优惠券-下一页")]
+        PERSONAL_CENTER_MYCOUPON_BTN_NEXTPAGE,
+        [Description("个人中心-我的产品-购买A包")]
+        PERSONAL_CENTER_MYPRODUCT_BTN_BUYBAGA,
+        [Description("个人中心-我的产品-购买B包")]
+        PERSONAL_CENTER_MYPRODUCT_BTN_BUYBAGB,
+        [Description("个人中心-我的产品-购买标准B包")]
+        PERSONAL_CENTER_MYPRODUCT_BTN_BUYSTANDARDBAGB,
+        [Description("个人中心-我的产品-节点授权")]
+        PERSONAL_CENTER_MYPRODUCT_BTN_NODEAUTHORIZATION,
+        [Description("个人中心-设置-保存")]
+        PERSONAL_CENTER_SETTING_BTN_SAVE,
+        [Description("个人中心-设置-选择职位")]
+        PERSONAL_CENTER_SETTING_BTN_SELECTTITLE,
+        [Description("设置中心-添加字体")]
+        SETTING_BTN_FONTS_ADD,
+        [Description("设置中心-删除字体")]
+        SETTING_BTN_FONTS_DEL,
+        [Description("设置中心-添加钢筋符号")]
+        SETTING_BTN_GJSYMBOL_ADD,
+        [Description("设置中心-删除钢筋符号")]
+        SETTING_BTN_GJSYMBOL_DEL,
+        [Description("设置中心-添加参照路径")]
+        SETTING_BTN_REFERENCE_ADD,
+        [Description("设置中心-删除参照路径")]
+        SETTING_BTN_REFERENCE_DEL,
+    }
+}
