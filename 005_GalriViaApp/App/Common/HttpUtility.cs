@@ -36,6 +36,10 @@ namespace GalriVia.Common
         public static string API_GETALLPRODUCT = "/api/v3.5.5/account/product";
         /// <summary>图币记录</summary>
         public static string API_GETALLMONEYRECORD = "/api/v3.5.5/account/coin";
+        /// <summary>消息中心、优惠券、订单（个人中心）</summary>
+        public static string API_GETMESSAGE = "/api/v3.5.5/account/message";
+        public static string API_GETCOUPON = "/api/v3.5.5/account/coupon";
+        public static string API_GETORDER = "/api/v3.5.5/account/order";
         /// <summary>异常反馈</summary>
         public static string API_LOG_ERROR = "/api/v3.5.5/log/error";
         /// <summary>保存审查结果文件之后登记</summary>
