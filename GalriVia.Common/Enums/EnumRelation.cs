@@ -205,6 +205,12 @@ namespace GalriVia.Common
             bayWindow,
             [System.ComponentModel.Description("阳光房")]
             _SUNROOM,
+            /// <summary>消防审查（ArchitectureCheck_FireView）：设户门的房间，查户门净宽</summary>
+            RoomType_PSRoom,
+            /// <summary>消防审查：首层、地下室区域（标识放大）</summary>
+            LC1,
+            LC2,
+            LC3,
             RT_ELEVATORHALL = XZ_ERT_ELEVATOR,
             RT_STAIRWELL = XZ_ERT_STAIR,
             RT_KITCHEN = XZ_ERT_KITCHEN,
@@ -213,6 +219,12 @@ namespace GalriVia.Common
             RT_ENTRANCE = XZ_ERT_ENTRANCE,
             _BUILDING = Drawing,
             _BAYWINDOW = bayWindow,
+            // 消防审查（ArchitectureCheck_FireView）里的旧名
+            RoomType_LivingRoom = XZ_ERT_LIVING,
+            RoomType_Stair = XZ_ERT_STAIR,
+            RoomType_StairFrontRoom = XZ_ERT_STAIR_FRONT_ROOM,
+            RoomType_ElevatorFrontRoom = XZ_ERT_ELEVATOR_FRONT_ROOM,
+            RoomType_CommonFrontRoom = XZ_ERT_COMBINED_FRONT_ROOM,
         }
     }
 

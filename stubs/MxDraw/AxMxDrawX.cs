@@ -35,6 +35,8 @@ namespace AxMxDrawXLib
 
         // Settings that the Draw* calls give the entities they add.
         public short DrawCADColorIndex { get; set; } = (short)MCAD_COLOR.mcByLayer;
+        /// <summary>绘制颜色（RGB）</summary>
+        public System.Drawing.Color DrawColor { get; set; } = System.Drawing.Color.White;
         public double LineWidth { get; set; }
         public string LineType { get; set; } = "ByLayer";
         public string LayerName { get; set; } = "0";
@@ -134,6 +136,7 @@ namespace AxMxDrawXLib
         public bool OpenDwgFile(string pszFileName) => false;
         public bool IsModelSpace() => true;
         public void SendStringToExecute(string pszString) => throw new NotSupportedException("MxDraw stand-in: no command line for " + pszString);
+        public void SendStringToExecuteFun(string pszString, object pParam) => throw new NotSupportedException("MxDraw stand-in: no command line for " + pszString);
 
         public long DrawLine(double dX1, double dY1, double dX2, double dY2) =>
             Add(new MxDrawLineClass { StartPoint = MxDrawPointClass.At(dX1, dY1), EndPoint = MxDrawPointClass.At(dX2, dY2) });
@@ -199,8 +202,8 @@ namespace AxMxDrawXLib
 
     public class _DMxDrawXEvents_ImplementCommandEventEvent
     {
-        public int iCommandId;
-        public _DMxDrawXEvents_ImplementCommandEventEvent(int iCommandId) { this.iCommandId = iCommandId; }
+        public short iCommandId;
+        public _DMxDrawXEvents_ImplementCommandEventEvent(int iCommandId) { this.iCommandId = (short)iCommandId; }
     }
 
     public class _DMxDrawXEvents_SelectModifiedEvent

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using System.Windows;
 using GalriVia.App.Common;
 using GalriVia.App.Statistics;
@@ -22,5 +23,9 @@ namespace GalriVia.App.Controls
             behavior.Opentime = DateTimeOffset.Now.ToUnixTimeSeconds();
             behavior.Click = m_Clicks;
         }
+
+        /// <summary>把窗口（句柄）提到前台：审查窗口在提示框、进度窗之后取回焦点</summary>
+        [DllImport("user32.dll")]
+        protected static extern bool SetForegroundWindow(int hWnd);
     }
 }

@@ -642,17 +642,17 @@ namespace GalriVia.App.Views.Structure
 
         private void readUserFont()
         {
-            Fabric.userFont.Clear();
+            Commons.userFont.Clear();
 
-            Fabric.userFont.Add(@"\U+0082", "%%130");
-            Fabric.userFont.Add(@"\U+0083", "%%131");
-            Fabric.userFont.Add(@"\U+0084", "%%132");
-            Fabric.userFont.Add(@"\U+0085", "%%133");
+            Commons.userFont.Add(@"\U+0082", "%%130");
+            Commons.userFont.Add(@"\U+0083", "%%131");
+            Commons.userFont.Add(@"\U+0084", "%%132");
+            Commons.userFont.Add(@"\U+0085", "%%133");
 
-            Fabric.userFont.Add(@"\U0082", "%%130");
-            Fabric.userFont.Add(@"\U0083", "%%131");
-            Fabric.userFont.Add(@"\U0084", "%%132");
-            Fabric.userFont.Add(@"\U0085", "%%133");
+            Commons.userFont.Add(@"\U0082", "%%130");
+            Commons.userFont.Add(@"\U0083", "%%131");
+            Commons.userFont.Add(@"\U0084", "%%132");
+            Commons.userFont.Add(@"\U0085", "%%133");
             Ini ini = new Ini(Path.Combine(HttpUtility.INI_PATH, "layer.ini"));
             var gjSymbol = ini.Read(@"Setting", @"GJSymbol");
             if (!string.IsNullOrWhiteSpace(gjSymbol) && gjSymbol.Length >= 5)
@@ -671,9 +671,9 @@ namespace GalriVia.App.Views.Structure
                             {
                                 if (!string.IsNullOrWhiteSpace(val[1]))
                                 {
-                                    if (!Fabric.userFont.ContainsKey(val[1]))
+                                    if (!Commons.userFont.ContainsKey(val[1]))
                                     {
-                                        Fabric.userFont.Add(val[1], "%%130");
+                                        Commons.userFont.Add(val[1], "%%130");
                                     }
                                 }
                             }
@@ -681,9 +681,9 @@ namespace GalriVia.App.Views.Structure
                             {
                                 if (!string.IsNullOrWhiteSpace(val[1]))
                                 {
-                                    if (!Fabric.userFont.ContainsKey(val[1]))
+                                    if (!Commons.userFont.ContainsKey(val[1]))
                                     {
-                                        Fabric.userFont.Add(val[1], "%%131");
+                                        Commons.userFont.Add(val[1], "%%131");
                                     }
                                 }
                             }
@@ -691,9 +691,9 @@ namespace GalriVia.App.Views.Structure
                             {
                                 if (!string.IsNullOrWhiteSpace(val[1]))
                                 {
-                                    if (!Fabric.userFont.ContainsKey(val[1]))
+                                    if (!Commons.userFont.ContainsKey(val[1]))
                                     {
-                                        Fabric.userFont.Add(val[1], "%%132");
+                                        Commons.userFont.Add(val[1], "%%132");
                                     }
                                 }
                             }
@@ -701,9 +701,9 @@ namespace GalriVia.App.Views.Structure
                             {
                                 if (!string.IsNullOrWhiteSpace(val[1]))
                                 {
-                                    if (!Fabric.userFont.ContainsKey(val[1]))
+                                    if (!Commons.userFont.ContainsKey(val[1]))
                                     {
-                                        Fabric.userFont.Add(val[1], "%%133");
+                                        Commons.userFont.Add(val[1], "%%133");
                                     }
                                 }
                             }

@@ -25,6 +25,16 @@ namespace GalriVia.Common.AppEntity.Architecture
         public XZPoint Centroid { get; set; }
         /// <summary>公摊面积</summary>
         public double PoolArea { get; set; }
+        /// <summary>入户门</summary>
+        public XZSemantic EntryDoor { get; set; }
+        /// <summary>入户门净宽及其两端点</summary>
+        public double EntryDoorWidth { get; set; }
+        public List<XZPoint> EntryDoorPoints { get; set; } = new List<XZPoint>();
+        /// <summary>楼梯间梯段净宽线</summary>
+        public XZObject StairLine { get; set; }
+        /// <summary>疏散走道最小净宽及其两端点</summary>
+        public double MinMarginWidth { get; set; }
+        public List<XZPoint> MinWdithPoints { get; set; } = new List<XZPoint>();
         /// <summary>内轴线（Paths[1]）围成的面积（平方米）</summary>
         public virtual double AxisArea
         {
@@ -54,8 +64,6 @@ namespace GalriVia.Common.AppEntity.Architecture
         }
         public XZ_ERoomCategory FamilyCategory { get; set; }
         public List<XZAppRoom> RoomList { get; set; } = new List<XZAppRoom>();
-        /// <summary>入户门</summary>
-        public XZSemantic EntryDoor { get; set; }
         /// <summary>从各房间到入户门经过的房间序列</summary>
         public List<List<XZAppRoom>> RoomPathList { get; set; } = new List<List<XZAppRoom>>();
         /// <summary>最不利的疏散距离及路线</summary>

@@ -14,6 +14,8 @@ using System.Linq;
 using System.Management;
 using System.Windows;
 using GalriVia.App.BLL;
+using GalriVia.App.Common;
+using GalriVia.App.CAD;
 using GalriVia.App.Controls;
 using GalriVia.App.Service;
 using GalriVia.App.Views;
@@ -376,7 +378,7 @@ namespace GalriVia.App.Views.Structure
 
                 var setTemp = new MxDrawSelectionSet();
                 setTemp.Select2(MCAD_McSelect.mcSelectionSetAll, null, null, null, null);
-                Fabric.EntityCountPretreatedBefore = setTemp.Count;
+                Commons.EntityCountPretreatedBefore = setTemp.Count;
                 Fabric.SetProgessBar("", 50, 0);
             }
             catch (Exception ex)
@@ -409,7 +411,7 @@ namespace GalriVia.App.Views.Structure
                 axMxDrawX2.Cal("Mx_ClearUndoData");
                 axMxDrawX2.UpdateDisplay();
                 Fabric.axMxDrawXCurrent = axMxDrawX2;
-                Fabric.axMxDrawX2 = axMxDrawX2;
+                Fabric.axMxDrawXBook = axMxDrawX2;
                 pretreateBook = new PretreatmentLayer(Fabric.CurNode);
                 Fabric.IsComputeBookChartStep = true;
                 pretreateBook.Start(1);
@@ -728,7 +730,7 @@ namespace GalriVia.App.Views.Structure
             axMxDrawX.MakeCurrentOcx();
             var setTemp = new MxDrawSelectionSet();
             setTemp.Select2(MCAD_McSelect.mcSelectionSetAll, null, null, null, null);
-            if (Fabric.EntityCountPretreatedBefore < setTemp.Count + 20 && MessageBox.Show("图纸可能没有关闭干扰元素，对审查速度和准确率有一定影响，是否需要继续审查？点击【是】继续审查，点击【否】关闭干扰后审查", "操作提示", MessageBoxButton.YesNo) == MessageBoxResult.No)
+            if (Commons.EntityCountPretreatedBefore < setTemp.Count + 20 && MessageBox.Show("图纸可能没有关闭干扰元素，对审查速度和准确率有一定影响，是否需要继续审查？点击【是】继续审查，点击【否】关闭干扰后审查", "操作提示", MessageBoxButton.YesNo) == MessageBoxResult.No)
             {
                 if (rb_deleteAsLayer.IsChecked == true)
                 {
@@ -754,12 +756,12 @@ namespace GalriVia.App.Views.Structure
         public void DoStandardLayer(int meter, int step, string tip, ref EGInData engineInPutData)
         {
             if (Fabric.IsComputeBookChartStep)
-                engineInPutData.RectangleRange = new RectangleRange(Fabric.m_AXMinX_Book, Fabric.m_AXMinY_Book, Fabric.m_AXMaxX_Book, Fabric.m_AXMaxY_Book);
+                engineInPutData.RectangleRange = new RectangleRange(Commons.m_AXMinX_Book, Commons.m_AXMinY_Book, Commons.m_AXMaxX_Book, Commons.m_AXMaxY_Book);
             else
-                engineInPutData.RectangleRange = new RectangleRange(Fabric.m_AXMinX, Fabric.m_AXMinY, Fabric.m_AXMaxX, Fabric.m_AXMaxY);
+                engineInPutData.RectangleRange = new RectangleRange(Commons.m_AXMinX, Commons.m_AXMinY, Commons.m_AXMaxX, Commons.m_AXMaxY);
             engineInPutData.SkuInfo = new SKUInfo(Fabric.CurSubject, Fabric.CurNode, Fabric.maxHandleCount, Fabric.IsComputeBookChartStep, Fabric.ConstrutionClass);
-            engineInPutData.UiInfo = new UIInfo(Fabric.axMxDrawXCurrent, Fabric.axMxDrawX1, Fabric.axMxDrawX2, Fabric.SetProgessBar);
-            engineInPutData.ElementInitialData.EntityCountPretreatedBefore = Fabric.EntityCountPretreatedBefore;
+            engineInPutData.UiInfo = new UIInfo(Fabric.axMxDrawXCurrent, Fabric.axMxDrawX1, Fabric.axMxDrawXBook, Fabric.SetProgessBar);
+            engineInPutData.ElementInitialData.EntityCountPretreatedBefore = Commons.EntityCountPretreatedBefore;
             engineInPutData.ElementInitialData.HatchLineHandleToPatternName = Fabric.hatchLineHandleToPatternName;
             engineInPutData.ElementInitialData.HatchLineHandleToPathList = Fabric.hatchLineHandleToPathList;
             engineInPutData.ElementInitialData.HatchObjectHandleList = Fabric.hatchObjecthandleList;

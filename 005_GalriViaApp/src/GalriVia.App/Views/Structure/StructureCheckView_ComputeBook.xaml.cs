@@ -13,6 +13,7 @@ using System.Windows.Interop;
 using System.Runtime.InteropServices;
 using System.IO;
 using GalriVia.App.CAD;
+using GalriVia.App.Common;
 using GalriVia.App.Controls;
 using GalriVia.App.Views.Structure;
 
@@ -32,7 +33,7 @@ namespace GalriVia.App.Views.Structure
 					MxDrawPoint secPoint = new MxDrawPoint();
 					mouseLeftButtonDownPoint.x = this.mouseLeftButtonDownPoint.X;
 					mouseLeftButtonDownPoint.y = this.mouseLeftButtonDownPoint.Y;
-					if (!ConSet.SelectAnotherPointForRectangle(ref mouseLeftButtonDownPoint, ref secPoint))
+					if (!OCXUI.selectAnotherPointForRectangle(ref mouseLeftButtonDownPoint, ref secPoint))
 					{
 						break;
 					}
@@ -62,10 +63,10 @@ namespace GalriVia.App.Views.Structure
 						MxDrawSelectionSet selSet = null;
 
 						#region 计算书-window控件2框选识别
-						Fabric.m_AXMinX_Book = double.MaxValue;
-						Fabric.m_AXMinY_Book = double.MaxValue;
-						Fabric.m_AXMaxX_Book = double.MinValue;
-						Fabric.m_AXMaxY_Book = double.MinValue;
+						Commons.m_AXMinX_Book = double.MaxValue;
+						Commons.m_AXMinY_Book = double.MaxValue;
+						Commons.m_AXMaxX_Book = double.MinValue;
+						Commons.m_AXMaxY_Book = double.MinValue;
 						#endregion
 
 						List<string> ignoreDimStyle = new List<string>();
@@ -166,7 +167,7 @@ namespace GalriVia.App.Views.Structure
 							clearMask(2);
 							break;
 						}
-						if (hasTianZhenObject(axMxDrawX2))
+						if (OCXUI.hasTianZhenObject(axMxDrawX2))
 						{
 							progressBarView.Hide();
 							if ("Yes" != MessageBox.Show("检测到天正内容，由于天正数据为加密格式无法正常读取，建议将图纸转为T3格式后再审查，继续审查可能导致审查结果不准确，是否需要继续？", "警告", MessageBoxButton.YesNo).ToString())
@@ -412,10 +413,10 @@ namespace GalriVia.App.Views.Structure
 
 								if (minPoint != null && maxPoint != null)
 								{
-									Fabric.m_AXMinX_Book = minPoint.x < Fabric.m_AXMinX_Book ? minPoint.x : Fabric.m_AXMinX_Book;
-									Fabric.m_AXMinY_Book = minPoint.y < Fabric.m_AXMinY_Book ? minPoint.y : Fabric.m_AXMinY_Book;
-									Fabric.m_AXMaxX_Book = maxPoint.x > Fabric.m_AXMaxX_Book ? maxPoint.x : Fabric.m_AXMaxX_Book;
-									Fabric.m_AXMaxY_Book = maxPoint.y > Fabric.m_AXMaxY_Book ? maxPoint.y : Fabric.m_AXMaxY_Book;
+									Commons.m_AXMinX_Book = minPoint.x < Commons.m_AXMinX_Book ? minPoint.x : Commons.m_AXMinX_Book;
+									Commons.m_AXMinY_Book = minPoint.y < Commons.m_AXMinY_Book ? minPoint.y : Commons.m_AXMinY_Book;
+									Commons.m_AXMaxX_Book = maxPoint.x > Commons.m_AXMaxX_Book ? maxPoint.x : Commons.m_AXMaxX_Book;
+									Commons.m_AXMaxY_Book = maxPoint.y > Commons.m_AXMaxY_Book ? maxPoint.y : Commons.m_AXMaxY_Book;
 								}
 							}
 						}
@@ -434,7 +435,7 @@ namespace GalriVia.App.Views.Structure
 					break;
 
 				case 1://删除实体
-					MxDrawEntity entity = CAD.CADInteract.SelectEnt("请选择要删除的图元");
+					MxDrawEntity entity = OCXUI.selectEnt("请选择要删除的图元");
 					if (entity != null)
 					{
 						DeleteEntOrLayer(entity, axMxDrawX2);
@@ -462,7 +463,7 @@ namespace GalriVia.App.Views.Structure
 						MxDrawPoint batchDelSecPoint = new MxDrawPoint();
 						batchDelMouseLeftButtonDownPoint.x = this.mouseLeftButtonDownPoint.X;
 						batchDelMouseLeftButtonDownPoint.y = this.mouseLeftButtonDownPoint.Y;
-						if (ConSet.SelectAnotherPointForRectangle(ref batchDelMouseLeftButtonDownPoint, ref batchDelSecPoint))
+						if (OCXUI.selectAnotherPointForRectangle(ref batchDelMouseLeftButtonDownPoint, ref batchDelSecPoint))
 						{
 							if (rb_deleteAsRectangle.IsChecked != true || batchDelMouseLeftButtonDownPoint == null || batchDelSecPoint == null ||
 								(batchDelMouseLeftButtonDownPoint.x == batchDelSecPoint.x && batchDelMouseLeftButtonDownPoint.y == batchDelSecPoint.y))
@@ -506,17 +507,17 @@ namespace GalriVia.App.Views.Structure
 				Grid_windowsFormHost.Visibility = Visibility.Visible;
 			}
 			string value = string.Empty;
-			string oCountStr = ConSet.ReadUserData(axMxDrawX, "xzjsscount");
+			string oCountStr = OCXUI.readUserData(axMxDrawX, "xzjsscount");
 			if (string.IsNullOrEmpty(oCountStr))
 			{
-				value = ConSet.ReadUserData(axMxDrawX, "xzstjss");
+				value = OCXUI.readUserData(axMxDrawX, "xzstjss");
 			}
 			else
 			{
 				int oCount = Convert.ToInt32(oCountStr);
 				for (int i = 0; i < oCount; i++)
 				{
-					value += ConSet.ReadUserData(axMxDrawX, "xzstjss" + i);
+					value += OCXUI.readUserData(axMxDrawX, "xzstjss" + i);
 				}
 			}
 			axMxDrawX.MakeCurrentOcx();
@@ -529,8 +530,8 @@ namespace GalriVia.App.Views.Structure
 
 			if (!string.IsNullOrEmpty(value))
 			{
-				string upNumberStr = ConSet.ReadUserData(axMxDrawX, "xzjssupnum");
-				string lowNumberStr = ConSet.ReadUserData(axMxDrawX, "xzjsslownum");
+				string upNumberStr = OCXUI.readUserData(axMxDrawX, "xzjssupnum");
+				string lowNumberStr = OCXUI.readUserData(axMxDrawX, "xzjsslownum");
 				if (!string.IsNullOrWhiteSpace(upNumberStr))
 				{
 					upNumber = Convert.ToInt32(upNumberStr);
@@ -577,17 +578,17 @@ namespace GalriVia.App.Views.Structure
 				Grid_windowsFormHost2.Visibility = Visibility.Visible;
 			}
 			string value = string.Empty;
-			string oCountStr = ConSet.ReadUserData(axMxDrawX2, "xzjsscount");
+			string oCountStr = OCXUI.readUserData(axMxDrawX2, "xzjsscount");
 			if (string.IsNullOrEmpty(oCountStr))
 			{
-				value = ConSet.ReadUserData(axMxDrawX2, "xzstjss");
+				value = OCXUI.readUserData(axMxDrawX2, "xzstjss");
 			}
 			else
 			{
 				int oCount = Convert.ToInt32(oCountStr);
 				for (int i = 0; i < oCount; i++)
 				{
-					value += ConSet.ReadUserData(axMxDrawX2, "xzstjss" + i);
+					value += OCXUI.readUserData(axMxDrawX2, "xzstjss" + i);
 				}
 			}
 			axMxDrawX2.MakeCurrentOcx();

@@ -17,6 +17,8 @@ using System.Threading.Tasks;
 using System.Windows.Threading;
 using System.Collections.Generic;
 using Newtonsoft.Json.Serialization;
+using GalriVia.App.Common;
+using GalriVia.App.CAD;
 using GalriVia.App.Controls;
 using GalriVia.App.Service;
 using GalriVia.App.Model.Structure;
@@ -77,7 +79,7 @@ namespace GalriVia.App.Views.Structure
             {
                 if (Fabric.CurNode == XZ_ENodes.City && Fabric.IsComputeBookChartStep)
                 {
-                    Fabric.axMxDrawX2.MakeCurrentOcx();
+                    Fabric.axMxDrawXBook.MakeCurrentOcx();
                 }
                 else
                 {
@@ -217,21 +219,21 @@ namespace GalriVia.App.Views.Structure
             {
                 int maxDataLength = jsonResult.Length / 62000;
                 maxDataLength++;
-                ConSet.WriteUserData(axMxDrawX, "xzjssupnum", upNumber.ToString());
-                ConSet.WriteUserData(axMxDrawX, "xzjsslownum", lowNumber.ToString());
-                ConSet.WriteUserData(axMxDrawX, "xzjsscount", maxDataLength.ToString());
-                ConSet.WriteUserData(axMxDrawX2, "xzjsscount", maxDataLength.ToString());
+                OCXUI.writeUserData(axMxDrawX, "xzjssupnum", upNumber.ToString());
+                OCXUI.writeUserData(axMxDrawX, "xzjsslownum", lowNumber.ToString());
+                OCXUI.writeUserData(axMxDrawX, "xzjsscount", maxDataLength.ToString());
+                OCXUI.writeUserData(axMxDrawX2, "xzjsscount", maxDataLength.ToString());
                 for (int i = 0; i < maxDataLength; i++)
                 {
                     if (i != maxDataLength - 1)
                     {
-                        ConSet.WriteUserData(axMxDrawX2, "xzstjss" + i, jsonResult.Substring(i * maxData, maxData));
-                        ConSet.WriteUserData(axMxDrawX, "xzstjss" + i, jsonResult.Substring(i * maxData, maxData));
+                        OCXUI.writeUserData(axMxDrawX2, "xzstjss" + i, jsonResult.Substring(i * maxData, maxData));
+                        OCXUI.writeUserData(axMxDrawX, "xzstjss" + i, jsonResult.Substring(i * maxData, maxData));
                     }
                     else
                     {
-                        ConSet.WriteUserData(axMxDrawX2, "xzstjss" + i, jsonResult.Substring(i * maxData, jsonResult.Length % maxData));
-                        ConSet.WriteUserData(axMxDrawX, "xzstjss" + i, jsonResult.Substring(i * maxData, jsonResult.Length % maxData));
+                        OCXUI.writeUserData(axMxDrawX2, "xzstjss" + i, jsonResult.Substring(i * maxData, jsonResult.Length % maxData));
+                        OCXUI.writeUserData(axMxDrawX, "xzstjss" + i, jsonResult.Substring(i * maxData, jsonResult.Length % maxData));
                     }
                 }
                 axMxDrawX.UpdateDisplay();
@@ -388,16 +390,16 @@ namespace GalriVia.App.Views.Structure
                     {
                         int maxDataLength = (int)(jsonResult.Length / maxData);
                         maxDataLength++;
-                        ConSet.WriteUserData(this.axMxDrawX2, XMLTAG_BUILD_JSS_COUNT, maxDataLength.ToString());
+                        OCXUI.writeUserData(this.axMxDrawX2, XMLTAG_BUILD_JSS_COUNT, maxDataLength.ToString());
                         for (int i = 0; i < maxDataLength; i++)
                         {
                             if (i != maxDataLength - 1)
                             {
-                                ConSet.WriteUserData(this.axMxDrawX2, XMLTAG_BUILD_JSS + i, jsonResult.Substring(i * maxData, maxData));
+                                OCXUI.writeUserData(this.axMxDrawX2, XMLTAG_BUILD_JSS + i, jsonResult.Substring(i * maxData, maxData));
                             }
                             else
                             {
-                                ConSet.WriteUserData(this.axMxDrawX2, XMLTAG_BUILD_JSS + i, jsonResult.Substring(i * maxData, jsonResult.Length % maxData));
+                                OCXUI.writeUserData(this.axMxDrawX2, XMLTAG_BUILD_JSS + i, jsonResult.Substring(i * maxData, jsonResult.Length % maxData));
                             }
                         }
                         Fabric.BJSSways = false;
@@ -413,7 +415,7 @@ namespace GalriVia.App.Views.Structure
                     Thread.Sleep(3000);
                     if (Fabric.CurNode == XZ_ENodes.City)
                     {
-                        Fabric.axMxDrawX2.MakeCurrentOcx();
+                        Fabric.axMxDrawXBook.MakeCurrentOcx();
                     }
                     else
                     {
@@ -468,16 +470,16 @@ namespace GalriVia.App.Views.Structure
                             {
                                 int maxDataLength = (int)(jsonResult.Length / maxData);
                                 maxDataLength++;
-                                ConSet.WriteUserData(this.axMxDrawX2, XMLTAG_BUILD_JSS_COUNT_02, maxDataLength.ToString());
+                                OCXUI.writeUserData(this.axMxDrawX2, XMLTAG_BUILD_JSS_COUNT_02, maxDataLength.ToString());
                                 for (int i = 0; i < maxDataLength; i++)
                                 {
                                     if (i != maxDataLength - 1)
                                     {
-                                        ConSet.WriteUserData(this.axMxDrawX2, XMLTAG_BUILD_JSS_02 + i, jsonResult.Substring(i * maxData, maxData));
+                                        OCXUI.writeUserData(this.axMxDrawX2, XMLTAG_BUILD_JSS_02 + i, jsonResult.Substring(i * maxData, maxData));
                                     }
                                     else
                                     {
-                                        ConSet.WriteUserData(this.axMxDrawX2, XMLTAG_BUILD_JSS_02 + i, jsonResult.Substring(i * maxData, jsonResult.Length % maxData));
+                                        OCXUI.writeUserData(this.axMxDrawX2, XMLTAG_BUILD_JSS_02 + i, jsonResult.Substring(i * maxData, jsonResult.Length % maxData));
                                     }
                                 }
                                 Fabric.BJSSways = false;
