@@ -20,6 +20,12 @@ using System.Threading.Tasks;
 using Microsoft.Win32;
 using System.Windows.Media.Imaging;
 using GalriVia.App.Language;
+using GalriVia.App.Views;
+using GalriVia.App.Views.Windows;
+using GalriVia.Common;
+using GalriVia.MX.Library;
+using Main_Setting = GalriVia.App.Pages.Main_Setting;
+using Main_CheckHistory = GalriVia.App.Pages.Main_CheckHistory;
 
 namespace GalriVia.App
 {
@@ -348,7 +354,7 @@ namespace GalriVia.App
         {
             addGrayLayer();
 
-            Login login = new Login();
+            LogonView login = new LogonView();
             login.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             login.Owner = this;
             login.ShowDialog();
@@ -461,7 +467,7 @@ namespace GalriVia.App
         // 未登陆时 USER使用默认的信息
         private void logoutUI()
         {
-            GalriVia.App.Common.Ini ini = new Ini(Commons.INI_FILE);
+            GalriVia.Common.Ini ini = new Ini(Commons.INI_FILE);
             ini.Write("Setting", "token", "");
 
             Commons.TOKEN = string.Empty;
@@ -491,7 +497,7 @@ namespace GalriVia.App
          * */
         private void localInit()
         {
-            GalriVia.App.Common.Ini ini = new Ini(Commons.INI_FILE);
+            GalriVia.Common.Ini ini = new Ini(Commons.INI_FILE);
 
             Commons.TOKEN = ini.Read("Setting", "token");
 
@@ -659,7 +665,7 @@ namespace GalriVia.App
                         {
                             addGrayLayer();
 
-                            CheckVersion check = new CheckVersion(ret.data.version_url, Commons.APP_VERSION, isForceUpdate, checkServerVersion);
+                            CheckUpdateNew check = new CheckUpdateNew(ret.data.version_url, Commons.APP_VERSION, isForceUpdate, checkServerVersion);
                             check.Owner = this;
                             check.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                             check.ShowDialog();
@@ -719,7 +725,7 @@ namespace GalriVia.App
                 if (string.Compare(Commons.APP_VERSION, checkServerVersion) < 0)
                 {
                     addGrayLayer();
-                    CheckVersion check = new CheckVersion(obj.versionInfo.url, Commons.APP_VERSION, isForceUpdate, checkServerVersion);
+                    CheckUpdateNew check = new CheckUpdateNew(obj.versionInfo.url, Commons.APP_VERSION, isForceUpdate, checkServerVersion);
                     check.Owner = this;
                     check.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                     check.ShowDialog();
@@ -728,7 +734,7 @@ namespace GalriVia.App
                 {
                     addGrayLayer();
 
-                    CheckVersion check = new CheckVersion("", Commons.APP_VERSION, false, checkServerVersion);
+                    CheckUpdateNew check = new CheckUpdateNew("", Commons.APP_VERSION, false, checkServerVersion);
                     check.Owner = this;
                     check.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                     check.ShowDialog();

@@ -21,5 +21,28 @@ namespace GalriVia.MX.Library
                 return unicode;
             return Regex.Replace(unicode, @"\\u([0-9a-fA-F]{4})", m => ((char)System.Convert.ToInt32(m.Groups[1].Value, 16)).ToString());
         }
+
+        /// <summary>按显示宽度截取（汉字等全角字符占 2，其余占 1）：超过 length 时截到 length 以内并加 "..."</summary>
+        public static string subString(string str, int length)
+        {
+            if (string.IsNullOrEmpty(str))
+                return str;
+            int width = 0;
+            foreach (char c in str)
+                width += c > 0xFF ? 2 : 1;
+            if (width <= length)
+                return str;
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            width = 0;
+            foreach (char c in str)
+            {
+                int w = c > 0xFF ? 2 : 1;
+                if (width + w > length - 3)
+                    break;
+                sb.Append(c);
+                width += w;
+            }
+            return sb.Append("...").ToString();
+        }
     }
 }

@@ -141,6 +141,10 @@ namespace AxMxDrawXLib
         public long DrawLine(double dX1, double dY1, double dX2, double dY2) =>
             Add(new MxDrawLineClass { StartPoint = MxDrawPointClass.At(dX1, dY1), EndPoint = MxDrawPointClass.At(dX2, dY2) });
 
+        // An aligned dimension of the two points; the stand-in lays its dimension line on them (dTextPosX/Y not kept).
+        public long DrawDimAligned(double dExtLine1PointX, double dExtLine1PointY, double dExtLine2PointX, double dExtLine2PointY, double dTextPosX, double dTextPosY) =>
+            Add(new MxDrawDimAlignedClass { XLine1Point = MxDrawPointClass.At(dExtLine1PointX, dExtLine1PointY), XLine2Point = MxDrawPointClass.At(dExtLine2PointX, dExtLine2PointY) });
+
         public long DrawCircle(double dCenerX, double dCenerY, double dRadius) =>
             Add(new MxDrawCircleClass { Center = MxDrawPointClass.At(dCenerX, dCenerY), Radius = dRadius });
 

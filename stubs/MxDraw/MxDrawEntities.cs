@@ -31,6 +31,7 @@ namespace ElviTia
         double GetLength2();
         bool IsClosed();
         bool GetArea(out double pArea);
+        double GetArea2();
         MxDrawPoint GetStartPoint();
         MxDrawPoint GetEndPoint();
     }
@@ -77,7 +78,20 @@ namespace ElviTia
     [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F10"), CoClass(typeof(MxDrawMcDbObjectClass))]
     public interface MxDrawMcDbObject : IMxDrawMcDbObject { }
     [ComImport, Guid("0FF37334-4356-4A2F-B70E-06EFDF62AE94"), CoClass(typeof(MxDrawEntityClass))]
-    public interface MxDrawEntity : IMxDrawEntity, MxDrawMcDbObject { MxDrawPoints GetBoundingBox2(); }
+    public interface MxDrawEntity : IMxDrawEntity, MxDrawMcDbObject
+    {
+        MxDrawPoints GetBoundingBox2();
+        MxDrawPoints IntersectWith(MxDrawEntity pEntity, MCAD_McExtendOption extendOption);
+    }
+
+    /// <summary>IntersectWith: which of the two entities is taken as extended past its ends.</summary>
+    public enum MCAD_McExtendOption
+    {
+        mcExtendNone = 0,
+        mcExtendThis = 1,
+        mcExtendOther = 2,
+        mcExtendBoth = 3,
+    }
     [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F11"), CoClass(typeof(MxDrawCurveClass))]
     public interface MxDrawCurve : IMxDrawCurve, MxDrawEntity { }
     [ComImport, Guid("63366EDD-8F22-4BB8-9D5B-A5B47211B559"), CoClass(typeof(MxDrawLineClass))]
@@ -163,6 +177,33 @@ namespace ElviTia
             if (min != null) { box.Points.Add(min); box.Points.Add(max); }
             return box;
         }
+
+        // The straight pieces of the entity (a line, the segments of a polyline); none for other kinds.
+        internal virtual IEnumerable<(MxDrawPoint A, MxDrawPoint B)> Segments() => Enumerable.Empty<(MxDrawPoint, MxDrawPoint)>();
+
+        // Where the straight pieces of the two entities cross; an extended entity's pieces are taken as whole lines.
+        public MxDrawPoints IntersectWith(MxDrawEntity pEntity, MCAD_McExtendOption extendOption)
+        {
+            var result = new MxDrawPointsClass();
+            bool extendThis = extendOption == MCAD_McExtendOption.mcExtendThis || extendOption == MCAD_McExtendOption.mcExtendBoth;
+            bool extendOther = extendOption == MCAD_McExtendOption.mcExtendOther || extendOption == MCAD_McExtendOption.mcExtendBoth;
+            var other = (MxDrawEntityClass)pEntity;
+            foreach (var s1 in Segments())
+                foreach (var s2 in other.Segments())
+                {
+                    double dx1 = s1.B.x - s1.A.x, dy1 = s1.B.y - s1.A.y, dx2 = s2.B.x - s2.A.x, dy2 = s2.B.y - s2.A.y;
+                    double den = dx1 * dy2 - dy1 * dx2;
+                    if (Math.Abs(den) < 1e-12) continue;
+                    double t = ((s2.A.x - s1.A.x) * dy2 - (s2.A.y - s1.A.y) * dx2) / den;
+                    double u = ((s2.A.x - s1.A.x) * dy1 - (s2.A.y - s1.A.y) * dx1) / den;
+                    const double eps = 1e-9;
+                    if (!extendThis && (t < -eps || t > 1 + eps)) continue;
+                    if (!extendOther && (u < -eps || u > 1 + eps)) continue;
+                    var pt = MxDrawPointClass.At(s1.A.x + t * dx1, s1.A.y + t * dy1);
+                    if (!result.Points.Any(q => q.DistanceTo(pt) < 1e-6)) result.Points.Add(pt);
+                }
+            return result;
+        }
     }
 
     public class MxDrawCurveClass : MxDrawEntityClass, MxDrawCurve
@@ -173,6 +214,7 @@ namespace ElviTia
         public virtual MxDrawPoint GetStartPoint() => null;
         public virtual MxDrawPoint GetEndPoint() => null;
         public bool GetArea(out double pArea) { pArea = Area(); return IsClosed(); }
+        public double GetArea2() => Area();
         internal virtual double Area() => 0;
     }
 
@@ -189,6 +231,7 @@ namespace ElviTia
         public override MxDrawPoint GetStartPoint() => MxDrawPointClass.Copy(StartPoint);
         public override MxDrawPoint GetEndPoint() => MxDrawPointClass.Copy(EndPoint);
         internal override IEnumerable<MxDrawPoint> ExtentPoints() => new[] { StartPoint, EndPoint };
+        internal override IEnumerable<(MxDrawPoint A, MxDrawPoint B)> Segments() => new[] { (StartPoint, EndPoint) };
     }
 
     // Vertices are kept with their bulge and widths; lengths and areas take the straight segments.
@@ -206,6 +249,8 @@ namespace ElviTia
         public override MxDrawPoint GetStartPoint() => NumVerts == 0 ? null : GetPointAt(0);
         public override MxDrawPoint GetEndPoint() => NumVerts == 0 ? null : GetPointAt(IsClosedStatus ? 0 : NumVerts - 1);
         internal override IEnumerable<MxDrawPoint> ExtentPoints() => Vertices.Select(v => v.Point);
+        internal override IEnumerable<(MxDrawPoint A, MxDrawPoint B)> Segments() =>
+            Enumerable.Range(0, IsClosedStatus ? NumVerts : Math.Max(NumVerts - 1, 0)).Select(i => (Vertices[i].Point, Vertices[(i + 1) % NumVerts].Point));
 
         public void AddVertexAt(MxDrawPoint point, double bulge = 0.0, double startWidth = -1.0, double endWidth = -1.0) =>
             Vertices.Add((MxDrawPointClass.Copy(point), bulge, startWidth, endWidth));

@@ -7,6 +7,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Newtonsoft.Json;
 using GalriVia.Common;
+using GalriVia.App.Model.Structure;
 
 namespace GalriVia.App.Pages
 {

@@ -10,7 +10,7 @@ using MessageBox = System.Windows.MessageBox;
 using TextBox = System.Windows.Controls.TextBox;
 using GalriVia.Common;
 using System.Runtime.InteropServices;
-using EDE.Common;
+using GalriVia.App.Model.Structure;
 
 namespace GalriVia.App.Pages
 {

@@ -725,6 +725,7 @@ namespace GalriVia.App.Views.Structure
             }
         }
 
+#if false // beginCheck：保留 GalriVia.App/Views/Structure/LiangJD.2.xaml.cs 中更完整的一份
         private void beginCheck(object sender, RoutedEventArgs e)
         {
             axMxDrawX.MakeCurrentOcx();
@@ -750,9 +751,11 @@ namespace GalriVia.App.Views.Structure
             setUI(4);
             peiJinCheck();
         }
+#endif
 
         #region 调用引擎
 
+#if false // DoStandardLayer：没有调用者；引擎输入由 GalriVia.App.BLL.OrganizeEngineInData 整理（LiangJD.2.xaml.cs 的 beginCheck 调用它）
         public void DoStandardLayer(int meter, int step, string tip, ref EGInData engineInPutData)
         {
             if (Fabric.IsComputeBookChartStep)
@@ -783,6 +786,7 @@ namespace GalriVia.App.Views.Structure
 
             GC.Collect();
         }
+#endif
         #endregion
     }
 }

@@ -24,7 +24,8 @@ using AxMxDrawXLib;
 
 namespace GalriVia.App.Views.Structure
 {
-    public partial class LiangJD : BaseClass
+    // LiangJD 即梁配筋校对窗口 StructureCheckView_ComputeBook 的另一个名字：这一份是左侧配筋图控件的命令处理
+    public partial class StructureCheckView_ComputeBook : BaseClass
     {
         private void commandNotice(object sender, _DMxDrawXEvents_ImplementCommandEventEvent e)
         {

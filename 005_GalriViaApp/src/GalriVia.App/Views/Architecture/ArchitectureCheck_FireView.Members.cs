@@ -287,7 +287,6 @@ namespace GalriVia.App.Views.Architecture
     /// </summary>
     public enum CommandEx : short
     {
-        DeleteAsLayer = 1,
         DeleteAsRectangle = 2,
         PickBoxObject = 3,
     }
@@ -299,8 +298,6 @@ namespace GalriVia.App.Views.Architecture
     {
         /// <summary>实体类型（LINE、TEXT……）</summary>
         DXF_CAD_LX = 0,
-        /// <summary>图层名</summary>
-        DXF_CAD_TC = 8,
     }
 
     /// <summary>

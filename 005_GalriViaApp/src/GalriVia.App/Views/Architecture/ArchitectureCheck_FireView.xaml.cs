@@ -4,17 +4,12 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Newtonsoft.Json;
 using GalriVia.Common;
-using GalriVia.Common.Log;
 using System.Windows.Threading;
 using System.Windows;
-using GalriVia.App.DataModels;
-using GalriVia.Common.Models;
-using GalriVia.Common.Control;
 using System.Windows.Input;
 using GalriVia.App.Views;
 using GalriVia.App.Controls;
 using System.Xml.Linq;
-using GalriVia.Common.DbEntity;
 
 namespace GalriVia.App.Views.Architecture
 {
@@ -35,7 +30,7 @@ namespace GalriVia.App.Views.Architecture
             //标识偏移量C
             double areaSignOffsetC = 100;
             //是否为首层或地下室
-            if (areaType == Common.EnumRelation.XZ_ERoomType.LC1 || areaType == Common.EnumRelation.XZ_ERoomType.LC2 || areaType == Common.EnumRelation.XZ_ERoomType.LC3)
+            if (areaType == GalriVia.Common.EnumRelation.XZ_ERoomType.LC1 || areaType == GalriVia.Common.EnumRelation.XZ_ERoomType.LC2 || areaType == GalriVia.Common.EnumRelation.XZ_ERoomType.LC3)
             {
                 areaSignWidthA = 1600;
                 areaSignHeightB = 400;                

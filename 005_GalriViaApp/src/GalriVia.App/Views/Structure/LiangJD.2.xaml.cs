@@ -2,9 +2,12 @@ using System.Windows;
 
 namespace GalriVia.App.Views.Structure
 {
-    public partial class LiangJD : Controls.BaseClass
+    // LiangJD 即梁配筋校对窗口 StructureCheckView_ComputeBook 的另一个名字
+    public partial class StructureCheckView_ComputeBook : Controls.BaseClass
     {
+#if false // watchTime：保留 TorriLor/.../views/Relation/StructureCheckView_ComputeBook.xaml.cs 中的一份
         static System.Diagnostics.Stopwatch watchTime = new System.Diagnostics.Stopwatch();
+#endif
 
         private async void beginCheck(object sender, RoutedEventArgs e)
         {
@@ -161,10 +164,12 @@ namespace GalriVia.App.Views.Structure
             return;
         }
 
+#if false // POINT：保留 TorriLor/.../views/Relation/StructureCheckView_ComputeBook.xaml.cs 中的一份
         public struct POINT
         {
             public int X;
             public int Y;
         }
+#endif
     }
 }

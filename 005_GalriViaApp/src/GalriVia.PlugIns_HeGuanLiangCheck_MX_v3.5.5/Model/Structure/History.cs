@@ -16,7 +16,7 @@ namespace GalriVia.App.Model.Structure
         public int pageNo { get; set; }
         public int totalCount { get; set; }
         public int totalPage { get; set; }
-        public List<HistoryDataItem> data { get; set; }
+        public List<DataItem> data { get; set; }
     }
 
 

@@ -5,12 +5,11 @@ using System.Windows;
 using System.Windows.Controls;
 using GalriVia.Common.PublicEntity;
 using GalriVia.Common.AppEntity.Architecture;
-using GalriVia.Common.Converter;
 using GalriVia.Common;
-using GalriVia.Common.IO;
-using GalriVia.Common.AppEntity.CommonBuilding;
 using Newtonsoft.Json;
 using GalriVia.App.Controls;
+using ErrorItem = GalriVia.App.Model.Structure.ErrorOrWarn;
+using ClassListItem = GalriVia.App.Model.Structure.ClassList;
 
 namespace GalriVia.App.Views.Architecture
 {

@@ -8,18 +8,11 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using GalriVia.App.Asynchronous;
-using GalriVia.App.AutoCAD;
 using GalriVia.App.Controls;
-using GalriVia.App.Models.HistoryRecord;
-using GalriVia.App.ViewModels.Drawing;
 using GalriVia.Common;
 using GalriVia.Common.AppEntity.Architecture;
-using GalriVia.Common.EnumRelation;
-using GalriVia.Common.LayoutRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Common.PublicEntity;
-using GalriVia.Common.Reference.Publics;
-using GalriVia.EngineControl;
 
 namespace GalriVia.App.Views.Architecture
 {
@@ -322,7 +315,7 @@ namespace GalriVia.App.Views.Architecture
                 MxDrawPoint point2 = new MxDrawPoint();
 
                 areaText.GetBoundingBox(out lpt, out rpt);
-                base.GetCloseAreaIdentificationPosition(areaType, this.axMxDrawX, areaText, lpt, rpt, ref point, ref point2);
+                this.GetCloseAreaIdentificationPosition(areaType, this.axMxDrawX, areaText, lpt, rpt, ref point, ref point2);
 
                 double x = (point.x + point2.x) / 2;
                 double y = (point.y + point2.y) / 2 - Math.Abs(point2.y - point.y) / 2 + 100;

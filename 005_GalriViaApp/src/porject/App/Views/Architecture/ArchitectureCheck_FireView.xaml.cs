@@ -26,8 +26,8 @@ namespace GalriVia.App.Views.Architecture {
     using System.Windows.Input;
     using System.Windows.Media;
     using Model.Structure;
-    using Common;
-    using Common.PublicEntity;
+    using ClassListItem = GalriVia.App.Model.Structure.ClassList;
+    using GalriVia.Common;
 
     public partial class ArchitectureCheck_FireView : BaseClass {
 
@@ -333,9 +333,9 @@ namespace GalriVia.App.Views.Architecture {
                 Double resultX2=0;
                 Double resultY2=0;
 
-                ConSet.CalPfoot(longerLine2.StartPoint.x, longerLine2.StartPoint.y, shorterLine2.StartPoint.x, shorterLine2.StartPoint.y, shorterLine2.EndPoint.x, shorterLine2.EndPoint.y,ref  resultX,ref  resultY);
+                ConSet.CalPfoot(longerLine2.StartPoint.x, longerLine2.StartPoint.y, shorterLine2.StartPoint.x, shorterLine2.StartPoint.y, shorterLine2.EndPoint.x, shorterLine2.EndPoint.y,out  resultX,out  resultY);
 
-                ConSet.CalPfoot(longerLine2.EndPoint.x, longerLine2.EndPoint.y, shorterLine2.StartPoint.x, shorterLine2.StartPoint.y, shorterLine2.EndPoint.x, shorterLine2.EndPoint.y,ref  resultX2,ref  resultY2);
+                ConSet.CalPfoot(longerLine2.EndPoint.x, longerLine2.EndPoint.y, shorterLine2.StartPoint.x, shorterLine2.StartPoint.y, shorterLine2.EndPoint.x, shorterLine2.EndPoint.y,out  resultX2,out  resultY2);
 
                 MxDrawLine shortLine = (MxDrawLine)new ElviTia.MxDrawLine();
                 var footStart = (MxDrawPoint)new ElviTia.MxDrawPoint();

@@ -42,6 +42,7 @@ namespace GalriVia.App.Views.Structure
     /// </summary>
     public partial class StructureCheckView_ComputeBook : BaseClass
     {
+#if false // DoAsyncMainProcess：保留 GalriVia.App/Views/Structure/LiangJD.2.xaml.cs 中更完整的一份（带异常转抛）
         /// <summary>
         /// 异步审查主流程
         /// </summary>
@@ -52,6 +53,7 @@ namespace GalriVia.App.Views.Structure
                 DoMainProcess(meter, step, tip, engineInPutData);
             }, TaskCreationOptions.None);
         }
+#endif
         /// <summary>
         /// 审查主流程
         /// </summary>
