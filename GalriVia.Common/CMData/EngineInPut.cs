@@ -13,6 +13,8 @@ namespace GalriVia.CM.Data.EngineInPut
         public SKUInfo SkuInfo { get; set; }
         public ElementInitialData ElementInitialData { get; set; } = new ElementInitialData();
         public NodeSpecialInfo NodeSpecialInfo { get; set; }
+        /// <summary>第一张图（梁平法图）的识别结果：识别计算书对比图时与之对照</summary>
+        public GalriVia.CM.Data.EngineOutPut.XZEngineData FirstChartEngineOutData { get; set; }
     }
 
     /// <summary>界面信息：进度条回调、图纸范围与第几张图</summary>
@@ -42,7 +44,20 @@ namespace GalriVia.CM.Data.EngineInPut
             ConstrutionClass = construtionClass;
         }
 
+        public SKUInfo(XZ_ESubject subject, XZ_ENodes node, int maxHandleCount, bool isComputeBookChartStep, string construtionClass)
+            : this(subject, node, construtionClass)
+        {
+            MaxHandleCount = maxHandleCount;
+            IsComputeBookChartStep = isComputeBookChartStep;
+        }
+
         public XZ_ESubject Subject { get; set; }
+        /// <summary>引擎新建对象的句柄起始序号</summary>
+        public int MaxHandleCount { get; set; }
+        /// <summary>正在处理计算书对比图</summary>
+        public bool IsComputeBookChartStep { get; set; }
+        /// <summary>两张图的对齐点由人工指定</summary>
+        public bool IsNeedManualSelectOffsetPoint { get; set; }
         public XZ_ENodes Node { get; set; }
         public string ConstrutionClass { get; set; }
     }

@@ -102,6 +102,8 @@ namespace GalriVia.Common
             Slab,
             Foundation4,
             Foundation9,
+            // 梁配筋校对窗口的计算书对比图节点（该窗口各版本文件里的名字）
+            City = BookChart,
         }
 
         /// <summary>审查专业</summary>

@@ -217,8 +217,8 @@ namespace GalriVia.App.Views.Structure
             var line2 = line.GetLength2() >= lineDown.GetLength2() ? line : lineDown;
             var line3 = line.GetLength2() < lineDown.GetLength2() ? line : lineDown;
             double x1 = 0, y1 = 0, x2 = 0, y2 = 0;
-            ConSet.CalPfoot(line2.StartPoint.x, line2.StartPoint.y, line3.StartPoint.x, line3.StartPoint.y, line3.EndPoint.x, line3.EndPoint.y, ref x1, ref y1);
-            ConSet.CalPfoot(line2.EndPoint.x, line2.EndPoint.y, line3.StartPoint.x, line3.StartPoint.y, line3.EndPoint.x, line3.EndPoint.y, ref x2, ref y2);
+            ConSet.CalPfoot(line2.StartPoint.x, line2.StartPoint.y, line3.StartPoint.x, line3.StartPoint.y, line3.EndPoint.x, line3.EndPoint.y, out x1, out y1);
+            ConSet.CalPfoot(line2.EndPoint.x, line2.EndPoint.y, line3.StartPoint.x, line3.StartPoint.y, line3.EndPoint.x, line3.EndPoint.y, out x2, out y2);
             var lineVert = (MxDrawLine)Activator.CreateInstance(Type.GetTypeFromCLSID(typeof(MxDrawLine).GUID));
             var pt1 = (MxDrawPoint)Activator.CreateInstance(Type.GetTypeFromCLSID(typeof(MxDrawPoint).GUID));
             var pt2 = (MxDrawPoint)Activator.CreateInstance(Type.GetTypeFromCLSID(typeof(MxDrawPoint).GUID));

@@ -17,6 +17,7 @@ using GalriVia.App.BLL;
 using GalriVia.App.Common;
 using GalriVia.App.CAD;
 using GalriVia.App.Controls;
+using GalriVia.App.Model.Structure;
 using GalriVia.App.Service;
 using GalriVia.App.Views;
 using GalriVia.App.Views.Structure;
@@ -372,7 +373,7 @@ namespace GalriVia.App.Views.Structure
                 axMxDrawX.UpdateDisplay();
                 Fabric.axMxDrawXCurrent = axMxDrawX;
                 Fabric.axMxDrawX1 = axMxDrawX;
-                pretreate = new PretreatmentLayer(Fabric.CurNode);
+                pretreate = new PretreatmentLayer();
                 axMxDrawX.UpdateDisplay();
                 pretreate.Start(0);
 
@@ -412,7 +413,7 @@ namespace GalriVia.App.Views.Structure
                 axMxDrawX2.UpdateDisplay();
                 Fabric.axMxDrawXCurrent = axMxDrawX2;
                 Fabric.axMxDrawXBook = axMxDrawX2;
-                pretreateBook = new PretreatmentLayer(Fabric.CurNode);
+                pretreateBook = new PretreatmentLayer();
                 Fabric.IsComputeBookChartStep = true;
                 pretreateBook.Start(1);
                 Fabric.IsComputeBookChartStep = false;
@@ -575,7 +576,7 @@ namespace GalriVia.App.Views.Structure
                     clearCircle(axMxDrawX, pjtObject);
                     clearCircle(axMxDrawX2, jssObject);
                     progressBarView.Show();
-                    beginJSSManualOverlayCheck();
+                    beginCheck2();
                 }
                 else
                 {

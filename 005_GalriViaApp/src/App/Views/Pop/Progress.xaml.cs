@@ -65,6 +65,15 @@ namespace GalriVia.App.Views.Pop
 			}));
 		}
 
+		public void SetProgressBarTextTwo(string value)
+		{
+			th_waiting2.Dispatcher.Invoke((Action)(() =>
+			{
+				th_waiting2.Text = value;
+				th_waiting2.Visibility = Visibility.Visible;
+			}));
+		}
+
 		public double GetProgressBarValue()
 		{
 			return pb_progressBar.Value;

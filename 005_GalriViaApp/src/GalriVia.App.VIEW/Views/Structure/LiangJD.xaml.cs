@@ -40,7 +40,7 @@ namespace GalriVia.App.Views.Structure
                     pointF1.x = mouseLeftButtonDownPoint.X;
                     pointF1.y = mouseLeftButtonDownPoint.Y;
 
-                    if (OCXUI.SelectAnotherPointForRectangle(ref pointF1, ref pointF2))
+                    if (OCXUI.selectAnotherPointForRectangle(ref pointF1, ref pointF2))
                     {
                         //清除临时填充图层
                         clearMask(1);
@@ -166,7 +166,7 @@ namespace GalriVia.App.Views.Structure
                             return;
                         }
 
-                        if (hasTianZhenObject(axMxDrawX))
+                        if (OCXUI.hasTianZhenObject(axMxDrawX))
                         {
                             progressBarView.Hide();
                             if (MessageBox.Show($"检测到天正内容，由于天正数据为加密格式无法正常读取，建议将图纸转为T3格式后再审查，继续审查可能导致审查结果不准确，是否需要继续？", "警告",
@@ -448,7 +448,7 @@ namespace GalriVia.App.Views.Structure
 
                 case 1:
 
-                    var dmxEnt = OCXUI.SelectEnt("请选择要删除的图元");
+                    var dmxEnt = OCXUI.selectEnt("请选择要删除的图元");
                     if (dmxEnt != null)
                     {
                         DeleteEntOrLayer(dmxEnt, axMxDrawX);
@@ -482,7 +482,7 @@ namespace GalriVia.App.Views.Structure
                         mouseUpPoint1.x = mouseLeftButtonDownPoint.X;
                         mouseUpPoint1.y = mouseLeftButtonDownPoint.Y;
 
-                        if (OCXUI.SelectAnotherPointForRectangle(ref mouseUpPoint1, ref mouseUpPoint2))
+                        if (OCXUI.selectAnotherPointForRectangle(ref mouseUpPoint1, ref mouseUpPoint2))
                         {
 
                             if (rb_deleteAsRectangle.IsChecked != true || mouseUpPoint1 == null || mouseUpPoint2 == null || mouseUpPoint1.x == mouseUpPoint2.x && mouseUpPoint1.y == mouseUpPoint2.y)
@@ -502,7 +502,7 @@ namespace GalriVia.App.Views.Structure
                             mousePtMax.x = maxX - 2;
                             mousePtMax.y = maxY - 2;
 
-                            var ssets = OCXDATA.GetEntsBySSetByWindowCrossing(mousePtMin, mousePtMax);
+                            var ssets = CADSSet.GetEntsBySSetByWindowCrossing(mousePtMin, mousePtMax);
 
                             if (ssets != null)
                             {

@@ -12,7 +12,7 @@ namespace GalriVia.App.Views.Structure
         private async void beginCheck(object sender, RoutedEventArgs e)
         {
             //设置当前mxdrawxctrl为主窗口
-            GalriVia.MX.Library.MxOperation.axMxDrawXCurrent = GalriVia.MX.Library.MxOperation.axMxDrawX1;
+            GalriVia.Common.Fabric.axMxDrawXCurrent = GalriVia.MX.Library.MxOperation.axMxDrawX1;
             axMxDrawX.MakeCurrentOcx();
 
             ElviTia.IMxDrawSelectionSet gss = (ElviTia.IMxDrawSelectionSet)new ElviTia.MxDrawSelectionSet();
@@ -29,7 +29,8 @@ namespace GalriVia.App.Views.Structure
                 checkTextInfo = $"审查中，预计时间{second}分钟，";
             }
 
-            Common.Fabric.SetProgessBar(checkTextInfo, Common.Fabric.CheckProgressMethod.SetProgessBarMethod.AddOfCurrent);
+            // 只换提示文字、进度保持当前值（另一版本的 SetProgessBarMethod.AddOfCurrent）
+            GalriVia.Common.Fabric.SetProgessBar(checkTextInfo, (int)progressBarView.GetProgressBarValue());
             progressBarView.ShowInTaskbar = false;
             progressBarView.Show();
 
@@ -75,7 +76,8 @@ namespace GalriVia.App.Views.Structure
         {
             // 设置当前mxdrawxctrl为从窗口
             GalriVia.Common.Fabric.IsComputeBookChartStep = true;
-            GalriVia.MX.Library.MxOperation.axMxDrawXCurrent = GalriVia.MX.Library.MxOperation.axMxDrawX2;
+            GalriVia.App.Common.Commons.ChartOrderNumber = GalriVia.Common.EnumRelation.XZ_ChartOrderNumber.Second;
+            GalriVia.Common.Fabric.axMxDrawXCurrent = GalriVia.MX.Library.MxOperation.axMxDrawX2;
             axMxDrawX2.MakeCurrentOcx();
 
             var engineInPutData = new GalriVia.CM.Data.EngineInPut.EGInData();

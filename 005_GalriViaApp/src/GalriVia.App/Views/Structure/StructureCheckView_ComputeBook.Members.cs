@@ -86,6 +86,12 @@ namespace GalriVia.App.Views.Structure
         private PretreatmentLayer pretreateBook;
         private StructureBeamCheck structureBeamCheck;
         private StructureBeamBookCheck PuteBookRelation;
+        /// <summary>识别结果：梁平法图、计算书对比图</summary>
+        private StructureForceCheckOutData beamChartEngineOutData;
+        private StructureBookOutData beamBookChartEngineOutData;
+        /// <summary>审查出错时上报的两张图的临时副本</summary>
+        private string tmpFilePathLPJ = string.Empty;
+        private string tmpFilePathJSS = string.Empty;
         /// <summary>人工对齐点（配筋图、计算书）</summary>
         private MxDrawPoint peijinBasicPoint;
         private MxDrawPoint jssBasicPoint;

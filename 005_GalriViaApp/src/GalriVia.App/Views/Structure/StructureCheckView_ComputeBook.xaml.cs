@@ -426,7 +426,7 @@ namespace GalriVia.App.Views.Structure
 
 					#endregion
 
-					Fabric.SetProgessBar(progress, 100, 10);
+					Fabric.SetProgessBar("正在初始化框选内容，", 100, 10);
 					progressBarView.Hide();
 					//选择了两个点进行识别
 					isJssSelect = true;

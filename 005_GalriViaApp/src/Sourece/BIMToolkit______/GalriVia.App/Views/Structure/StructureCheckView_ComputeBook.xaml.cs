@@ -31,6 +31,8 @@ using GalriVia.Common.AppEntity.Structure;
 using GalriVia.Common.Relation;
 using static GalriVia.Common.EnumRelation;
 using GalriVia.Common.DataStructure.EngineOutPut;
+using GalriVia.CM.Data.EngineOutPut;
+using GalriVia.EngineControl;
 
 using log4net.Config;
 using System.Runtime.CompilerServices;
@@ -63,7 +65,7 @@ namespace GalriVia.App.Views.Structure
             int checkStep = step * 2 / 65;
             int showStep = step * 3 / 65;
             int progressValue = meter;
-            EngineBaseOutData outData = null;
+            XZEngineData outData = null;
             if (this.peijinBasicPoint != null && this.jssBasicPoint != null)
             {
                 engineInPutData.FirstChartEngineOutData = beamChartEngineOutData;
@@ -151,18 +153,21 @@ namespace GalriVia.App.Views.Structure
                 {
                     Dispatcher.Invoke(new Action(() =>
                     {
-                        beginJSSCheck();
+                        beginCheck1();
                     }));
                 }
                 else
                 {
                     SubmitDataToServer(PuteBookRelation.postData, structureBeamCheck.unUsedTextList);
+#if false // 识别构件的绘制（DrawLpjResult）按另一版本的构件模型（XZAppWall.LineList、语义关系表）写成，见下
                     if (!beamChartEngineOutData.IsDebugEngineOutPut)
                     {
                         DrawLpjResult();
                         DrawJssResult();
                     }
+#endif
                     Fabric.IsComputeBookChartStep = false;
+                    Commons.ChartOrderNumber = XZ_ChartOrderNumber.First;
                 }
             }
             catch (Exception ex)
@@ -363,6 +368,9 @@ namespace GalriVia.App.Views.Structure
         }
 
 
+#if false // 建设图检测（beginJSSCheck、beginJSSManualOverlayCheck）：另一版本引擎的功能，要用的 XZRecMatch、XZRecUtils、
+          // LightCadArxUtils、LpOverlayRecognitionResult、modifyX 在任何文件里都没有；第一张图之后接着识别计算书图的是
+          // LiangJD.2.xaml.cs 的 beginCheck1，人工对齐之后再审的是其 beginCheck2（UIShow、checkBasicPoint 改为调用它们）
         /// <summary>
         /// 开始建设图检测
         /// </summary>
@@ -564,6 +572,10 @@ namespace GalriVia.App.Views.Structure
             });
         }
 
+#endif
+
+#if false // DrawLpjResult：按另一版本的构件模型写成（XZAppWall.LineList、XZ_BeamRow.CrossList、引擎输出的语义关系表），
+          // [structure-logic] 的检查类给出的是 XZSEWall、XZComBeamRow；识别引擎替身也不给出构件
         /// <summary>
         /// 绘制梁配筋图结果
         /// </summary>
@@ -658,5 +670,6 @@ namespace GalriVia.App.Views.Structure
                 }
             }
         }
+#endif
     }
 }
