@@ -1,0 +1,58 @@
+using System;
+using GalriVia.App.Model.Structure;
+using GalriVia.App.Views.Structure;
+using Xunit;
+
+namespace GalriVia.Tests
+{
+    /// <summary>The structure check windows' rules that run without a window: power answer, void answers, answer reading.</summary>
+    public class StructureWindowTests
+    {
+        [Theory]
+        [InlineData(200, 0, 0, 0, 200, 10, 0)]
+        [InlineData(1302, 3, 2, 0, 13021, 0, 0)]
+        [InlineData(1302, 2, 2, 4, 13022, 0, 4)]
+        [InlineData(1302, 2, 2, 0, 13023, 0, 0)]
+        [InlineData(1501, 0, 0, 0, 1501, 0, 0)]
+        public void PowerCode_maps_the_power_answer(int code, int all, int used, int unbind, int expected, int days, int unbindNum)
+        {
+            var now = new DateTime(2026, 1, 1, 12, 0, 0);
+            var ret = new CheckUserPowerInfoRet { code = code, data = new UserPowerInfo { allNode = all, useNode = used, unbindNumber = unbind, expireDate = "20260112" } };
+            Assert.Equal(expected, StructureCheckAnswer.PowerCode(ret, now, out int d, out int u));
+            Assert.Equal(days, d);
+            Assert.Equal(unbindNum, u);
+            Assert.Equal(404, StructureCheckAnswer.PowerCode(null, now, out d, out u));
+        }
+
+        [Theory]
+        [InlineData(200, null)]
+        [InlineData(1101, "登录信息过期")]
+        [InlineData(1301, "未授权")]
+        [InlineData(1801, "过期")]
+        [InlineData(1901, "1901")]
+        public void A_code_other_than_200_voids_the_check(int code, string contains)
+        {
+            string msg = StructureCheckAnswer.VoidMessage(code);
+            if (contains == null)
+                Assert.Null(msg);
+            else
+                Assert.Contains(contains, msg);
+        }
+
+        [Fact]
+        public void Answers_are_read_into_items_with_their_points()
+        {
+            var lqt = StructureCheckAnswer.ReadLQT("{\"errorcode\":200,\"check_id\":7,\"error\":[{\"classTitle\":\"挠度\",\"classList\":[{\"description\":\"超限\",\"position\":[\"100,200|300.5,400\",\"bad\"]}]}],"
+                + "\"unkown\":[{\"classTitle\":\"未识别\",\"classList\":[{\"description\":\"KL1\",\"position\":[]}]}]}");
+            Assert.Equal(7, lqt.checkId);
+            Assert.Equal(new[] { "错误", "警告" }, lqt.items.ConvertAll(i => i.group));
+            Assert.Equal("挠度：超限", lqt.items[0].message);
+            Assert.Equal(2, lqt.items[0].points.Count);
+            Assert.Equal(300.5, lqt.items[0].points[1].x);
+
+            var qz = StructureCheckAnswer.ReadQZ("{\"code\":1301,\"data\":{\"checkId\":3,\"result\":[{\"title\":\"墙\",\"message\":\"m\",\"path\":[\"0,0\"],\"plane\":{\"path\":[\"1,1;2,2;3,3\"]}}],\"warn\":null}}");
+            Assert.Equal(1301, qz.code);
+            Assert.Equal(3, qz.items[0].points.Count);
+        }
+    }
+}
