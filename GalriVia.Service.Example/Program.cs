@@ -19,7 +19,6 @@ namespace GalriVia.Service.Example
                 return 2;
             }
             DrawingFile file = JsonConvert.DeserializeObject<DrawingFile>(File.ReadAllText(args[0]));
-            Fabric.SetProgessBar = (tip, value, flag) => { };
             Fabric.IsComputeBookChartStep = true;
             DrawingLoader.Fill(file.chart, Fabric.semantic_RelationDicCopy, Fabric.geometryLayerAllObjectListCopy, Fabric.beamGeomHandleToSubGeomListCopy);
             DrawingLoader.Fill(file.book ?? new Drawing(), Fabric.semantic_RelationDic, Fabric.geometryLayerAllObjectList, Fabric.beamGeomHandleToSubGeomList, true);

@@ -17,15 +17,6 @@ namespace GalriVia.Common
             return isHorizLineXZ(new XZPoint(line.StartPoint.x, line.StartPoint.y), new XZPoint(line.EndPoint.x, line.EndPoint.y));
         }
 
-        /// <summary>CAD 点 p 是否在线段 a-b 上：距离不大于 tolerance，或不大于线长的 relativeTolerance 倍</summary>
-        public static bool IsPtInLineNewMX(MxDrawPoint p, MxDrawPoint a, MxDrawPoint b, double tolerance, double relativeTolerance)
-        {
-            if (p == null || a == null || b == null)
-                return false;
-            XZPoint pa = new XZPoint(a.x, a.y), pb = new XZPoint(b.x, b.y);
-            return GetNearestDistance(new XZPoint(p.x, p.y), pa, pb) <= Math.Max(tolerance, relativeTolerance * pa.DistanceTo(pb));
-        }
-
         /// <summary>从 p 沿 angle（弧度）方向走 length 得到的 CAD 点</summary>
         public static MxDrawPoint getAnotherPt(MxDrawPoint p, double length, double angle)
         {

@@ -64,10 +64,9 @@ namespace GalriVia.App.CAD
             return CADSSet.getWidth(entity, db);
         }
 
-        /// <summary>点 p 是否在线段 a-b 上：距离不大于 tolerance，或不大于线长的 relativeTolerance 倍</summary>
         public static bool isPtInLineNewXZ4BreakLine(XZPoint p, XZPoint a, XZPoint b, double tolerance, double relativeTolerance)
         {
-            return ConSet.GetNearestDistance(p, a, b) <= Math.Max(tolerance, relativeTolerance * a.DistanceTo(b));
+            return ConSet.IsPtInLineNewXZ4BreakLine(p, a, b, tolerance, relativeTolerance);
         }
 
         public static bool isTwoLineParallel(XZELLine a, XZELLine b, double angleTolerance)

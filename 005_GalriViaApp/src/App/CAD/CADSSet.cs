@@ -78,13 +78,13 @@ namespace GalriVia.App.CAD
             //两点的垂线距离小于等于限制距离
             if (Math.Round(disL, System.MidpointRounding.ToEven) <= maxDst && Math.Round(disR, System.MidpointRounding.ToEven) <= maxDst)
             {
-                if (ConSet.IsPtInLineNewMX(longline.StartPoint, newShort.StartPoint, newShort.EndPoint, 1, 0.005))
+                if (CADSSet.IsPtInLineNewMX(longline.StartPoint, newShort.StartPoint, newShort.EndPoint, 1, 0.005))
                     intersectionMxList.Add(longline.StartPoint);
-                if (ConSet.IsPtInLineNewMX(longline.EndPoint, newShort.StartPoint, newShort.EndPoint, 1, 0.005))
+                if (CADSSet.IsPtInLineNewMX(longline.EndPoint, newShort.StartPoint, newShort.EndPoint, 1, 0.005))
                     intersectionMxList.Add(longline.EndPoint);
-                if (ConSet.IsPtInLineNewMX(newShort.StartPoint, longline.StartPoint, longline.EndPoint, 1, 0.005) && newShort.StartPoint.DistanceTo(longline.StartPoint) > maxDst && newShort.StartPoint.DistanceTo(longline.EndPoint) > maxDst)
+                if (CADSSet.IsPtInLineNewMX(newShort.StartPoint, longline.StartPoint, longline.EndPoint, 1, 0.005) && newShort.StartPoint.DistanceTo(longline.StartPoint) > maxDst && newShort.StartPoint.DistanceTo(longline.EndPoint) > maxDst)
                     intersectionMxList.Add(newShort.StartPoint);
-                if (ConSet.IsPtInLineNewMX(newShort.EndPoint, longline.StartPoint, longline.EndPoint, 1, 0.005) && newShort.EndPoint.DistanceTo(longline.StartPoint) > maxDst && newShort.EndPoint.DistanceTo(longline.EndPoint) > maxDst)
+                if (CADSSet.IsPtInLineNewMX(newShort.EndPoint, longline.StartPoint, longline.EndPoint, 1, 0.005) && newShort.EndPoint.DistanceTo(longline.StartPoint) > maxDst && newShort.EndPoint.DistanceTo(longline.EndPoint) > maxDst)
                     intersectionMxList.Add(newShort.EndPoint);
             }
             if (intersectionMxList.Count >= 2)
@@ -250,7 +250,7 @@ namespace GalriVia.App.CAD
             lines.RemoveAt(0);
             while (lines.Count > 0)
             {
-               MxDrawLine newLine = lines.Find(a => ConSet.IsPtInLineNewMX(currentPoint, a.StartPoint, a.EndPoint, 1, 0.005));
+               MxDrawLine newLine = lines.Find(a => CADSSet.IsPtInLineNewMX(currentPoint, a.StartPoint, a.EndPoint, 1, 0.005));
                if (newLine == null)
                    return false;
                 if (Math.Round(newLine.StartPoint.DistanceTo(currentPoint), MidpointRounding.ToEven) == 0)
