@@ -46,11 +46,6 @@ namespace GalriVia.Common
             AppLog.Info(message);
         }
 
-        public static void Error(string message)
-        {
-            AppLog.Error(message);
-        }
-
         public static void Error(Exception exception)
         {
             AppLog.Error(exception.Message, exception);

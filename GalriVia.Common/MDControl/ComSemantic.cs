@@ -39,7 +39,6 @@ namespace GalriVia.MD.Control.ComSemantic.Structure
     /// <summary>行梁：一行上相连的梁</summary>
     public class XZComBeamRow : XZComObject
     {
-        public List<XZSEBeam> BeamList { get; set; } = new List<XZSEBeam>();
     }
 
     /// <summary>连续梁：所含梁与各跨</summary>

@@ -1,11 +1,10 @@
 // STAND-IN for the install-statistics server (API_URL_2019 + "/api/bootup/setup") that Setting and
 // GetMachineInfo post to. A small working replacement on 127.0.0.1: it checks the posted `sign` (md5, "x2",
 // of machineName + machineMac + machineCPU + machineDisk + machineBord + machineOs, as both programs sign it),
-// records the machine (in memory and, when given, one JSON line per post in a file) and answers
+// records the machine (when given a file, one JSON line per post in it) and answers
 // {"code":200,"info":...,"data":{machine...}}; a wrong sign gets {"code":400,...}. The programs reach it
 // through the http_proxy environment variable (the proxied request keeps its install-stats URL).
-// Usage: mono InstallStatsServer.exe <port> [records file] [--key <text>]   (it runs until stopped: Ctrl+C or kill)
-//   --key: the server expects md5(six fields + text): a server whose signing rule the programs do not follow.
+// Usage: mono InstallStatsServer.exe <port> [records file]   (it runs until stopped: Ctrl+C or kill)
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -23,15 +22,10 @@ namespace InstallStats
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly string recordsFile;
-        private readonly string key;
 
-        /// <summary>The recorded machines, by sign.</summary>
-        public Dictionary<string, Dictionary<string, string>> Machines { get; } = new Dictionary<string, Dictionary<string, string>>();
-
-        public InstallStatsServer(int port, string recordsFile = null, string key = "")
+        public InstallStatsServer(int port, string recordsFile = null)
         {
             this.recordsFile = recordsFile;
-            this.key = key;
             // Mono's HttpListener matches a prefix against the request's host, which through the proxy is the
             // install-stats host: the wildcard takes it, and OnContext serves 127.0.0.1 only.
             listener.Prefixes.Add("http://*:" + port + "/");
@@ -39,8 +33,7 @@ namespace InstallStats
 
         public static void Main(string[] args)
         {
-            int at = Array.IndexOf(args, "--key");
-            var server = new InstallStatsServer(int.Parse(args[0]), args.Length > 1 && at != 1 ? args[1] : null, at > 0 ? args[at + 1] : "");
+            var server = new InstallStatsServer(int.Parse(args[0]), args.Length > 1 ? args[1] : null);
             server.Start();
             Console.WriteLine("install-stats server on 127.0.0.1:" + args[0] + " (Ctrl+C stops it)");
             Thread.Sleep(Timeout.Infinite);
@@ -50,11 +43,6 @@ namespace InstallStats
         {
             listener.Start();
             listener.BeginGetContext(OnContext, null);
-        }
-
-        public void Stop()
-        {
-            listener.Close();
         }
 
         private void OnContext(IAsyncResult ar)
@@ -102,18 +90,15 @@ namespace InstallStats
                 ["machineOS"] = form["machineOs"] ?? "",
             };
             string sign = form["sign"] ?? "";
-            if (sign != GetMD5X2(machine["machineName"] + machine["machineMac"] + machine["machineCPU"] + machine["machineDisk"] + machine["machineBord"] + machine["machineOS"] + key))
+            if (sign != GetMD5X2(machine["machineName"] + machine["machineMac"] + machine["machineCPU"] + machine["machineDisk"] + machine["machineBord"] + machine["machineOS"]))
             {
                 Console.WriteLine("setup refused, sign mismatch: " + sign);
                 return JsonConvert.SerializeObject(new { code = 400, info = "sign mismatch", data = (object)null });
             }
 
-            lock (Machines)
-            {
-                Machines[sign] = machine;
-                if (recordsFile != null)
+            if (recordsFile != null)
+                lock (listener)
                     File.AppendAllText(recordsFile, JsonConvert.SerializeObject(new { sign, channel = form["channel"], version = form["version"], machine }) + "\n");
-            }
             Console.WriteLine("setup recorded: " + sign);
             return JsonConvert.SerializeObject(new { code = 200, info = "setup recorded", data = machine });
         }

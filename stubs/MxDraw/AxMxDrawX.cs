@@ -3,8 +3,8 @@
 // (MxDrawDatabaseClass): the Draw* calls add entities with the current drawing settings and return their
 // ids, and its events. It opens and saves no DWG files (nor block files: InsertBlock defines no block, so
 // DrawBlockReference finds none), paints nothing, and keeps no undo history (Cal "Mx_UndoMark" marks nothing).
-// Its view and user-interface settings are kept as set. Cal/CallEx run the control functions that callers use
-// and refuse any other (NotSupportedException).
+// Its view and user-interface settings are kept as set, its system variables not. Cal/CallEx run the
+// control functions that callers use and refuse any other (NotSupportedException).
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -17,8 +17,6 @@ namespace AxMxDrawXLib
         readonly MxDrawDatabaseClass database = new MxDrawDatabaseClass();
         readonly List<MxDrawPoint> path = new List<MxDrawPoint>();
         bool pathClosed;
-        readonly List<string> dwgSearchPaths = new List<string>();
-        readonly Dictionary<string, int> sysVars = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
 
         public AxMxDrawX()
         {
@@ -42,7 +40,7 @@ namespace AxMxDrawXLib
         public string LayerName { get; set; } = "0";
         public string TextStyle { get; set; } = "Standard";
 
-        // View and user-interface settings: the stand-in shows nothing, it keeps them.
+        // View and user-interface settings: the stand-in shows nothing, it keeps them (not the system variables).
         public string Iniset { get; set; } = "";
         public bool IsFirstRunPan { get; set; } = true;
         public bool EnableUndo { get; set; }
@@ -56,7 +54,7 @@ namespace AxMxDrawXLib
         public bool ShowStatusBar { get; set; } = true;
         public bool ShowToolBars { get; set; } = true;
         public bool IsDrawCoord { get; set; } = true;
-        public void SetSysVarLong(string pszName, int lVal) => sysVars[pszName] = lVal;
+        public void SetSysVarLong(string pszName, int lVal) { }
 
         // Selection sets and result buffers read the current control's drawing.
         public void MakeCurrentOcx() => MxDrawDatabaseClass.Current = database;
@@ -78,7 +76,7 @@ namespace AxMxDrawXLib
             switch (pszCmd.Trim())
             {
                 case "Mx_UndoMark": return null;
-                case "Mx_ClearDwgFileSearchPath": dwgSearchPaths.Clear(); return null;
+                case "Mx_ClearDwgFileSearchPath": return null; // no DWG files are read: no search paths
                 case "ExApp_RotatePaper": return null; // 没有打开的图纸，无可旋转
                 default: throw new NotSupportedException("MxDraw stand-in: no control function " + pszCmd);
             }
@@ -89,9 +87,7 @@ namespace AxMxDrawXLib
         {
             switch (pszCmd.Trim())
             {
-                case "Mx_AddDwgFileSearchPath":
-                    for (int i = 0; i < pParam.Count; i++) dwgSearchPaths.Add(pParam.AtString(i));
-                    return null;
+                case "Mx_AddDwgFileSearchPath": return null; // no DWG files are read: no search paths
                 case "Mx_Explode":
                     var result = new MxDrawResbufClass();
                     result.AddLong(0);
@@ -213,7 +209,6 @@ namespace AxMxDrawXLib
     public class _DMxDrawXEvents_SelectModifiedEvent
     {
         public object pAryId;
-        public _DMxDrawXEvents_SelectModifiedEvent(object pAryId) { this.pAryId = pAryId; }
     }
 
     public class _DMxDrawXEvents_MouseEventEvent
@@ -221,6 +216,5 @@ namespace AxMxDrawXLib
         public int lType;
         public double dX;
         public double dY;
-        public _DMxDrawXEvents_MouseEventEvent(int lType, double dX, double dY) { this.lType = lType; this.dX = dX; this.dY = dY; }
     }
 }

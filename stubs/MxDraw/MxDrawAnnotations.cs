@@ -56,7 +56,6 @@ namespace ElviTia
     // Callers read the extension-line points of any dimension through MxDrawDimension.
     public class MxDrawDimensionClass : MxDrawEntityClass, MxDrawDimension
     {
-        public override string ObjectName => "McDbDimension";
         public override string Dxf0 => "DIMENSION";
         public string DimensionText { get; set; } = "";
         public MxDrawPoint XLine1Point { get; set; } = new MxDrawPointClass();
@@ -82,12 +81,10 @@ namespace ElviTia
 
     public class MxDrawDimAlignedClass : MxDrawDimensionClass, MxDrawDimAligned
     {
-        public override string ObjectName => "McDbAlignedDimension";
     }
 
     public class MxDrawDimRotatedClass : MxDrawDimAlignedClass, MxDrawDimRotated
     {
-        public override string ObjectName => "McDbRotatedDimension";
     }
 
     public class MxDrawSolidClass : MxDrawEntityClass, MxDrawSolid
@@ -124,13 +121,11 @@ namespace ElviTia
 
     public class MxDrawEllipseClass : MxDrawCurveClass, MxDrawEllipse
     {
-        public override string ObjectName => "McDbEllipse";
         public override string Dxf0 => "ELLIPSE";
     }
 
     public class MxDrawProxyEntityClass : MxDrawEntityClass, MxDrawProxyEntity
     {
-        public override string ObjectName => "McDbProxyEntity";
         public override string Dxf0 => "ACAD_PROXY_ENTITY";
         public string originalClassName { get; internal set; } = "";
     }

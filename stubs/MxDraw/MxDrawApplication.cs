@@ -1,8 +1,7 @@
 // STAND-IN for the MxDraw CAD control (MxDrawXLib, here namespace ElviTia), a CAD system that is not
 // rebuilt. This file holds the control's application object, through which a program registers its MxDraw
 // licence (InitMxDrawOcx) and sets the control's options (Iniset) before the control is made. The stand-in
-// keeps what it is given and checks nothing: the real control validates the registration itself.
-using System.Collections.Generic;
+// keeps nothing it is given and checks nothing: the real control validates the registration itself.
 using System.Runtime.InteropServices;
 
 namespace ElviTia
@@ -16,25 +15,8 @@ namespace ElviTia
 
     public class MxDrawApplicationClass : MxDrawApplication
     {
-        /// <summary>InitMxDrawOcx 收到的注册信息（路径、公司、产品、电话、密钥）</summary>
-        public string[] Registration { get; private set; }
-        /// <summary>Iniset 设下的选项（"名=值"，以逗号分隔）</summary>
-        public Dictionary<string, string> Options { get; } = new Dictionary<string, string>();
+        public void InitMxDrawOcx(string sRegPath, string sCompany, string sProduct, string sPhone, string sKey) { }
 
-        public void InitMxDrawOcx(string sRegPath, string sCompany, string sProduct, string sPhone, string sKey)
-        {
-            Registration = new[] { sRegPath, sCompany, sProduct, sPhone, sKey };
-        }
-
-        public bool Iniset(string sIni)
-        {
-            foreach (string item in (sIni ?? "").Split(','))
-            {
-                string[] pair = item.Split('=');
-                if (pair.Length == 2)
-                    Options[pair[0].Trim()] = pair[1].Trim();
-            }
-            return true;
-        }
+        public bool Iniset(string sIni) => true;
     }
 }

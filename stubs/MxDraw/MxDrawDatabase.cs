@@ -1,7 +1,7 @@
 // STAND-IN for the MxDraw CAD control (MxDrawXLib, here namespace ElviTia), a CAD system that is not
 // rebuilt. This file holds the drawing database: the in-memory store of objects by id and handle, the
 // layer and linetype tables, the named-objects dictionary and its XRecords, and MxDrawModifyTheColor, which
-// gives every entity of a drawing one true colour.
+// changes nothing: the stand-in paints nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -149,7 +149,6 @@ namespace ElviTia
 
     public class MxDrawLayerTableClass : MxDrawSymbolTableClass<MxDrawLayerTableRecordClass>, MxDrawLayerTable
     {
-        public override string ObjectName => "McDbLayerTable";
         MxDrawLayerTableRecord IMxDrawLayerTable.GetAt(string pName, bool isGetErased) => GetAt(pName, isGetErased);
         public MxDrawLayerTableIterator NewIterator() => new MxDrawLayerTableIteratorClass { Records = Records.ToList() };
     }
@@ -165,7 +164,6 @@ namespace ElviTia
 
     public class MxDrawLayerTableRecordClass : MxDrawMcDbObjectClass, MxDrawLayerTableRecord
     {
-        public override string ObjectName => "McDbLayerTableRecord";
         public string Name { get; set; }
         public bool IsOff { get; set; }
         public bool IsLocked { get; set; }
@@ -180,25 +178,20 @@ namespace ElviTia
         public MCAD_COLOR colorIndex { get; set; } = MCAD_COLOR.mcByLayer;
     }
 
-    // lColor is an RGB value (0xBBGGRR); the entities keep it as their true colour.
+    // lColor is an RGB value (0xBBGGRR) for every entity of the drawing; the stand-in paints nothing.
     public class MxDrawModifyTheColorClass : MxDrawModifyTheColor
     {
-        public void Do(MxDrawDatabase pDatabase, int lColor)
-        {
-            foreach (var ent in ((MxDrawDatabaseClass)pDatabase).Entities) ent.TrueColor = lColor;
-        }
+        public void Do(MxDrawDatabase pDatabase, int lColor) { }
     }
 
     public class MxDrawLinetypeTableClass : MxDrawSymbolTableClass<MxDrawLinetypeTableRecordClass>, MxDrawLinetypeTable
     {
-        public override string ObjectName => "McDbLinetypeTable";
         MxDrawLinetypeTableRecord IMxDrawLinetypeTable.GetAt(string pName, bool isGetErased) => GetAt(pName, isGetErased);
     }
 
     // The stand-in loads no linetype definitions (no .lin files): the standard linetypes have no dashes.
     public class MxDrawLinetypeTableRecordClass : MxDrawMcDbObjectClass, MxDrawLinetypeTableRecord
     {
-        public override string ObjectName => "McDbLinetypeTableRecord";
         public string Name { get; set; }
         public int NumDashes => 0;
     }
@@ -206,7 +199,6 @@ namespace ElviTia
     public class MxDrawDictionaryClass : MxDrawMcDbObjectClass, MxDrawDictionary
     {
         readonly Dictionary<string, MxDrawMcDbObjectClass> entries = new Dictionary<string, MxDrawMcDbObjectClass>();
-        public override string ObjectName => "McDbDictionary";
 
         public void Remove(string pszName)
         {
@@ -232,7 +224,6 @@ namespace ElviTia
     public class MxDrawXRecordClass : MxDrawMcDbObjectClass, MxDrawXRecord
     {
         MxDrawResbuf data;
-        public override string ObjectName => "McDbXrecord";
         public void SetXRecordData(MxDrawResbuf pVal) => data = pVal;
         public MxDrawResbuf GetXRecordData() => data;
     }

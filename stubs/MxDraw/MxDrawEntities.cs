@@ -149,15 +149,12 @@ namespace ElviTia
 
     public class MxDrawEntityClass : MxDrawMcDbObjectClass, MxDrawEntity
     {
-        public override string ObjectName => "McDbEntity";
         public MCAD_COLOR colorIndex { get; set; } = MCAD_COLOR.mcByLayer;
         public string Layer { get; set; } = "0";
         public bool Visible { get; set; } = true;
         public MCAD_LWEIGHT Lineweight { get; set; } = MCAD_LWEIGHT.mcLnWtByLayer;
         public string TextStyle { get; set; } = "";
         public string LineType { get; set; } = "ByLayer";
-        // An RGB colour given by MxDrawModifyTheColor; null while the entity has its colour index only.
-        internal int? TrueColor;
 
         // The points whose extents are the entity's bounding box.
         internal virtual IEnumerable<MxDrawPoint> ExtentPoints() => Enumerable.Empty<MxDrawPoint>();
@@ -208,7 +205,6 @@ namespace ElviTia
 
     public class MxDrawCurveClass : MxDrawEntityClass, MxDrawCurve
     {
-        public override string ObjectName => "McDbCurve";
         public virtual double GetLength2() => 0;
         public virtual bool IsClosed() => false;
         public virtual MxDrawPoint GetStartPoint() => null;
@@ -220,7 +216,6 @@ namespace ElviTia
 
     public class MxDrawLineClass : MxDrawCurveClass, MxDrawLine
     {
-        public override string ObjectName => "McDbLine";
         public override string Dxf0 => "LINE";
         public MxDrawPoint StartPoint { get; set; } = new MxDrawPointClass();
         public MxDrawPoint EndPoint { get; set; } = new MxDrawPointClass();
@@ -240,7 +235,6 @@ namespace ElviTia
         internal readonly List<(MxDrawPoint Point, double Bulge, double StartWidth, double EndWidth)> Vertices =
             new List<(MxDrawPoint, double, double, double)>();
 
-        public override string ObjectName => "McDbPolyline";
         public override string Dxf0 => "LWPOLYLINE";
         public bool IsClosedStatus { get; set; }
         public int NumVerts => Vertices.Count;
@@ -299,7 +293,6 @@ namespace ElviTia
 
     public class MxDrawCircleClass : MxDrawCurveClass, MxDrawCircle
     {
-        public override string ObjectName => "McDbCircle";
         public override string Dxf0 => "CIRCLE";
         public MxDrawPoint Center { get; set; } = new MxDrawPointClass();
         public double Radius { get; set; }
@@ -316,7 +309,6 @@ namespace ElviTia
     // Angles in radians, counter-clockwise from StartAngle to EndAngle.
     public class MxDrawArcClass : MxDrawCircleClass, MxDrawArc
     {
-        public override string ObjectName => "McDbArc";
         public override string Dxf0 => "ARC";
         public double StartAngle { get; set; }
         public double EndAngle { get; set; }
@@ -362,7 +354,6 @@ namespace ElviTia
     // The bounding box of a text is its insertion point: the stand-in has no fonts to measure text with.
     public class MxDrawTextClass : MxDrawEntityClass, MxDrawText
     {
-        public override string ObjectName => "McDbText";
         public override string Dxf0 => "TEXT";
         public string TextString { get; set; } = "";
         public MxDrawPoint Position { get; set; } = new MxDrawPointClass();
@@ -374,14 +365,12 @@ namespace ElviTia
 
     public class MxDrawMTextClass : MxDrawEntityClass, MxDrawMText
     {
-        public override string ObjectName => "McDbMText";
         public override string Dxf0 => "MTEXT";
         public string Contents { get; set; } = "";
     }
 
     public class MxDrawBlockReferenceClass : MxDrawEntityClass, MxDrawBlockReference
     {
-        public override string ObjectName => "McDbBlockReference";
         public override string Dxf0 => "INSERT";
         public MxDrawPoint Position { get; set; } = new MxDrawPointClass();
         public double Rotation { get; set; }
@@ -395,12 +384,10 @@ namespace ElviTia
     // Its properties (GetProp "pathName", the block's file) return what was set.
     public class MxDrawBlockTableRecordClass : MxDrawMcDbObjectClass, MxDrawBlockTableRecord
     {
-        public override string ObjectName => "McDbBlockTableRecord";
         public string Name { get; set; } = "";
     }
 
     public class MxDrawCustomEntityClass : MxDrawEntityClass, MxDrawCustomEntity
     {
-        public override string ObjectName => "McDbCustomEntity";
     }
 }

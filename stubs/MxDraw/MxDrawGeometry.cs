@@ -38,8 +38,6 @@ namespace ElviTia
     public interface IMxDrawScale3d
     {
         double sx { get; set; }
-        double sy { get; set; }
-        double sz { get; set; }
     }
 
     [ComImport, Guid("4C9E1A2B-7D31-4F0E-9A57-0B6C2E8D1F03"), CoClass(typeof(MxDrawScale3dClass))]
@@ -48,8 +46,6 @@ namespace ElviTia
     public class MxDrawScale3dClass : MxDrawScale3d
     {
         public double sx { get; set; } = 1;
-        public double sy { get; set; } = 1;
-        public double sz { get; set; } = 1;
     }
 
     public interface IMxDrawPoints
@@ -75,7 +71,7 @@ namespace ElviTia
     // A result buffer: a list of (value, DXF/result type code) pairs.
     public class MxDrawResbufClass : MxDrawResbuf
     {
-        internal const int RtShort = 5003, RtString = 5005, RtObjectId = 5006, RtLong = 5010;
+        internal const int RtString = 5005, RtObjectId = 5006, RtLong = 5010;
         internal readonly List<KeyValuePair<object, int>> Items = new List<KeyValuePair<object, int>>();
 
         public int Count => Items.Count;

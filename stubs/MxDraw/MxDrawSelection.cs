@@ -68,11 +68,7 @@ namespace ElviTia
                 System.Text.RegularExpressions.RegexOptions.IgnoreCase);
     }
 
-    public interface IMxDrawUiPrAngle : IMxDrawUiPrBase
-    {
-        double value();
-        void setDefault(double def, string pszDefAngPrompt);
-    }
+    public interface IMxDrawUiPrAngle : IMxDrawUiPrBase { }
 
     public interface IMxDrawUtility
     {

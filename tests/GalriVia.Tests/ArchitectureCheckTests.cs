@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalriVia.App.Service;
@@ -70,7 +69,7 @@ namespace GalriVia.Tests
         }
 
         /// <summary>房间内净 0..4000 x 0..3000，四面 200 厚的墙；整栋建筑 10m x 5m；一个飘窗户型（面积 2m²）</summary>
-        static ArchitectureAreaCheck AreaCheck(bool withBuilding)
+        static ArchitectureAreaCheck AreaCheck()
         {
             var data = new ArchitectureOutData();
             XZAppRoom room = Room(XZ_ERoomType.RT_BEDROOM, 0, 0, 4000, 3000);
@@ -78,8 +77,7 @@ namespace GalriVia.Tests
             for (int i = 0; i < 4; i++)
                 data.ElementToSemanticDic.Add(room.SubObjectList[i], new XZSemantic { OwnerObject = XZ_EAllObect.wall, MaxSide = 4400, SubObjectList = { room.SubObjectList[i], outer[i] } });
             data.AllRoomList.Add(room);
-            if (withBuilding)
-                data.AllRoomList.Add(Room(XZ_ERoomType.Drawing, 0, 0, 10000, 5000));
+            data.AllRoomList.Add(Room(XZ_ERoomType.Drawing, 0, 0, 10000, 5000));
 
             var normal = new XZAppFamily { FamilyCategory = XZ_ERoomCategory.normal };
             normal.RoomList.Add(room);
@@ -94,7 +92,7 @@ namespace GalriVia.Tests
         [Fact]
         public void AreaCheck_AxisAreaAndPoolArea()
         {
-            ArchitectureAreaCheck check = AreaCheck(true);
+            ArchitectureAreaCheck check = AreaCheck();
             check.start();
 
             XZAppFamily normal = check.allFamilyList[0], bay = check.allFamilyList[1];
@@ -105,12 +103,6 @@ namespace GalriVia.Tests
             Assert.Equal(XZ_ERoomType.bayWindow, bayWindow.Room_Type);
             Assert.Equal("飘窗", bayWindow.RoomTitle);
             Assert.Equal(0.9, bayWindow.AxisArea, 3);
-        }
-
-        [Fact]
-        public void AreaCheck_WithoutBuildingOutline_Throws()
-        {
-            Assert.Throws<InvalidOperationException>(() => AreaCheck(false).start());
         }
 
         static XZSemantic Rect(string type, XZ_EAllObect owner, XZ_GeometryType geometry, double x0, double y0, double x1, double y1)

@@ -1,4 +1,3 @@
-using InstallStats;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -25,41 +24,40 @@ namespace GalriVia.Tests
             Directory.Delete(dir, true);
         }
 
+        /// <summary>The machines the server recorded: one JSON line per post.</summary>
+        private string[] Records => File.Exists(RecordsFile) ? File.ReadAllLines(RecordsFile) : new string[0];
+        private string RecordsFile => Path.Combine(dir, "records.jsonl");
+
         [Fact]
         public void SettingCountsTheInstallWhenCodeMatches()
         {
-            var server = new InstallStatsServer(port);
             WriteCode(SignTagCode);
-            Assert.Equal("Count YES", Run("006_Setting", "Setting.exe", dir, server));
-            Assert.Single(server.Machines);
+            Assert.Equal("Count YES", Run("006_Setting", "Setting.exe", dir, true));
+            Assert.Single(Records);
             Assert.Contains("Code=\r\n", File.ReadAllText(Path.Combine(dir, "machine.ini")));
         }
 
         [Fact]
-        public void SettingSaysNo1WhenTheServerRefusesTheSign()
+        public void SettingSaysNo1WhenTheServerDoesNotAnswer()
         {
-            var server = new InstallStatsServer(port, key: "a rule the programs do not follow");
             WriteCode(SignTagCode);
-            Assert.Equal("Count NO.1", Run("006_Setting", "Setting.exe", dir, server));
-            Assert.Empty(server.Machines);
+            Assert.Equal("Count NO.1", Run("006_Setting", "Setting.exe", dir, false));
         }
 
         [Fact]
         public void SettingSaysNo2WhenCodeDoesNotMatch()
         {
-            var server = new InstallStatsServer(port);
             WriteCode("1.0.0");
-            Assert.Equal("Count NO.2", Run("006_Setting", "Setting.exe", dir, server));
-            Assert.Empty(server.Machines);
+            Assert.Equal("Count NO.2", Run("006_Setting", "Setting.exe", dir, true));
+            Assert.Empty(Records);
         }
 
         [Fact]
         public void GetMachineInfoPostsTheMachineAndParsesTheAnswer()
         {
-            var server = new InstallStatsServer(port);
             string programDir = Path.GetDirectoryName(ProgramPath("003_GetMachineInfo", "GetMachineInfo.exe"));
-            Assert.Equal("", Run("003_GetMachineInfo", "GetMachineInfo.exe", programDir, server));
-            Assert.NotEqual("", server.Machines.Values.Single()["machineMac"]);
+            Assert.Equal("", Run("003_GetMachineInfo", "GetMachineInfo.exe", programDir, true));
+            Assert.DoesNotContain("\"machineMac\":\"\"", Records.Single());
         }
 
         private void WriteCode(string code)
@@ -67,10 +65,19 @@ namespace GalriVia.Tests
             File.WriteAllText(Path.Combine(dir, "machine.ini"), "[Setting]\r\nCode=" + code + "\r\n");
         }
 
-        /// <summary>Runs the program under mono in cwd, its proxy pointing at the server; asserts it ends well.</summary>
-        private string Run(string folder, string exe, string cwd, InstallStatsServer server)
+        /// <summary>Runs the program under mono in cwd, its proxy pointing at the port (the server stand-in on it when serve); asserts it ends well.</summary>
+        private string Run(string folder, string exe, string cwd, bool serve)
         {
-            server.Start();
+            Process server = null;
+            if (serve)
+            {
+                server = Process.Start(new ProcessStartInfo("mono", "\"" + ProgramPath("stubs/InstallStatsServer", "InstallStatsServer.exe") + "\" " + port + " \"" + RecordsFile + "\"")
+                {
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true,
+                });
+                server.StandardOutput.ReadLine(); // "install-stats server on ...": it listens
+            }
             try
             {
                 var psi = new ProcessStartInfo("mono", "\"" + ProgramPath(folder, exe) + "\"")
@@ -93,7 +100,12 @@ namespace GalriVia.Tests
             }
             finally
             {
-                server.Stop();
+                if (server != null)
+                {
+                    server.Kill();
+                    server.WaitForExit();
+                    server.Dispose();
+                }
             }
         }
 

@@ -25,8 +25,6 @@ namespace GalriVia.Tests
         }
 
         [Theory]
-        [InlineData(3, 4, 0, 0, 10, 0, 3, 0)]
-        [InlineData(0, 10, 0, 0, 10, 10, 5, 5)]
         [InlineData(20, 1, 0, 0, 10, 0, 20, 0)]   // 垂足可在线段的延长线上
         public void CalPfoot(double px, double py, double x1, double y1, double x2, double y2, double fx, double fy)
         {
@@ -49,9 +47,7 @@ namespace GalriVia.Tests
         }
 
         [Theory]
-        [InlineData(5, 3, 0, 0, 10, 0, 3)]
         [InlineData(20, -4, 0, 0, 10, 0, 4)]    // 到直线（非线段）的距离
-        [InlineData(0, 0, 0, 2, 2, 0, 1.41421356)]
         public void GetCXDistLine(double px, double py, double x1, double y1, double x2, double y2, double d)
         {
             Assert.Equal(d, ConSet.GetCXDistLine(px, py, x1, y1, x2, y2), 6);

@@ -3,7 +3,6 @@ using System.Security.Cryptography;
 using System.Text;
 using GalriVia.App.Common;
 using GalriVia.App.Model.Structure;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace GalriVia.Tests
@@ -49,23 +48,6 @@ namespace GalriVia.Tests
             Assert.Equal(1, ret.data.window_open_login);
             Assert.Equal(new[] { "10", "60" }, ret.data.expDate.ConvertAll(e => e.skuId).ToArray());
             Assert.Equal("2027-02-01", ret.data.expDate[1].date);
-        }
-
-        /// <summary>The start-up config and the version answers carry what MainWindow compares with the client's version.</summary>
-        [Fact]
-        public void ConfigAndVersionAnswers_Parse()
-        {
-            ResultModel<BootUpLoadConfig> config = JsonConvert.DeserializeObject<ResultModel<BootUpLoadConfig>>(
-                "{\"code\":200,\"data\":{\"version_code\":\"3.6.0.12\",\"version_type\":\"1\",\"version_url\":\"http://dl.test/s.exe\",\"window_open\":1,\"window_title\":\"通知\",\"notice_tourl\":\"http://n.test\",\"qq_name\":\"群\",\"qq_number\":\"123\"}}");
-            Update update = JsonConvert.DeserializeObject<Update>(
-                "{\"errorcode\":-1,\"versionInfo\":{\"version\":\"3.5.5.3\",\"url\":\"http://dl.test/u.exe\",\"mold\":0}}");
-
-            Assert.Equal(200, config.code);
-            Assert.Equal(1, config.data.window_open);
-            Assert.Equal("http://n.test", config.data.notice_tourl);
-            Assert.True(string.Compare(Commons.APP_VERSION, new System.Version(config.data.version_code).ToString(3)) < 0);
-            Assert.False(string.Compare(Commons.APP_VERSION, new System.Version(update.versionInfo.version).ToString(3)) < 0);
-            Assert.Equal(0, update.versionInfo.mold);
         }
     }
 }

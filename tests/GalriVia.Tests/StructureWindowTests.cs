@@ -1,29 +1,11 @@
-using System;
-using GalriVia.App.Model.Structure;
 using GalriVia.App.Views.Structure;
 using Xunit;
 
 namespace GalriVia.Tests
 {
-    /// <summary>The structure check windows' rules that run without a window: power answer, void answers, answer reading.</summary>
+    /// <summary>The structure check windows' rules that run without a window: void answers, answer reading.</summary>
     public class StructureWindowTests
     {
-        [Theory]
-        [InlineData(200, 0, 0, 0, 200, 10, 0)]
-        [InlineData(1302, 3, 2, 0, 13021, 0, 0)]
-        [InlineData(1302, 2, 2, 4, 13022, 0, 4)]
-        [InlineData(1302, 2, 2, 0, 13023, 0, 0)]
-        [InlineData(1501, 0, 0, 0, 1501, 0, 0)]
-        public void PowerCode_maps_the_power_answer(int code, int all, int used, int unbind, int expected, int days, int unbindNum)
-        {
-            var now = new DateTime(2026, 1, 1, 12, 0, 0);
-            var ret = new CheckUserPowerInfoRet { code = code, data = new UserPowerInfo { allNode = all, useNode = used, unbindNumber = unbind, expireDate = "20260112" } };
-            Assert.Equal(expected, StructureCheckAnswer.PowerCode(ret, now, out int d, out int u));
-            Assert.Equal(days, d);
-            Assert.Equal(unbindNum, u);
-            Assert.Equal(404, StructureCheckAnswer.PowerCode(null, now, out d, out u));
-        }
-
         [Theory]
         [InlineData(200, null)]
         [InlineData(1101, "登录信息过期")]
@@ -49,6 +31,11 @@ namespace GalriVia.Tests
             Assert.Equal("挠度：超限", lqt.items[0].message);
             Assert.Equal(2, lqt.items[0].points.Count);
             Assert.Equal(300.5, lqt.items[0].points[1].x);
+
+            // errorcode answers use -1 for success; positions may be written "(x,y)" as the fire view's parser reads them
+            var ok = StructureCheckAnswer.ReadLQT("{\"errorcode\":-1,\"error\":[{\"classTitle\":\"挠度\",\"classList\":[{\"description\":\"超限\",\"position\":[\"(100,200)|(300.5,400)\"]}]}]}");
+            Assert.Null(StructureCheckAnswer.VoidMessage(ok.code));
+            Assert.Equal(400, ok.items[0].points[1].y);
 
             var qz = StructureCheckAnswer.ReadQZ("{\"code\":1301,\"data\":{\"checkId\":3,\"result\":[{\"title\":\"墙\",\"message\":\"m\",\"path\":[\"0,0\"],\"plane\":{\"path\":[\"1,1;2,2;3,3\"]}}],\"warn\":null}}");
             Assert.Equal(1301, qz.code);

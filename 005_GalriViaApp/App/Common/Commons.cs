@@ -60,8 +60,6 @@ namespace GalriVia.App.Common
         public static Dictionary<string, string> userFont = new Dictionary<string, string>();
         /// <summary>打散图块、代理对象时给 0 层图元新建图层的序号</summary>
         public static int layerId = 0;
-        /// <summary>外部参照的查找目录</summary>
-        public static List<string> refrencePathList = new List<string>();
 
         #region 服务与用户（地址的根取自 layer.ini 的 [Setting] domain）
 
@@ -84,8 +82,6 @@ namespace GalriVia.App.Common
         public const string DEFAULT_API_ROOT = "http://www.galrivia-api.example";
         /// <summary>各接口所在的地址（即 API_ROOT）</summary>
         public static string API_URL_2018 { get => API_ROOT; set => API_ROOT = value; }
-        public static string API_SUB_AccountCheckPower = HttpUtility.API_SUB_AccountCheckPower;
-        public static string API_SUB_LiangQiangtiaoBind = HttpUtility.API_SUB_LiangQiangtiaoBind;
         /// <summary>配置文件 layer.ini</summary>
         public static string INI_FILE => Path.Combine(HttpUtility.INI_PATH, "layer.ini");
         /// <summary>用户文件（头像等）的目录</summary>
@@ -144,10 +140,10 @@ namespace GalriVia.App.Common
     /// <summary>窗口与文件的辅助</summary>
     public static class Win
     {
-        /// <summary>外部参照的查找目录</summary>
+        /// <summary>外部参照的查找目录：设置页存入 layer.ini 的 [Setting] Path（逗号分隔）</summary>
         public static List<string> getRefrence()
         {
-            return Commons.refrencePathList;
+            return new List<string>(new Ini(Commons.INI_FILE).Read("Setting", "Path").Split(','));
         }
 
         /// <summary>用默认浏览器打开网址</summary>

@@ -62,18 +62,6 @@ namespace GalriVia.Common
         /// <summary>个人资料的职位选项</summary>
         public static List<string> DATA_POSITION = new List<string>();
 
-        /// <summary>从 layer.ini 重新读取令牌与服务地址</summary>
-        public static void Init()
-        {
-            Ini ini = new Ini(Commons.INI_FILE);
-            TOKEN = ini.Read("Setting", "token");
-            string domain = ini.Read("Setting", "domain");
-            if (!string.IsNullOrWhiteSpace(domain))
-            {
-                Commons.API_ROOT = domain;
-            }
-        }
-
         public static string GetDevice()
         {
             return Device.GetDevice();

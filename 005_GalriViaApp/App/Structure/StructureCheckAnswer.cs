@@ -15,42 +15,13 @@ namespace GalriVia.App.Views.Structure
     }
 
     /// <summary>
-    /// 结构审查窗口（梁强条、梁截面、板配筋、墙柱）不经界面的规则：权限应答的判读、审查应答的判读与作废提示
+    /// 结构审查窗口（梁强条、梁截面、墙柱）不经界面的规则：审查应答的判读与作废提示
     /// </summary>
     public class StructureCheckAnswer
     {
         public int code { get; set; }
         public int checkId { get; set; }
         public List<StructureCheckItem> items { get; set; } = new List<StructureCheckItem>();
-
-        /// <summary>
-        /// 权限查询的应答 -> 窗口的 powerCode：200 有权限（expDays 剩余天数）；1302 未授权本设备时
-        /// 13021 还有空余设备数、13022 可重新授权（unbindNum 次）、13023 不能授权；其余照原码
-        /// </summary>
-        public static int PowerCode(CheckUserPowerInfoRet ret, DateTime now, out int expDays, out int unbindNum)
-        {
-            expDays = 0;
-            unbindNum = 0;
-            if (ret == null)
-                return 404;
-            switch (ret.code)
-            {
-                case 200:
-                    expDays = (DateTime.ParseExact(ret.data.expireDate, "yyyyMMdd", CultureInfo.CurrentCulture) - now).Days;
-                    return 200;
-                case 1302:
-                    if (ret.data.allNode - ret.data.useNode > 0)
-                        return 13021;
-                    if (ret.data.unbindNumber > 0)
-                    {
-                        unbindNum = ret.data.unbindNumber;
-                        return 13022;
-                    }
-                    return 13023;
-                default:
-                    return ret.code;
-            }
-        }
 
         /// <summary>审查应答码不是 200 时本次审查无效，返回给用户的提示；200 返回 null</summary>
         public static string VoidMessage(int code)
@@ -76,7 +47,8 @@ namespace GalriVia.App.Views.Structure
             var root = JsonConvert.DeserializeObject<LQTCheckRoot>(json);
             if (root == null)
                 return null;
-            var answer = new StructureCheckAnswer { code = root.errorcode, checkId = root.check_id };
+            // 带 errorcode 的应答以 -1 表示成功（同审查记录、上传等应答）
+            var answer = new StructureCheckAnswer { code = root.errorcode == -1 ? 200 : root.errorcode, checkId = root.check_id };
             addLQT(answer, root.error, "错误");
             addLQT(answer, root.unkown, "警告");
             return answer;
@@ -112,21 +84,6 @@ namespace GalriVia.App.Views.Structure
             return answer;
         }
 
-        /// <summary>板配筋的应答：result 的每一条，位置取图上的路径</summary>
-        public static StructureCheckAnswer ReadBan(string json)
-        {
-            var root = JsonConvert.DeserializeObject<BanCheckAPI>(json);
-            if (root == null)
-                return null;
-            var answer = new StructureCheckAnswer { code = root.code };
-            if (root.data == null)
-                return answer;
-            answer.checkId = root.data.checkId;
-            foreach (var item in root.data.result ?? new List<BanResult>())
-                answer.items.Add(new StructureCheckItem { group = "错误", message = string.IsNullOrEmpty(item.message) ? item.errorDesc : item.message, points = ParsePoints(item.path?.draw) });
-            return answer;
-        }
-
         /// <summary>墙柱（强柱弱梁、剪力墙）的应答：result 为错误、warn 为警告，位置取平面图上的路径</summary>
         public static StructureCheckAnswer ReadQZ(string json)
         {
@@ -145,7 +102,7 @@ namespace GalriVia.App.Views.Structure
         }
 
         /// <summary>
-        /// 位置串（如梁配筋校对的 "x1,y1|x2,y2"）里的点：每串按 | 或 ; 分段，每段 "x,y"；读不出的段跳过
+        /// 位置串（如梁配筋校对的 "x1,y1|x2,y2"）里的点：每串按 | 或 ; 分段，每段 "x,y" 或 "(x,y)"；读不出的段跳过
         /// </summary>
         public static List<XZPoint> ParsePoints(List<string> position)
         {
@@ -158,7 +115,7 @@ namespace GalriVia.App.Views.Structure
                     continue;
                 foreach (string part in text.Split('|', ';'))
                 {
-                    string[] xy = part.Split(',');
+                    string[] xy = part.Trim().TrimStart('(').TrimEnd(')').Split(',');
                     double x, y;
                     if (xy.Length == 2 && double.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
                         && double.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))

@@ -38,11 +38,6 @@ namespace GalriVia.App.Views.Structure
         private MxDrawEntity mxDrawMask;
         private readonly Progress progressBarView = new Progress();
 
-        private int powerCode = 404;
-        private int powerExpDays = 0;
-        private int powerUnbindNum = 0;
-
-        private UserInfo userInfo;
         private string fileName = string.Empty;
         private string orignalFilePath = string.Empty;
         private string historyFileURL = string.Empty;
@@ -64,7 +59,6 @@ namespace GalriVia.App.Views.Structure
         /// <summary>审查记录：打开保存了审查结果的图纸</summary>
         public StructureCheckView(UserInfo userInfo, string fileURL, string name) : this()
         {
-            this.userInfo = userInfo;
             this.historyFileURL = fileURL;
             this.fileName = name;
         }
@@ -72,7 +66,7 @@ namespace GalriVia.App.Views.Structure
         #region 各审查的参数（子类改写）
 
         protected virtual string CheckTitle => "梁平法施工图强条审查";
-        protected virtual int SkuId => 10;
+        protected override int SkuId => 10;
         protected virtual XZ_ENodes CheckNode => XZ_ENodes.Beam;
         /// <summary>提交审查数据的接口</summary>
         protected virtual string CheckRoute => "/api/v3.4.8/check/liangqiangtiao/build.php";
@@ -121,6 +115,7 @@ namespace GalriVia.App.Views.Structure
             Commons.ChartOrderNumber = XZ_ChartOrderNumber.First;
             Fabric.IsComputeBookChartStep = false;
             LoadAxMxDrawX();
+            readUserFont();
             CheckUserPowerInfo();
             if (!string.IsNullOrEmpty(historyFileURL))
                 openHistoryFile(historyFileURL);
@@ -166,121 +161,6 @@ namespace GalriVia.App.Views.Structure
         {
             tb_tips.Visibility = Visibility.Collapsed;
         }
-
-        #region 权限（同梁配筋校对，按本窗口的 skuId）
-
-        public void CheckUserPowerInfo()
-        {
-            powerCode = 404;
-            if (!HttpUtility.LocalConnectionStatus())
-                return;
-            string sku = SkuId.ToString();
-            NameValueCollection postValues = new NameValueCollection();
-            postValues.Add("token", HttpUtility.TOKEN);
-            postValues.Add("skuId", sku);
-            postValues.Add("device", HttpUtility.GetDevice());
-            postValues.Add("sign", HttpUtility.GetMD5X2(HttpUtility.TOKEN + sku + HttpUtility.GetDevice()));
-            var response = HttpUtility.HttpPostNew(HttpUtility.API_URL_2018 + HttpUtility.API_SUB_AccountCheckPower, postValues, 45000);
-            if (string.IsNullOrWhiteSpace(response))
-                return;
-            powerCode = StructureCheckAnswer.PowerCode(JsonConvert.DeserializeObject<CheckUserPowerInfoRet>(response), DateTime.Now, out powerExpDays, out powerUnbindNum);
-        }
-
-        private void parsePower()
-        {
-            if (powerCode == 404)
-            {
-                MessageBox.Show("网络异常，请检测网络后重试", "错误提示");
-                Close();
-            }
-            else if (powerCode == 1101 || powerCode == 1102)
-            {
-                MessageBox.Show("登录信息过期，请重新登录后再试", "错误提示");
-                Close();
-            }
-            else if (powerCode == 13021)
-            {
-                if (MessageBox.Show("你的账号未授权当前设备使用，是否授权该设备使用？", "授权提示", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
-                    BindMac("0");
-                else
-                    Close();
-            }
-            else if (powerCode == 13022)
-            {
-                if (MessageBox.Show(string.Format("当前设备没有使用权限，但你可重新授权给当前设备使用，本月还可重新授权{0}次，是否需要重新授权？", powerUnbindNum), "授权提示", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
-                    BindMac("1");
-                else
-                    Close();
-            }
-            else if (powerCode == 13023)
-            {
-                MessageBox.Show("对不起，当前设备没有使用权限", "错误提示");
-                Close();
-            }
-            else if (powerCode == 1501)
-            {
-                addGrayLayer();
-                openScan("过期提醒", "你的账号使用权限已过期", "微信扫描二维码可实时续费开通");
-            }
-            else if (powerCode == 200 && powerExpDays <= 30)
-            {
-                addGrayLayer();
-                openScan("特别提醒", string.Format("你的账号权限将于{0}天后到期", powerExpDays), "微信扫描上方二维码在线续费");
-            }
-            else
-            {
-                MessageBox.Show(string.Format("验证身份错误，请联系客服，错误码：{0}", powerCode), "错误提示");
-                Close();
-            }
-        }
-
-        private void BindMac(string remove)
-        {
-            Dictionary<int, string> dict = new Dictionary<int, string>();
-            dict.Add(403, @"登录失败，请检测网络后重试");
-            dict.Add(404, @"系统正在更新，请过一会再试");
-            dict.Add(200, @"设备授权成功，你已可以在该设备使用当前功能");
-            dict.Add(1101, @"登录信息过期，请重新登录后再试");
-            dict.Add(1201, @"请求失败：请联系客服获取帮助，错误码 1201");
-            dict.Add(1301, @"请求失败：请联系客服获取帮助，错误码 1301");
-            dict.Add(1501, @"请求失败：请联系客服获取帮助，错误码 1501");
-            dict.Add(1601, @"你的账号使用权限已过期，请续费后再试");
-            dict.Add(1602, @"本月重新授权次数超过限制，请下月再试");
-            dict.Add(1603, @"当前设备已授权，无需重新授权");
-            dict.Add(1604, @"授权设备数量已使用完，无法完成当前设备授权");
-            dict.Add(0, @"登录失败：请联系客服获取帮助，错误码 0001");
-            if (!HttpUtility.LocalConnectionStatus())
-            {
-                MessageBox.Show(dict[403], "提示");
-                Close();
-                return;
-            }
-            string sku = SkuId.ToString();
-            NameValueCollection postValues = new NameValueCollection();
-            postValues.Add("token", HttpUtility.TOKEN);
-            postValues.Add("skuId", sku);
-            postValues.Add("device", HttpUtility.GetDevice());
-            postValues.Add("Isremove", remove);
-            postValues.Add("sign", HttpUtility.GetMD5X2(HttpUtility.TOKEN + sku + HttpUtility.GetDevice() + remove));
-            var response = HttpUtility.HttpPostNew(HttpUtility.API_URL_2018 + HttpUtility.API_SUB_LiangQiangtiaoBind, postValues, 45000);
-            var ret = string.IsNullOrWhiteSpace(response) ? null : JsonConvert.DeserializeObject<BindMacRet>(response);
-            if (ret == null)
-            {
-                MessageBox.Show(dict[403], "提示");
-                Close();
-                return;
-            }
-            if (ret.code == 200)
-            {
-                CheckUserPowerInfo();
-                MessageBox.Show(dict[200], "提示");
-                return;
-            }
-            MessageBox.Show(dict.ContainsKey(ret.code) ? dict[ret.code] : dict[0], "提示");
-            Close();
-        }
-
-        #endregion
 
         #region 打开图纸
 
@@ -405,6 +285,8 @@ namespace GalriVia.App.Views.Structure
             clearMask();
             mxDrawMask = OCXUI.drawSelectArea(ref axMxDrawX, first, second);
             OCXUI.zoom(axMxDrawX, minX, minY, maxX, maxY, 1000);
+            // 同梁配筋校对的框选：先删除关闭、冻结图层内的图元
+            OCXUI.openZeroLayerAndDeleteUnit(ref axMxDrawX);
 
             // 范围外的图元不参与审查：擦除；范围内的图元定出审查范围
             Commons.m_AXMinX = double.MaxValue;
@@ -421,7 +303,7 @@ namespace GalriVia.App.Views.Structure
                     continue;
                 MxDrawPoint minPoint, maxPoint;
                 ent.GetBoundingBox(out minPoint, out maxPoint);
-                if (minPoint == null || maxPoint == null || minPoint.x < minX || maxPoint.x > maxX || minPoint.y < minY || maxPoint.y > maxY)
+                if (!ent.Visible || minPoint == null || maxPoint == null || minPoint.x < minX || maxPoint.x > maxX || minPoint.y < minY || maxPoint.y > maxY)
                 {
                     ent.Erase();
                     continue;
@@ -439,6 +321,23 @@ namespace GalriVia.App.Views.Structure
                 loadFile(orignalFilePath);
                 return;
             }
+            if (OCXUI.hasTianZhenObject(axMxDrawX) && MessageBox.Show($"检测到天正内容，由于天正数据为加密格式无法正常读取，建议将图纸转为T3格式后再审查，继续审查可能导致审查结果不准确，是否需要继续？", "警告",
+                MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+            {
+                loadFile(orignalFilePath);
+                return;
+            }
+            try
+            {
+                explodeEntities();
+            }
+            catch (Exception ex)
+            {
+                ApplicationLogHelper.Error(ex);
+                MessageBox.Show("处理图块、代理实体或多义线时遇到错误，请按照以下提示，选择任意一种方式进行修复：\n1、关闭小智审图并退出杀毒软件，以管理员身份运行安装目录下的Reg.Bat文件\n2、卸载小智审图并退出杀毒软件，然后重新安装小智审图最新版本\n\n如通过以上措施仍不能修复，请在小智审图公众号或官方群内联系客服获取支持", "错误提示");
+                loadFile(orignalFilePath);
+                return;
+            }
             settingValues.Clear();
             if (!OpenSetting())
             {
@@ -450,8 +349,9 @@ namespace GalriVia.App.Views.Structure
             {
                 clearMask();
                 axMxDrawX.Cal("Mx_ClearUndoData");
+                // PretreatmentLayer 只处理自己的节点：按梁配筋校对的节点清洗，之后换回本审查的节点
+                Commons.CurNode = XZ_ENodes.BookChart;
                 new PretreatmentLayer().Start(0);
-                Commons.EntityCountPretreatedBefore = countEntities();
             }
             catch (Exception ex)
             {
@@ -459,15 +359,37 @@ namespace GalriVia.App.Views.Structure
                 MessageBox.Show("处理图纸遇到异常，可能是CAD支持功能异常，请重新安装后再试", "错误提示");
                 return;
             }
+            finally
+            {
+                Commons.CurNode = CheckNode;
+            }
             btn_beginCheck.IsEnabled = true;
             openTips("框选完成，点击【开始审查】");
         }
 
-        private int countEntities()
+        /// <summary>炸开图块（含 设置 里参照路径下的外部参照）、代理实体与多义线，同梁配筋校对</summary>
+        private void explodeEntities()
+        {
+            string[] paths = Win.getRefrence().ToArray();
+            foreach (MxDrawEntity ent in allEntities())
+                if (ent is MxDrawBlockReference)
+                    OCXUI.explodBlock(ref axMxDrawX, (MxDrawBlockReference)ent, paths);
+            foreach (MxDrawEntity ent in allEntities())
+                if (ent is MxDrawProxyEntity)
+                    OCXUI.explodProxy(ref axMxDrawX, (MxDrawProxyEntity)ent);
+            foreach (MxDrawEntity ent in allEntities())
+                if (ent is MxDrawPolyline)
+                    OCXUI.expodPolyLine(ref axMxDrawX, (MxDrawPolyline)ent);
+        }
+
+        private List<MxDrawEntity> allEntities()
         {
             var set = new MxDrawSelectionSet();
             set.Select2(MCAD_McSelect.mcSelectionSetAll, null, null, null, null);
-            return set.Count;
+            var list = new List<MxDrawEntity>();
+            for (int i = 0; i < set.Count; i++)
+                list.Add(set.Item(i));
+            return list;
         }
 
         private void clearMask()
@@ -564,10 +486,11 @@ namespace GalriVia.App.Views.Structure
                 return;
             }
             checkedId = answer.checkId;
-            showResult(answer, false);
+            // 先保存、上传，再画结果的框（同梁配筋校对），审查记录里的图纸不会有两遍框
             writeResultData(jsonResult);
             if (SaveRoute != null)
                 backUpFile();
+            showResult(answer, false);
         }
 
         #endregion

@@ -144,7 +144,11 @@ namespace GalriVia.App.Views.Structure
             }
             else if (!isSelected && !isResultStep)
             {
-                curMxDrawX.DoCommand(0);
+                // 审查记录打开的图纸也一样：有本审查的权限才能框选
+                if (powerCode == 200)
+                    curMxDrawX.DoCommand(0);
+                else
+                    parsePower();
             }
         }
 

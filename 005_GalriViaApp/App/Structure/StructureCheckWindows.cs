@@ -48,7 +48,6 @@ namespace GalriVia.App.Views.Structure
         protected override string CheckTitle => "板配筋审查";
         protected override int SkuId => 20;
         protected override XZ_ENodes CheckNode => XZ_ENodes.Slab;
-        protected override string CheckRoute => "/api/v3.4.8/check/banpeijin/build.php";
         protected override string SaveRoute => null;
         protected override string ResultDataName => "xzstbpj";
 
@@ -63,8 +62,6 @@ namespace GalriVia.App.Views.Structure
         }
 
         protected override string RunCheck(EGInData engineInPutData, int meter, int step, string tip) => null;
-
-        protected override StructureCheckAnswer ReadAnswer(string json) => StructureCheckAnswer.ReadBan(json);
     }
 
     /// <summary>

@@ -39,8 +39,6 @@ namespace GalriVia.App.Service
         /// 发往服务器的数据，审查之后获得
         /// </summary>
         public string postData = "";
-        /// <summary>审查没有用上的文字（界面在非调试时清空）</summary>
-        public List<GalriVia.Common.PublicEntity.XZText> unUsedTextList = new List<GalriVia.Common.PublicEntity.XZText>();
 
 
         /// <summary>

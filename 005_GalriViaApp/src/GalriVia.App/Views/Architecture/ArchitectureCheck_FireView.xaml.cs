@@ -308,6 +308,10 @@ namespace GalriVia.App.Views.Architecture
             InitAxMxDrawX();
             //检查当前账户权限
             CheckUserPowerInfo();
+            if (powerCode != 200 || powerExpDays <= 30)
+                parsePower();
+            if (powerCode != 200)
+                this.Close();
             //进度事件订阅
             GalriVia.Common.Fabric.SetProgessBar += SetProgressBarValue;
         }

@@ -1,4 +1,6 @@
 using System.Windows;
+using ElviTia;
+using GalriVia.App.Common;
 
 namespace GalriVia.App.Views.Structure
 {
@@ -11,6 +13,32 @@ namespace GalriVia.App.Views.Structure
 
         private async void beginCheck(object sender, RoutedEventArgs e)
         {
+            if (powerCode != 200)
+            {
+                parsePower();
+                return;
+            }
+            axMxDrawX.MakeCurrentOcx();
+            var setTemp = new MxDrawSelectionSet();
+            setTemp.Select2(MCAD_McSelect.mcSelectionSetAll, null, null, null, null);
+            if (Commons.EntityCountPretreatedBefore < setTemp.Count + 20 && MessageBox.Show("图纸可能没有关闭干扰元素，对审查速度和准确率有一定影响，是否需要继续审查？点击【是】继续审查，点击【否】关闭干扰后审查", "操作提示", MessageBoxButton.YesNo) == MessageBoxResult.No)
+            {
+                if (rb_deleteAsLayer.IsChecked == true)
+                {
+                    openAlertLayerClose();
+                }
+                else
+                {
+                    openAlertRectClose();
+                }
+                return;
+            }
+            isAlertSelect = false;
+            isDeleteStep = false;
+            isNeedListen = false;
+            axMxDrawX.ZoomAll();
+            axMxDrawX2.ZoomAll();
+            setUI(4);
             //设置当前mxdrawxctrl为主窗口
             GalriVia.Common.Fabric.axMxDrawXCurrent = GalriVia.MX.Library.MxOperation.axMxDrawX1;
             axMxDrawX.MakeCurrentOcx();

@@ -27,12 +27,6 @@ namespace GalriVia.App.Views.Structure
         private string debugLayer = "xzst_debug";
         #endregion
 
-        #region 权限
-        private int powerCode = 404;
-        private int powerExpDays = 0;
-        private int powerUnbindNum = 0;
-        #endregion
-
         #region 文件
         private string fileName = string.Empty;
         private string orignalFilePath = string.Empty;
@@ -41,10 +35,6 @@ namespace GalriVia.App.Views.Structure
         private string lastFilePathJSS = string.Empty;
         /// <summary>写入图纸扩展数据时每段的最大长度</summary>
         private const int maxData = 62000;
-        private const string XMLTAG_BUILD_JSS = "xzbuildjss";
-        private const string XMLTAG_BUILD_JSS_COUNT = "xzbuildjsscount";
-        private const string XMLTAG_BUILD_JSS_02 = "xzbuildjss02_";
-        private const string XMLTAG_BUILD_JSS_COUNT_02 = "xzbuildjsscount02";
         #endregion
 
         #region 流程状态
@@ -116,11 +106,11 @@ namespace GalriVia.App.Views.Structure
         private Progress progressBar = new Progress();
         private Progress progressBarView = new Progress();
 
-        private UserInfo userInfo;
-
         public StructureCheckView_ComputeBook()
         {
             InitializeComponent();
+            // 默认选中“按图层”之后再挂上，提示在关闭干扰那一步才出现
+            rb_deleteAsLayer.Checked += closeLayer;
         }
 
         /// <summary>
@@ -128,7 +118,6 @@ namespace GalriVia.App.Views.Structure
         /// </summary>
         public StructureCheckView_ComputeBook(UserInfo userInfo, string liangFile, string jssFile, string name) : this()
         {
-            this.userInfo = userInfo;
             this.fileName = name;
             this.orignalFilePath = liangFile;
             this.orignalFilePathJSS = jssFile;

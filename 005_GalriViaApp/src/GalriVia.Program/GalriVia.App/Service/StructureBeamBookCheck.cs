@@ -29,8 +29,6 @@ namespace GalriVia.App.Service
 		private List<string> emptyCrossHandleList = new List<string>();
 
 		public string postData = "";
-		/// <summary>审查没有用上的文字（界面在非调试时清空）</summary>
-		public List<GalriVia.Common.PublicEntity.XZText> unUsedTextList = new List<GalriVia.Common.PublicEntity.XZText>();
 
 		public StructureBeamBookCheck(XZEngineData engineOutPutData)
 		{
