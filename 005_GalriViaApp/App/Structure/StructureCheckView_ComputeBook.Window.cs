@@ -200,13 +200,7 @@ namespace GalriVia.App.Views.Structure
         /// </summary>
         private void showUpListDetail(bool isHistory)
         {
-            clearCADLine();
-            drawErrorDict.Clear();
-            drawErrorCountDict.Clear();
-            drawErrorLineDict.Clear();
-            drawErrorLineDict2.Clear();
-            drawMapLToCB.Clear();
-            drawMapLToCB2.Clear();
+            clearResultMarks();
 
             foreach (ResultItem item in upStripList)
                 drawResultItem(item, 0);
@@ -225,6 +219,18 @@ namespace GalriVia.App.Views.Structure
             tab_warning.Header = "警告(" + warningStripList.Count + ")";
             tb_detail.Text = isHistory ? "已读取图纸中保存的审查结果" : string.Empty;
             Grid_Result.Visibility = Visibility.Visible;
+        }
+
+        /// <summary>擦掉两张图上的结果标记，清空标记的索引</summary>
+        private void clearResultMarks()
+        {
+            clearCADLine();
+            drawErrorDict.Clear();
+            drawErrorCountDict.Clear();
+            drawErrorLineDict.Clear();
+            drawErrorLineDict2.Clear();
+            drawMapLToCB.Clear();
+            drawMapLToCB2.Clear();
         }
 
         private void drawResultItem(ResultItem item, int classid)
@@ -314,13 +320,7 @@ namespace GalriVia.App.Views.Structure
             progressBarView.Hide();
             clearMask(1);
             clearMask(2);
-            clearCADLine();
-            drawErrorDict.Clear();
-            drawErrorCountDict.Clear();
-            drawErrorLineDict.Clear();
-            drawErrorLineDict2.Clear();
-            drawMapLToCB.Clear();
-            drawMapLToCB2.Clear();
+            clearResultMarks();
             upStripList.Clear();
             lowStripList.Clear();
             warningStripList.Clear();
