@@ -40,6 +40,11 @@ namespace GalriVia.Tests
             var qz = StructureCheckAnswer.ReadQZ("{\"code\":1301,\"data\":{\"checkId\":3,\"result\":[{\"title\":\"墙\",\"message\":\"m\",\"path\":[\"0,0\"],\"plane\":{\"path\":[\"1,1;2,2;3,3\"]}}],\"warn\":null}}");
             Assert.Equal(1301, qz.code);
             Assert.Equal(3, qz.items[0].points.Count);
+
+            // the wall checks post one point per string, "x|y"
+            var wall = StructureCheckAnswer.ReadQZ("{\"code\":200,\"data\":{\"result\":[{\"title\":\"墙\",\"message\":\"m\",\"plane\":{\"path\":[\"10|20\",\"30|40\"]}}]}}");
+            Assert.Equal(new[] { 10.0, 30.0 }, wall.items[0].points.ConvertAll(p => p.x));
+            Assert.Equal(40, wall.items[0].points[1].y);
         }
     }
 }

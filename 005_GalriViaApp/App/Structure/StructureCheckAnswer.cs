@@ -102,7 +102,7 @@ namespace GalriVia.App.Views.Structure
         }
 
         /// <summary>
-        /// 位置串（如梁配筋校对的 "x1,y1|x2,y2"）里的点：每串按 | 或 ; 分段，每段 "x,y" 或 "(x,y)"；读不出的段跳过
+        /// 位置串（如梁配筋校对的 "x1,y1|x2,y2"）里的点：每串按 | 或 ; 分段，每段 "x,y" 或 "(x,y)"，只有一对 "x|y" 的串是一个点；读不出的段跳过
         /// </summary>
         public static List<XZPoint> ParsePoints(List<string> position)
         {
@@ -113,7 +113,9 @@ namespace GalriVia.App.Views.Structure
             {
                 if (string.IsNullOrWhiteSpace(text))
                     continue;
-                foreach (string part in text.Split('|', ';'))
+                // 墙柱审查的路径与中心一串一点 "x|y"
+                string[] parts = text.IndexOf(',') < 0 && text.Split('|').Length == 2 ? new[] { text.Replace('|', ',') } : text.Split('|', ';');
+                foreach (string part in parts)
                 {
                     string[] xy = part.Trim().TrimStart('(').TrimEnd(')').Split(',');
                     double x, y;

@@ -262,7 +262,11 @@ namespace GalriVia.App.Views.Structure
             if (e.lType != 2 || !isNeedListen || isSelect || isResultStep)
                 return;
             mouseLeftButtonDownPoint = new Point(e.dX, e.dY);
-            axMxDrawX.DoCommand(0);
+            // 审查记录打开的图纸也一样：有本审查的权限才能框选
+            if (powerCode == 200)
+                axMxDrawX.DoCommand(0);
+            else
+                parsePower();
         }
 
         private void commandNotice(object sender, _DMxDrawXEvents_ImplementCommandEventEvent e)

@@ -173,13 +173,13 @@ namespace GalriVia.App.Views.Structure
         private void setUI(int step)
         {
             bool deleteStep = step == 3;
-            bool checking = step == 4;
             rb_deleteAsLayer.IsEnabled = deleteStep;
             rb_deleteAsRectangle.IsEnabled = deleteStep;
             btn_recoverDelete.IsEnabled = deleteStep;
             btn_beginCheck.IsEnabled = deleteStep;
-            btn_openFile1.IsEnabled = !checking;
-            btn_openFile2.IsEnabled = !checking;
+            // 打开图纸只在两张图都框选之前（第 1 步）；新的一对图纸从主界面另开一个窗口审查
+            btn_openFile1.IsEnabled = step == 1;
+            btn_openFile2.IsEnabled = step == 1;
             Grid_Result.Visibility = step >= 5 ? Visibility.Visible : Visibility.Collapsed;
         }
 

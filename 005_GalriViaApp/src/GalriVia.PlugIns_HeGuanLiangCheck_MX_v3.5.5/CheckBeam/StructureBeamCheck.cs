@@ -39,6 +39,8 @@ namespace GalriVia.App.Service
         /// 发往服务器的数据，审查之后获得
         /// </summary>
         public string postData = "";
+        /// <summary>没排进去的文字</summary>
+        public List<GalriVia.Common.PublicEntity.XZText> unUsedTextList = new List<GalriVia.Common.PublicEntity.XZText>();
 
 
         /// <summary>

@@ -29,6 +29,8 @@ namespace GalriVia.App.Service
 		private List<string> emptyCrossHandleList = new List<string>();
 
 		public string postData = "";
+		/// <summary>没排进去的文字</summary>
+		public List<GalriVia.Common.PublicEntity.XZText> unUsedTextList = new List<GalriVia.Common.PublicEntity.XZText>();
 
 		public StructureBeamBookCheck(XZEngineData engineOutPutData)
 		{

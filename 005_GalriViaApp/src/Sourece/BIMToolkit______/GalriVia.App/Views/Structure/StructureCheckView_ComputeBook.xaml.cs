@@ -141,6 +141,11 @@ namespace GalriVia.App.Views.Structure
             int progressValue = meter;
             try
             {
+                if (!Fabric.DebugStatus && Fabric.IsComputeBookChartStep == true)
+                {
+                    structureBeamCheck.unUsedTextList.Clear();
+                    PuteBookRelation.unUsedTextList.Clear();
+                }
                 progressValue += one;
                 Fabric.SetProgessBar(tip, progressValue, 0);
 
@@ -153,7 +158,7 @@ namespace GalriVia.App.Views.Structure
                 }
                 else
                 {
-                    SubmitDataToServer(PuteBookRelation.postData, null);   // 检查类不给出没有用上的文字
+                    SubmitDataToServer(PuteBookRelation.postData, structureBeamCheck.unUsedTextList);
 #if false // 识别构件的绘制（DrawLpjResult）按另一版本的构件模型（XZAppWall.LineList、语义关系表）写成，见下
                     if (!beamChartEngineOutData.IsDebugEngineOutPut)
                     {
