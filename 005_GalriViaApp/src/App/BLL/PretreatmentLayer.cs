@@ -172,10 +172,10 @@ namespace GalriVia.App.BLL
                         entity.Erase();
                         continue;
                     }
-                    else if (Regex.IsMatch(tmpTextString, @"([1-9]\d*)[×|\*|\\U+00D7]([1-9]\d*)"))//【特殊性处理】图纸的尺寸与*4000剪裁得到的字符串很像
+                    else if (Regex.IsMatch(tmpTextString, @"([1-9]\d*)(?:×|\*|\\U\+00D7)([1-9]\d*)"))//【特殊性处理】图纸的尺寸与*4000剪裁得到的字符串很像
                     {
                         string tempText = tmpTextString;
-                        Regex regex = new Regex(@"([1-9]\d*)[×|\*|\\U+00D7]([1-9]\d*)", RegexOptions.IgnoreCase);
+                        Regex regex = new Regex(@"([1-9]\d*)(?:×|\*|\\U\+00D7)([1-9]\d*)", RegexOptions.IgnoreCase);
                         for (Match m = regex.Match(tempText); m.Success; m = m.NextMatch())
                         {
                             string originalStr = m.Value;
