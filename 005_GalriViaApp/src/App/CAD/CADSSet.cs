@@ -771,8 +771,8 @@ namespace GalriVia.App.CAD
             else
             {
                 MxDrawLayerTableRecord rec = db.GetLayerTable().GetAt(entity.Layer,false);
-                layerVisibe.Add(entity.Layer, !rec.IsOff);
-                return !rec.IsOff; // 再判断图层是否可见
+                layerVisibe.Add(entity.Layer, !(rec.IsOff || rec.IsFrozen));
+                return !(rec.IsOff || rec.IsFrozen); // 再判断图层是否可见
             }
         }
         public static MCAD_COLOR GetColor(MxDrawEntity entity, MxDrawDatabase db)
@@ -847,7 +847,7 @@ namespace GalriVia.App.CAD
                     {
                         MxDrawBlockReference blk = entity as MxDrawBlockReference;
                         MxDrawResbuf pathNameList = blk.BlockTableRecord.GetProp("pathName");
-                        string pathName = pathNameList.AtString(0);
+                        string pathName = (pathNameList != null && pathNameList.Count > 0) ? pathNameList.AtString(0) : "";
                         if (pathNameList != null && pathNameList.Count > 0)
                         {
                             if (pathName.Length > 0)
