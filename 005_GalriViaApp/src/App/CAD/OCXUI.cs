@@ -534,6 +534,7 @@ namespace GalriVia.App.CAD {
                                                         {
                                                             explodBlock(ref axMx,newBlock, paths);
                                                         }
+                                                        break;
                                                     }
                                                 }
                                             }
