@@ -166,7 +166,7 @@ namespace GalriVia.App.Views.Windows
                 showFeedErr("反馈异常，请检测网络后重试");
                 return;
             }
-            UpdateLogMsg();
+            await UpdateLogMsg();
             this.updateProgressBar.Value = 100;
         }
 
@@ -226,7 +226,7 @@ namespace GalriVia.App.Views.Windows
         /// <summary>
         /// 更新日志信息
         /// </summary>
-        private void UpdateLogMsg()
+        private async Task UpdateLogMsg()
         {
             if (!HttpUtility.LocalConnectionStatus())
             {
@@ -262,7 +262,7 @@ namespace GalriVia.App.Views.Windows
                 pas.Add("skuId", skuID.ToString());
                 pas.Add("sign", sign);
 
-                string retJson = HttpUtility.HttpPostNew(HttpUtility.API_URL_2018 + HttpUtility.API_LOG_ERROR, pas, 300000);
+                string retJson = await Task.Run(() => HttpUtility.HttpPostNew(HttpUtility.API_URL_2018 + HttpUtility.API_LOG_ERROR, pas, 300000));
 
                 if (string.IsNullOrWhiteSpace(retJson))
                 {
