@@ -25,12 +25,12 @@ namespace GalriVia.App.Views.Windows
                 this.Close();
             }
         }
-        private void Window_Loaded(object sender, RoutedEventArgs e)
+        private async void Window_Loaded(object sender, RoutedEventArgs e)
         {
             for (int i = totalSecond; i > 0; i--)
             {
                 this.gloabIMNotice_btn.Content = string.Format("确定({0})", i);
-                GalriVia.App.Controls.TaskEx.Delay(1000);
+                await GalriVia.App.Controls.TaskEx.Delay(1000);
             }
             this.gloabIMNotice_btn.Content = "确定";
             this.gloabIMNotice_btn.IsEnabled = true;
