@@ -173,7 +173,7 @@ namespace GalriVia.App.Views
 
                 //把下载到的文件内容存到指定的文件夹
 
-                FileStream fileStream = new FileStream(filepath, FileMode.OpenOrCreate, FileAccess.Write);
+                FileStream fileStream = new FileStream(filepath, FileMode.Create, FileAccess.Write);
 
                 fileStream.Write(bArr, 0, bArr.Length);
                 responseStream.Close();
