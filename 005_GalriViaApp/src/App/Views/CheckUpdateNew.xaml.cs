@@ -127,7 +127,7 @@ namespace GalriVia.App.Views
 
                 filepath = filepath + "galrivia_update.exe";
 
-                FileStream fileStream = new FileStream(filepath, FileMode.OpenOrCreate, FileAccess.Write);
+                FileStream fileStream = new FileStream(filepath, FileMode.Create, FileAccess.Write);
                 fileStream.Write(bArr, 0, bArr.Length);
 
                 responseStream.Close();
