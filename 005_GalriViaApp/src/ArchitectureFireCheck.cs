@@ -175,7 +175,7 @@ namespace GalriVia.App.Service
                             {
                                 XZObject breaLine = new XZObject();
                                 var distFirstMinDoorPoint = ConSet.LineSpace(firstRefLine.MinPoint, interPoint);
-                                var distFirstMaxDoorPoint = ConSet.LineSpace(firstLongLine.MaxPoint, interPoint);
+                                var distFirstMaxDoorPoint = ConSet.LineSpace(firstRefLine.MaxPoint, interPoint);
                                 if (distFirstMinDoorPoint > distFirstMaxDoorPoint)
                                 {
                                     breaLine.MinPoint = firstRefLine.MinPoint;
