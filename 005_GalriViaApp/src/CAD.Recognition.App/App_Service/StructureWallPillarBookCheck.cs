@@ -74,7 +74,7 @@ namespace GalriVia.App.Service
                                 XZELText t1 = texts.Find(m => m.TextString.Contains("编号"));
                                 if (t1 != null)
                                 {
-                                    numToColumnIndex.Add("墙编号", j);
+                                    numToColumnIndex["墙编号"] = j;
                                     continue;
                                 }
                                 XZELText t2 = texts.Find(m => m.TextString.Contains("墙"));
@@ -83,7 +83,7 @@ namespace GalriVia.App.Service
                                     XZELText t3 = texts.Find(m => m.TextString.Contains("厚"));
                                     if (t3 != null)
                                     {
-                                        numToColumnIndex.Add("墙厚", j);
+                                        numToColumnIndex["墙厚"] = j;
                                         continue;
                                     }
                                 }
@@ -93,26 +93,26 @@ namespace GalriVia.App.Service
                                     XZELText t5 = texts.Find(m => m.TextString.Contains("高"));
                                     if (t5 != null)
                                     {
-                                        numToColumnIndex.Add("标高", j);
+                                        numToColumnIndex["标高"] = j;
                                         continue;
                                     }
                                 }
                                 XZELText t7 = texts.Find(m => m.TextString.Contains("水平"));
                                 if (t7 != null)
                                 {
-                                    numToColumnIndex.Add("水平分布筋", j);
+                                    numToColumnIndex["水平分布筋"] = j;
                                     continue;
                                 }
                                 XZELText t8 = texts.Find(m => m.TextString.Contains("竖向"));
                                 if (t8 != null)
                                 {
-                                    numToColumnIndex.Add("竖向分布筋", j);
+                                    numToColumnIndex["竖向分布筋"] = j;
                                     continue;
                                 }
                                 XZELText t9 = texts.Find(m => m.TextString.Contains("拉"));
                                 if (t9 != null)
                                 {
-                                    numToColumnIndex.Add("拉筋", j);
+                                    numToColumnIndex["拉筋"] = j;
                                     continue;
                                 }
                                 XZELText t10 = texts.Find(m => m.TextString.Contains("备"));
@@ -121,7 +121,7 @@ namespace GalriVia.App.Service
                                     XZELText t11 = texts.Find(m => m.TextString.Contains("注"));
                                     if (t11 != null)
                                     {
-                                        numToColumnIndex.Add("备注", j);
+                                        numToColumnIndex["备注"] = j;
                                         continue;
                                     }
                                 }
