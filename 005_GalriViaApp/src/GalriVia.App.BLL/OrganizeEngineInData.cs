@@ -635,7 +635,7 @@ namespace GalriVia.App.BLL
 
             if (!(entity is MxDrawText))
             {
-                eLFeature.IsSolidLine = Commons.hatchLineHandleToHatchName.ContainsKey(handle) ? true : false;
+                eLFeature.IsSolidLine = engineInData.ElementInitialData.HatchLineHandleToPatternName.ContainsKey(handle) ? true : false;
             }
         }
     }
