@@ -257,16 +257,16 @@ namespace GalriVia.App.Views.Architecture
 
                         if (roomLineList.Contains(outWallLine))
                         {
-                            int index = roomLineList.FindIndex(a => a.handle == outWallLine.handle);
-                            if (i < roomLineList.Count - 1)
+                            int index = wallLineList.FindIndex(a => a.handle == outWallLine.handle);
+                            if (index > i)
                             {
-                                i = index++;
+                                i = index;
                             }
                             continue;
                         }
                         if ((object)outWallLine == null)
                             continue;
-                        double vecDistance = (ConSet.GetCXDistLine(roomLine.MinPoint.x, roomLine.MaxPoint.y,
+                        double vecDistance = (ConSet.GetCXDistLine(roomLine.MinPoint.x, roomLine.MinPoint.y,
                                                                  outWallLine.MinPoint.x, outWallLine.MinPoint.y,
                                                                  outWallLine.MaxPoint.x, outWallLine.MaxPoint.y)) / 2;
 
@@ -340,7 +340,7 @@ namespace GalriVia.App.Views.Architecture
                     }
                     //最后还剩两根线 ，判断是否平行
 
-                    if (!ConSet.IsParallel(axisLineList.Last(), axisLineList.First(), 0.01))
+                    if (axisLineList.Count > 0 && !ConSet.IsParallel(axisLineList.Last(), axisLineList.First(), 0.01))
                     {
                         XZPoint intersection = new XZPoint();
                         ConSet.GetIntersection(axisLineList.First().MinPoint,
@@ -350,7 +350,7 @@ namespace GalriVia.App.Views.Architecture
                                                  ref intersection, 1, 0.005);
                         vertexXZ.Add(intersection);
                     }
-                    else
+                    else if (axisLineList.Count > 0)
                     {
                         //比较两者的distance 保留距离最小的
                         if (axisDic.Find(a =>
@@ -360,7 +360,7 @@ namespace GalriVia.App.Views.Architecture
                             axisLineList.Remove(axisLineList.Last());
                             hasFoundInnerLineList.Remove(hasFoundInnerLineList.Last());
                             axisDic.Remove(axisDic.Last());
-                            vertexXZ.Remove(vertexXZ.Last());
+                            if (vertexXZ.Count > 0) vertexXZ.Remove(vertexXZ.Last());
 
                             XZPoint intersection = new XZPoint();
                             ConSet.GetIntersection(axisLineList.First().MinPoint,
@@ -379,7 +379,7 @@ namespace GalriVia.App.Views.Architecture
                             axisLineList.Remove(axisLineList.First());
                             hasFoundInnerLineList.Remove(hasFoundInnerLineList.First());
                             axisDic.Remove(axisDic.First());
-                            vertexXZ.Remove(vertexXZ.First());
+                            if (vertexXZ.Count > 0) vertexXZ.Remove(vertexXZ.First());
 
                             XZPoint intersection = new XZPoint();
                             ConSet.GetIntersection(axisLineList.First().MinPoint,
