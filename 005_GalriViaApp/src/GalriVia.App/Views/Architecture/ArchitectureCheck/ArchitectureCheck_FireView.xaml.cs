@@ -26,14 +26,14 @@ namespace GalriVia.App.Views.Architecture
             #region 住宅建筑
             if (jzlb.Equals("住宅建筑") && jzlx.Equals("一类高层"))
             {
-                BuildingNorm.STAIR_MIN_WIDTH = 11000;
-                BuildingNorm.AISLE_MIN_WIDTH = 11000;
-                BuildingNorm.DOOR_MIN_WIDTH = 9000;
+                BuildingNorm.STAIR_MIN_WIDTH = 1100;
+                BuildingNorm.AISLE_MIN_WIDTH = 1100;
+                BuildingNorm.DOOR_MIN_WIDTH = 900;
                 BuildingNorm.FRONT_ROOM_MIN_WIDTH = 2400;
-                BuildingNorm.EVACUATION_MAX_DISTANCE = 200;
-                BuildingNorm.STAIR_FRONT_ROOM_MIN_AREA = 45000000d;
-                BuildingNorm.ELEVATOR_FRONT_ROOM_MIN_AREA = 60000000d;
-                BuildingNorm.COMMON_FRONT_ROOM_MIN_AREA = 60000000d;
+                BuildingNorm.EVACUATION_MAX_DISTANCE = 20000;
+                BuildingNorm.STAIR_FRONT_ROOM_MIN_AREA = 4500000d;
+                BuildingNorm.ELEVATOR_FRONT_ROOM_MIN_AREA = 6000000d;
+                BuildingNorm.COMMON_FRONT_ROOM_MIN_AREA = 6000000d;
 
                 BuildingNorm.STAIR_MIN_WIDTH_CLASSID = ArchitectureClass.CLASS050530;
                 BuildingNorm.AISLE_MIN_WIDTH_CLASSID = ArchitectureClass.CLASS050530;
@@ -55,14 +55,14 @@ namespace GalriVia.App.Views.Architecture
             }
             else if (jzlb.Equals("住宅建筑") && jzlx.Equals("二类高层"))
             {
-                BuildingNorm.STAIR_MIN_WIDTH = 11000;
-                BuildingNorm.AISLE_MIN_WIDTH = 11000;
-                BuildingNorm.DOOR_MIN_WIDTH = 9000;
+                BuildingNorm.STAIR_MIN_WIDTH = 1100;
+                BuildingNorm.AISLE_MIN_WIDTH = 1100;
+                BuildingNorm.DOOR_MIN_WIDTH = 900;
                 BuildingNorm.FRONT_ROOM_MIN_WIDTH = 2400;
-                BuildingNorm.EVACUATION_MAX_DISTANCE = 200;
-                BuildingNorm.STAIR_FRONT_ROOM_MIN_AREA = 45000000d;
-                BuildingNorm.ELEVATOR_FRONT_ROOM_MIN_AREA = 60000000d;
-                BuildingNorm.COMMON_FRONT_ROOM_MIN_AREA = 60000000d;
+                BuildingNorm.EVACUATION_MAX_DISTANCE = 20000;
+                BuildingNorm.STAIR_FRONT_ROOM_MIN_AREA = 4500000d;
+                BuildingNorm.ELEVATOR_FRONT_ROOM_MIN_AREA = 6000000d;
+                BuildingNorm.COMMON_FRONT_ROOM_MIN_AREA = 6000000d;
 
                 BuildingNorm.STAIR_MIN_WIDTH_CLASSID = ArchitectureClass.CLASS050530;
                 BuildingNorm.AISLE_MIN_WIDTH_CLASSID = ArchitectureClass.CLASS050530;
@@ -84,14 +84,14 @@ namespace GalriVia.App.Views.Architecture
             }
             else if (jzlb.Equals("住宅建筑") && jzlx.Equals("多层"))
             {
-                BuildingNorm.STAIR_MIN_WIDTH = 10000;
-                BuildingNorm.AISLE_MIN_WIDTH = 11000;
-                BuildingNorm.DOOR_MIN_WIDTH = 9000;
+                BuildingNorm.STAIR_MIN_WIDTH = 1000;
+                BuildingNorm.AISLE_MIN_WIDTH = 1100;
+                BuildingNorm.DOOR_MIN_WIDTH = 900;
                 BuildingNorm.FRONT_ROOM_MIN_WIDTH = 2400;
-                BuildingNorm.EVACUATION_MAX_DISTANCE = 220;
-                BuildingNorm.STAIR_FRONT_ROOM_MIN_AREA = 45000000d;
-                BuildingNorm.ELEVATOR_FRONT_ROOM_MIN_AREA = 60000000d;
-                BuildingNorm.COMMON_FRONT_ROOM_MIN_AREA = 60000000d;
+                BuildingNorm.EVACUATION_MAX_DISTANCE = 22000;
+                BuildingNorm.STAIR_FRONT_ROOM_MIN_AREA = 4500000d;
+                BuildingNorm.ELEVATOR_FRONT_ROOM_MIN_AREA = 6000000d;
+                BuildingNorm.COMMON_FRONT_ROOM_MIN_AREA = 6000000d;
 
                 BuildingNorm.STAIR_MIN_WIDTH_CLASSID = ArchitectureClass.CLASS050530;
                 BuildingNorm.AISLE_MIN_WIDTH_CLASSID = ArchitectureClass.CLASS050530;
