@@ -174,6 +174,8 @@ namespace GalriVia.App.Views.Windows
             {
                 ButtonConfirm.Content = "正在上报";
                 ButtonConfirm.IsEnabled = false;
+                try
+                {
                 response = await this.myWebClient.UploadFileTaskAsync(GalriVia.Common.HttpUtility.UPLOAD_URL, "POST", diagraphPath);
                 this.messageContent.Text = "错误上报成功：\n\n关注'小智审图'公众号留意消息通知\n在个人中心可联系客服答疑";
                 ButtonConfirm.Content = "确定";
@@ -204,6 +206,13 @@ namespace GalriVia.App.Views.Windows
                     default://未知返回
                         MessageBox.Show("上传遇到未知返回");
                         break;
+                }
+                }
+                catch (Exception)
+                {
+                    ButtonConfirm.Content = "确定";
+                    ButtonConfirm.IsEnabled = true;
+                    MessageBox.Show("错误上报失败，请检查网络后再试！");
                 }
             }
             else
