@@ -41,7 +41,15 @@ namespace GalriVia.App.Views.Windows
             {
                 return;
             }
-            InvitObject addrInfo = JsonConvert.DeserializeObject<InvitObject>(strInfo);
+            InvitObject addrInfo = null;
+            try
+            {
+                addrInfo = JsonConvert.DeserializeObject<InvitObject>(strInfo);
+            }
+            catch (JsonException)
+            {
+                addrInfo = null;
+            }
             if (addrInfo == null)
             {
                 UserPermissionMessage authorizationTimeifyWindow = new UserPermissionMessage("提示", "登录失败，服务器连接不上，请检查网络后再试！", "确定");
