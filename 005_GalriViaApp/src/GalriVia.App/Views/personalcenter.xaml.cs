@@ -204,6 +204,10 @@ namespace GalriVia.App.Views
 
             position.Items.Clear();
             int bb = HttpUtility.DATA_POSITION.Count;
+            foreach (var item in HttpUtility.DATA_POSITION)
+            {
+                position.Items.Add(item);
+            }
 
             position.Items.Refresh();
             setTip.Visibility = Visibility.Visible;
@@ -220,7 +224,7 @@ namespace GalriVia.App.Views
             NameValueCollection parVal = new NameValueCollection();
 
             parVal.Add("token", HttpUtility.TOKEN.ToString());
-            if (personName.Text.ToString() == "")
+            if (personName.Text.ToString() == "" || personName.Text == "  2-4个中文字符")
             {
                 System.Windows.MessageBox.Show("姓名不能为空!", "错误提示", MessageBoxButton.OK, MessageBoxImage.None, MessageBoxResult.No, MessageBoxOptions.ServiceNotification);
                 return;
@@ -253,7 +257,7 @@ namespace GalriVia.App.Views
                 parVal.Add("user_birthday", Birthday);
             }
 
-            if (currentCompany.Text.ToString() == "")
+            if (currentCompany.Text.ToString() == "" || currentCompany.Text == "  全称，如：示例企业集团")
             {
                 System.Windows.MessageBox.Show("当前单位不能为空!", "错误提示", MessageBoxButton.OK, MessageBoxImage.None, MessageBoxResult.No, MessageBoxOptions.ServiceNotification);
                 return;
@@ -266,11 +270,15 @@ namespace GalriVia.App.Views
 
             string resValue;
             string retStr = HttpUtility.HttpPostNew(HttpUtility.API_URL_2018 + HttpUtility.API_EDITUSERINFO, parVal, 45000);
-            JObject jo = (JObject)JsonConvert.DeserializeObject(retStr);
+            if (retStr == "" || retStr == "-1000")
+                return;
+            JObject jo = JsonConvert.DeserializeObject(retStr) as JObject;
+            if (jo == null || jo["errorcode"] == null)
+                return;
             resValue = jo["errorcode"].ToString();
             int result;
             bool IsInt = int.TryParse(resValue, out result);
-            int.TryParse(jo["money"].ToString(), out myTaskMoney);
+            int.TryParse(jo["money"]?.ToString(), out myTaskMoney);
             switch (result)
             {
                 case -1:
