@@ -434,7 +434,7 @@ namespace GalriVia.App.Views.Architecture
                                 firstLine = vertLine;
                             }
                             XZLine breakWallLine = ConSet.LongerLineXZ(firstLine, 1000, 1000);
-                            var crossLines = ((SemanticsNew)wall_window).SubObjectList.Where(a => ConSet.GetIntersection(a.MinPoint, a.MaxPoint,
+                            var crossLines = ((XZ_GeometryEnity)((SemanticsNew)wall_window).SubObjectList.First()).SubObjectList.Where(a => ConSet.GetIntersection(a.MinPoint, a.MaxPoint,
                                 breakWallLine.MinPoint, breakWallLine.MaxPoint, ref pt1)).ToList();
                             if (crossLines == null || crossLines.Count <= 1)
                             {
@@ -485,7 +485,7 @@ namespace GalriVia.App.Views.Architecture
                         XZObject wallLine, otherLine;
                         if (((SemanticsNew)wall_window).OwnerObject == XZ_EAllObect.Wall)
                         {
-                            if (((SemanticsNew)wall_window).SubObjectList.Contains(nearLine1))
+                            if (((XZ_GeometryEnity)((SemanticsNew)wall_window).SubObjectList.First()).SubObjectList.Contains(nearLine1))
                             {
                                 wallLine = nearLine1;
                                 otherLine = nearLine2;
@@ -531,6 +531,10 @@ namespace GalriVia.App.Views.Architecture
                     }
                     else
                     {
+                        leftLine.MinPoint = nearLine1.MinPoint;
+                        leftLine.MaxPoint = nearLine1.MaxPoint;
+                        rightLine.MinPoint = nearLine2.MinPoint;
+                        rightLine.MaxPoint = nearLine2.MaxPoint;
                         SetRectangleSides(nearLine1, nearLine2, firstLine, secondLine, ref pt1);
                     }
                 }
