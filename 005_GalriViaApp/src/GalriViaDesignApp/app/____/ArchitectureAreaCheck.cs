@@ -248,8 +248,8 @@ namespace GalriVia.App.Service
 
                             if (roomLineList.Contains(outWallLine))//在列表中
                             {
-                                int findIndex = roomLineList.FindIndex(a => a.handle == outWallLine.handle);
-                                if (i < roomLineList.Count - 1)
+                                int findIndex = roomBarLR2.FindIndex(a => a.handle == outWallLine.handle);
+                                if (findIndex > i)
                                 {
                                     i = findIndex++;
 
@@ -326,6 +326,10 @@ namespace GalriVia.App.Service
                 }
 
                 //添加最后的内轴线的交点，连成一个闭合的轴线多段线图形
+                if (innerLineList.Count == 0)
+                {
+                    return innerLines;
+                }
                 if (!ConSet.IsParallel(innerLineList.Last(), innerLineList.First(), 0.01))
                 {
                     XZPoint temp = new XZPoint();//两条内轴线交点
