@@ -297,6 +297,9 @@ namespace GalriVia.App.Views.Structure
             catch (Exception exception)
             {
                 ApplicationLogHelper.Error(exception);
+                pretreate = null;
+                if (progressBarView != null)
+                    progressBarView.Hide();
                 MessageBox.Show("处理图纸遇到异常，可能是CAD支持功能异常，请按照以下提示，选择任意一种方式进行修复：\n1、关闭绘核通并退出杀毒软件，以管理员身份运行安装目录下的Reg.Bat文件\n2、卸载绘核通并退出杀毒软件，然后重新安装绘核通最新版本\n\n如通过以上措施仍不能修复，请在绘核通公众号或官方群内联系客服获取支持", "错误提示");
             }
         }
@@ -360,6 +363,8 @@ namespace GalriVia.App.Views.Structure
                     this.lowNumber = setting.lowNumber;
                     this.defaultGJInfo = setting.qsgj;
                     this.preProcessLiangPeiJin();
+                    if (this.pretreate == null)
+                        return;
                     if (!this.pretreate.hasGJMark || !this.pretreate.hasJMMark || !this.pretreate.hasJZBZMark || !this.pretreate.hasPJMark)
                     {
                         string text = "在图纸中未找到：";
@@ -517,6 +522,7 @@ namespace GalriVia.App.Views.Structure
             {
                 ((MxDrawEntity)curMxDrawX.ObjectIdToObject(current)).Erase();
             }
+            objectList.Clear();
             curMxDrawX.UpdateDisplay();
         }
 
