@@ -128,6 +128,7 @@ namespace GalriVia.App.Service
 				// 写入同组名称
                 if (bookCross.top_group_texts.Count != 0)
 				{
+                    topGroupAllText = "";
                     for (int j = 0; j < bookCross.top_group_texts.Count; j++)
 					{
                         if (j < bookCross.top_group_texts.Count - 1)
