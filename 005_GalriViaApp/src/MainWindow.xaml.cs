@@ -661,7 +661,7 @@ namespace GalriVia.App
                         
                         Boolean isForceUpdate = (Convert.ToInt32(ret.data.version_type) == 1) ? true : false;
 
-                        if (string.Compare(Commons.APP_VERSION, checkServerVersion) < 0)
+                        if (new System.Version(Commons.APP_VERSION).CompareTo(new System.Version(checkServerVersion)) < 0)
                         {
                             addGrayLayer();
 
@@ -722,7 +722,7 @@ namespace GalriVia.App
 
                 Boolean isForceUpdate = (Convert.ToInt32(obj.versionInfo.mold) == 1) ? true : false;
 
-                if (string.Compare(Commons.APP_VERSION, checkServerVersion) < 0)
+                if (new System.Version(Commons.APP_VERSION).CompareTo(new System.Version(checkServerVersion)) < 0)
                 {
                     addGrayLayer();
                     CheckUpdateNew check = new CheckUpdateNew(obj.versionInfo.url, Commons.APP_VERSION, isForceUpdate, checkServerVersion);
