@@ -150,11 +150,11 @@ namespace GalriVia.App.Views.Architecture
                     if (Fabric.semantic_RelationDic.ContainsKey(nearbyDoor))
                     {
 
-                        allNearbySemantic.AddRange(Fabric.semantic_RelationDic[nearbyDoor].Where(a => a.GetREntity(nearbyDoor) as SemanticsNew != null && (a.GetREntity(nearbyDoor) as SemanticsNew).handle == "XZ3777").ToList());
+                        allNearbySemantic.AddRange(Fabric.semantic_RelationDic[nearbyDoor].Where(a => a.GetREntity(nearbyDoor) as SemanticsNew != null).ToList());
 
-                        foreach (var t in Fabric.semantic_RelationDic.Where(p => p.Value.Find(a => a.GetREntity(nearbyDoor) as SemanticsNew != null && (a.GetREntity(nearbyDoor) as SemanticsNew).handle == "XZ3777") != null).ToDictionary(p => p.Key, q => q.Value))
+                        foreach (var t in Fabric.semantic_RelationDic.Where(p => p.Value.Find(a => a.GetREntity(nearbyDoor) as SemanticsNew != null) != null).ToDictionary(p => p.Key, q => q.Value))
                         {
-                            t.Value.RemoveAll(a => a.GetREntity(nearbyDoor) as SemanticsNew != null && (a.GetREntity(nearbyDoor) as SemanticsNew).handle == "XZ3777");
+                            t.Value.RemoveAll(a => a.GetREntity(nearbyDoor) as SemanticsNew != null);
                         }
                         Fabric.semantic_RelationDic.Remove(nearbyDoor);
                         minPointList.Add(nearbyDoor.MinPoint);
@@ -190,7 +190,7 @@ namespace GalriVia.App.Views.Architecture
                     RelationMethod.TwoGeometrySpecificlRelation(subSemantic, removeEntity.REntity, ref relationEntity);
                     currentNearbySemantic.Add(relationEntity);
                     relationEntity.AddValueAndAngleToDict(subSemantic, relationEntity.PRelationValue, relationEntity.Angle);
-                    relationEntity.AddValueAndAngleToDict(NearbysubWall, relationEntity.PRelationValue, relationEntity.Angle == 0 ? 0 : (float)(2 * Math.PI - relationEntity.Angle));
+                    relationEntity.AddValueAndAngleToDict(NearbysubWall, relationEntity.PRelationValue == Convert.ToInt32(XZ_RelationComGeometryToOther.Embed) ? Convert.ToInt32(XZ_RelationComGeometryToOther.ByEmbed) : (relationEntity.PRelationValue == Convert.ToInt32(XZ_RelationComGeometryToOther.ByEmbed) ? Convert.ToInt32(XZ_RelationComGeometryToOther.Embed) : relationEntity.PRelationValue), relationEntity.Angle == 0 ? 0 : (float)(2 * Math.PI - relationEntity.Angle));
                     Fabric.semantic_RelationDic[subSemantic].Add(relationEntity);
 
 
