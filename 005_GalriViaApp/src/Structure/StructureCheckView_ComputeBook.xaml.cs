@@ -63,15 +63,19 @@ namespace GalriVia.App.Views.Structure
                     if (Math.Abs(len2 - len1) <= 20 && !pl2.handle.Equals(pl.handle))
                     {
                         var tmpLine = (MxDrawLine)Activator.CreateInstance(Type.GetTypeFromCLSID(typeof(MxDrawLine).GUID));
-                        if (start_width1 >= 20 &&
-                            start_width1 < 110 &&
-                            start_width1 == end_width1 &&
+                        double start_width2 = 0, end_width2 = 0;
+                        pl2.GetWidthsAt(0, out start_width2, out end_width2);
+                        if (start_width2 >= 20 &&
+                            start_width2 < 110 &&
+                            start_width2 == end_width2 &&
                             len2 < Fabric.MAX_LIANG_MARGIN &&
                             len2 > 145 && pl2.NumVerts == 2 && !pl2.IsClosed())
                         {
                             tmpLine.StartPoint = pl2.GetPointAt((short)0);
                             tmpLine.EndPoint = pl2.GetPointAt((short)1);
                         }
+                        else
+                            continue;
                         var tmpLine_long = CADSSet.LongerLine(tmpLine, -10, -10);
                         if (CADSSet.isLineInLineNotRepeat(line1, tmpLine_long))
                         {
@@ -450,7 +454,7 @@ namespace GalriVia.App.Views.Structure
         private void removeData(string sName, AxMxDrawXLib.AxMxDrawX curMxDrawX)
         {
             curMxDrawX.MakeCurrentOcx();
-            MxDrawDictionary pMyMenuDict = (MxDrawDictionary)((MxDrawDatabase)axMxDrawX.GetDatabase()).GetNamedObjectsDictionary().GetAt("MyExDataDictName", false);
+            MxDrawDictionary pMyMenuDict = (MxDrawDictionary)((MxDrawDatabase)curMxDrawX.GetDatabase()).GetNamedObjectsDictionary().GetAt("MyExDataDictName", false);
             if (pMyMenuDict == null)
             {
                 return;
