@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using ElviTia;
 using Newtonsoft.Json;
 using GalriVia.Common;
-using GalriVia.Common.EnumRelation;
+using static GalriVia.Common.EnumRelation;
 using GalriVia.Model.Common;
 using GalriVia.Model.RuleEntity;
 
