@@ -189,6 +189,8 @@ namespace GalriVia.App.Views.Structure
             catch (Exception ex)
             {
                 ApplicationLogHelper.Error(ex);
+                pretreate = null;
+                progressBarView?.Hide();
                 MessageBox.Show("处理图纸遇到异常，可能是CAD支持功能异常，请按照以下提示，选择任意一种方式进行修复：\n" +
                     "1、关闭小智审图并退出杀毒软件，以管理员身份运行安装目录下的Reg.Bat文件\n" +
                     "2、卸载小智审图并退出杀毒软件，然后重新安装小智审图最新版本\n\n" +
@@ -237,6 +239,8 @@ namespace GalriVia.App.Views.Structure
             catch (Exception ex)
             {
                 ApplicationLogHelper.Error(ex);
+                pretreateBook = null;
+                progressBarView?.Hide();
                 MessageBox.Show("处理图纸遇到异常，可能是CAD支持功能异常，请按照以下提示，选择任意一种方式进行修复：\n" +
                     "1、关闭小智审图并退出杀毒软件，以管理员身份运行安装目录下的Reg.Bat文件\n" +
                     "2、卸载小智审图并退出杀毒软件，然后重新安装小智审图最新版本\n\n" +
@@ -262,6 +266,13 @@ namespace GalriVia.App.Views.Structure
                     lowNumber = param.lowNumber;
                     defaultGJInfo = param.qsgj;
                     preProcessLiangPeiJin();
+                    if (pretreate == null)
+                    {
+                        initDataAndUI();
+                        loadFile(orignalFilePath, true, axMxDrawX);
+                        loadFile(orignalFilePathJSS, true, axMxDrawX2);
+                        return;
+                    }
                     if (!pretreate.hasGJMark || !pretreate.hasJMMark || !pretreate.hasJZBZMark || !pretreate.hasPJMark)
                     {
                         string msg = "在图纸中未找到：";
@@ -287,6 +298,13 @@ namespace GalriVia.App.Views.Structure
                         }
                     }
                     preProcessJSS();
+                    if (pretreateBook == null)
+                    {
+                        initDataAndUI();
+                        loadFile(orignalFilePath, true, axMxDrawX);
+                        loadFile(orignalFilePathJSS, true, axMxDrawX2);
+                        return;
+                    }
                     isDeleteStep = true;
                     isNeedListen = true;
                     setUI(3);
