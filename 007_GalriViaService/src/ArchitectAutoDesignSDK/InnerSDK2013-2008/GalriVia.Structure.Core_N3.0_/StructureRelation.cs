@@ -181,7 +181,7 @@ namespace GalriVia.Service
                             {
                                 if (needBreakNumber < breakLineList.Count)
                                 {
-                                    breakLineList = breakLineList.GetRange(0, breakLineList.Count - needBreakNumber);
+                                    breakLineList = breakLineList.GetRange(0, needBreakNumber);
                                     needBreakNumber = 0;
                                 }
                                 else
@@ -376,7 +376,7 @@ namespace GalriVia.Service
                                     }
                                     if (needBreakNumber < breakLineList.Count)
                                     {
-                                        breakLineList = breakLineList.GetRange(0, breakLineList.Count - needBreakNumber);
+                                        breakLineList = breakLineList.GetRange(0, needBreakNumber);
                                         needBreakNumber = 0;
                                     }
                                     else
