@@ -24,7 +24,7 @@ namespace GalriVia.Service
             {
                 foreach (var greatRelat in markList)
                 {
-                    XZSemantic commonMarkSemantic = (XZSemantic)greatRelat.REntity;
+                    XZSemantic commonMarkSemantic = (XZSemantic)greatRelat.GetREntity(beamSemantic);
                     if (openLocalDebug)
                     {
                         ApplicationLogHelper.Info("Check commonMarkSemantic handle = " + commonMarkSemantic.handle);
