@@ -70,7 +70,7 @@ namespace GalriVia.Service
                         //最大距离的点。
                         xzAppMulitLineWordGroup.FarPoint = nearPoint;
                     }
-                    else
+                    else if (xzAppMulitLineWordGroup.TextList.Count > 0)
                     {
                         int tmpIndexMin = 0;
                         int tmpIndexMax = 0;
