@@ -205,7 +205,7 @@ namespace GalriVia.Service
                                         {
                                             foreach (var intersectionLeftUpLine in intersectionLeftUpLines)
                                             {
-                                                if (intersectionLeftUpLine.Type != XZ_ECadItem.Line || !intersectionLeftUpLine.IsSolidLine)
+                                                if (intersectionLeftUpLine.Type == XZ_ECadItem.Line && !intersectionLeftUpLine.IsSolidLine)
                                                 {
                                                     XZLine intersectionLeftUpLineSP = (XZLine)intersectionLeftUpLine;
                                                     double tt = ConSet.TwoLineAngleXZ(intersectionLeftUpLineSP.StartPoint, intersectionLeftUpLineSP.EndPoint, NowLeftDownTextRectanglePoint, NowRightUpTextRectanglePoint);
@@ -224,7 +224,7 @@ namespace GalriVia.Service
                                         {
                                             foreach (var intersectionLeftDownLine in intersectionLeftDownLines)
                                             {
-                                                if (intersectionLeftDownLine.Type != XZ_ECadItem.Line || !intersectionLeftDownLine.IsSolidLine)
+                                                if (intersectionLeftDownLine.Type == XZ_ECadItem.Line && !intersectionLeftDownLine.IsSolidLine)
                                                 {
                                                     XZLine intersectionLeftUpLineSP = (XZLine)intersectionLeftDownLine;
                                                     double tt = ConSet.TwoLineAngleXZ(intersectionLeftUpLineSP.StartPoint, intersectionLeftUpLineSP.EndPoint, NowLeftDownTextRectanglePoint, NowRightUpTextRectanglePoint);
@@ -244,7 +244,7 @@ namespace GalriVia.Service
                                         {
                                             foreach (var intersectionRightUpLine in intersectionRightUpLines)
                                             {
-                                                if (intersectionRightUpLine.Type != XZ_ECadItem.Line || !intersectionRightUpLine.IsSolidLine)
+                                                if (intersectionRightUpLine.Type == XZ_ECadItem.Line && !intersectionRightUpLine.IsSolidLine)
                                                 {
                                                     XZLine intersectionRightUpLineSP = (XZLine)intersectionRightUpLine;
                                                     double tt = ConSet.TwoLineAngleXZ(intersectionRightUpLineSP.StartPoint, intersectionRightUpLineSP.EndPoint, NowLeftUpTextRectanglePoint, NowRightDownTextRectanglePoint);
@@ -457,7 +457,7 @@ namespace GalriVia.Service
                                         {
                                             foreach (var intersectionLeftUpLine in intersectionLeftUpLines)
                                             {
-                                                if (intersectionLeftUpLine.Type != XZ_ECadItem.Line || !intersectionLeftUpLine.IsSolidLine)
+                                                if (intersectionLeftUpLine.Type == XZ_ECadItem.Line && !intersectionLeftUpLine.IsSolidLine)
                                                 {
                                                     XZLine intersectionLeftUpLineSP = (XZLine)intersectionLeftUpLine;
                                                     double tt = ConSet.TwoLineAngleXZ(intersectionLeftUpLineSP.StartPoint, intersectionLeftUpLineSP.EndPoint, NowLeftUpTextRectanglePoint, NowRightDownTextRectanglePoint);
@@ -476,7 +476,7 @@ namespace GalriVia.Service
                                         {
                                             foreach (var intersectionLeftDownLine in intersectionLeftDownLines)
                                             {
-                                                if (intersectionLeftDownLine.Type != XZ_ECadItem.Line || !intersectionLeftDownLine.IsSolidLine)
+                                                if (intersectionLeftDownLine.Type == XZ_ECadItem.Line && !intersectionLeftDownLine.IsSolidLine)
                                                 {
                                                     XZLine intersectionLeftUpLineSP = (XZLine)intersectionLeftDownLine;
                                                     double tt = ConSet.TwoLineAngleXZ(intersectionLeftUpLineSP.StartPoint, intersectionLeftUpLineSP.EndPoint, NowLeftUpTextRectanglePoint, NowRightDownTextRectanglePoint);
