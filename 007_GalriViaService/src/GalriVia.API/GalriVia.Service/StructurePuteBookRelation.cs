@@ -249,6 +249,10 @@ namespace GalriVia.Service
                         {
                             continue;
                         }
+                        if (!(entity.SubObjectList.Count > 0 && entity.SubObjectList[0] is XZText))
+                        {
+                            continue;
+                        }
                         XZText text = (XZText)entity.SubObjectList[0];
                         text.Location = firstHandle;
                         if(string.IsNullOrEmpty(firstHandle))
