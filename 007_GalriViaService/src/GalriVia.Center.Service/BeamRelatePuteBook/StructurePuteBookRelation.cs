@@ -110,14 +110,10 @@ namespace GalriVia.Service
                     int r = 0;
                     for (int n = 0; n < lefts.Count - 1; n++)
                     {
-                        if (ConSet.LineSpace(beamLineMidPoint.x, beamLineMidPoint.y, lefts[n].x, lefts[n].y)
-                            <= ConSet.LineSpace(beamLineMidPoint.x, beamLineMidPoint.y, lefts[n + 1].x, lefts[n + 1].y))
+                        if (ConSet.LineSpace(beamLineMidPoint.x, beamLineMidPoint.y, lefts[n + 1].x, lefts[n + 1].y)
+                            < ConSet.LineSpace(beamLineMidPoint.x, beamLineMidPoint.y, lefts[r].x, lefts[r].y))
                         {
                             r = n + 1;
-                        }
-                        else
-                        {
-                            r = n;
                         }
                     }
 
@@ -128,14 +124,10 @@ namespace GalriVia.Service
                     int r = 0;
                     for (int n = 0; n < rights.Count - 1; n++)
                     {
-                        if (ConSet.LineSpace(beamLineMidPoint.x, beamLineMidPoint.y, rights[n].x, rights[n].y)
-                            <= ConSet.LineSpace(beamLineMidPoint.x, beamLineMidPoint.y, rights[n + 1].x, rights[n + 1].y))
+                        if (ConSet.LineSpace(beamLineMidPoint.x, beamLineMidPoint.y, rights[n + 1].x, rights[n + 1].y)
+                            < ConSet.LineSpace(beamLineMidPoint.x, beamLineMidPoint.y, rights[r].x, rights[r].y))
                         {
                             r = n + 1;
-                        }
-                        else
-                        {
-                            r = n;
                         }
                     }
                     rightSemantic = pointSemanticPair[rights[r]];
