@@ -442,7 +442,7 @@ namespace GalriVia.Service
                 }
                 if (loc == "L")
                 {
-                    textLst = topCross.top_left_texts;
+                    textLst = topCross.bottom_left_texts;
                     if (RefLine)
                     {
                         ApplicationLogHelper.Info("Text on cross location == L");
@@ -450,7 +450,7 @@ namespace GalriVia.Service
                 }
                 else if (loc == "M")
                 {
-                    textLst = topCross.top_center_texts;
+                    textLst = topCross.bottom_center_texts;
                     if (RefLine)
                     {
                         ApplicationLogHelper.Info("Text on cross location == M");
@@ -458,7 +458,7 @@ namespace GalriVia.Service
                 }
                 else if (loc == "R")
                 {
-                    textLst = topCross.top_right_texts;
+                    textLst = topCross.bottom_right_texts;
                     if (RefLine)
                     {
                         ApplicationLogHelper.Info("Text on cross location == R");
@@ -507,15 +507,15 @@ namespace GalriVia.Service
                     List<XZText> bottomCrossTextLst = null;
                     if (loc == "L")
                     {
-                        bottomCrossTextLst = bottomCross.bottom_left_texts;
+                        bottomCrossTextLst = bottomCross.top_left_texts;
                     }
                     else if (loc == "M")
                     {
-                        bottomCrossTextLst = bottomCross.bottom_center_texts;
+                        bottomCrossTextLst = bottomCross.top_center_texts;
                     }
                     else if (loc == "R")
                     {
-                        bottomCrossTextLst = bottomCross.bottom_right_texts;
+                        bottomCrossTextLst = bottomCross.top_right_texts;
                     }
                     bool findSameType = false;
                     foreach (XZText subText in bottomCrossTextLst)
