@@ -350,7 +350,7 @@ namespace GalriVia.Service
                 bool findTopWallOrPillar = false;
                 bool findBottomWallOrPillar = false;
                 //根据投影长度排序，长度最长的就第一差
-                if (topIntersectLine.Count >= 1)
+                if (topIntersectLine.Count >= 1 && topIntersectLine.Exists(a => a.Type != XZ_ECadItem.DimLine))
                 {
                     if (topIntersectLine.Find(a => a.Type == XZ_ECadItem.DimLine) != null)
                     {
@@ -385,7 +385,7 @@ namespace GalriVia.Service
                         Dictionary<XZObject, double> nearbyLineProjectLengthDic = new Dictionary<XZObject, double>();
                         foreach (XZObject subObject in topIntersectLine)
                         {
-                            double projectLength = double.MaxValue;
+                            double projectLength = 0;
                             List<XZPoint> inter_ps = new List<XZPoint>();
                             List<XZPoint> result_ps = new List<XZPoint>();
                             XZLine checkLine = null;
@@ -449,7 +449,7 @@ namespace GalriVia.Service
                     }
                 }
                 //底边用于标注 穿过底边的对象 直线直接用头部尾部两个点计算 墙、点柱都采用中线计算 （墙的中线计算）
-                if (bottomIntersectLine.Count >= 1)
+                if (bottomIntersectLine.Count >= 1 && bottomIntersectLine.Exists(a => a.Type != XZ_ECadItem.DimLine))
                 {
                     if (bottomIntersectLine.Find(a => a.Type == XZ_ECadItem.DimLine) != null)
                     {
@@ -484,7 +484,7 @@ namespace GalriVia.Service
                         Dictionary<XZObject, double> nearbyLineProjectLengthDic = new Dictionary<XZObject, double>();
                         foreach (XZObject subObject in bottomIntersectLine)
                         {
-                            double projectLength = double.MaxValue;
+                            double projectLength = 0;
                             List<XZPoint> inter_ps = new List<XZPoint>();
                             List<XZPoint> result_ps = new List<XZPoint>();
                             XZLine checkLine = null;
