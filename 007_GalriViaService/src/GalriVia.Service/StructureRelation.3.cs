@@ -93,7 +93,7 @@ namespace GalriVia.Service
                 }
                 else
                 {
-                    KeyValuePair<string, List<XZAppBeam>> keyValueSameLine = midLineHandleToBeamListDic.FirstOrDefault<KeyValuePair<string, List<XZAppBeam>>>(a => (((a.Value.Count == 2) && (a.Value[0].handle == currentBeam.relateHandleList[0])) || (a.Value[1].handle == currentBeam.relateHandleList[1])));
+                    KeyValuePair<string, List<XZAppBeam>> keyValueSameLine = midLineHandleToBeamListDic.FirstOrDefault<KeyValuePair<string, List<XZAppBeam>>>(a => ((a.Value.Count == 2) && currentBeam.relateHandleList.Count >= 2 && ((a.Value[0].handle == currentBeam.relateHandleList[0]) || (a.Value[1].handle == currentBeam.relateHandleList[1]))));
                     if (keyValueSameLine.Key != null)
                     {
                         XZLine line2 = rowBeamMidLineList.Find(a => a.handle == keyValueSameLine.Key);
