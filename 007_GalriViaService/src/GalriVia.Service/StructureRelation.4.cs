@@ -679,7 +679,7 @@ namespace GalriVia.Service
                                         tmpListLines.Add(currentBeamCenterLine);
                                         tmpListLines.Add(nearbyVec);
 
-                                        if (vecProjectPointList.Count == 4)
+                                        if (vecProjectPointList.Count == 4 && !nearbyBeamLineaToPointDic.ContainsKey(nearbyBeam))
                                         {
                                             Dictionary<List<XZLine>, List<XZPoint>> tmpDict = new Dictionary<List<XZLine>, List<XZPoint>>();
                                             tmpDict.Add(tmpListLines, vecProjectPointList);
@@ -1317,7 +1317,7 @@ namespace GalriVia.Service
                                         tmpListLines.Add(currentBeamCenterLine);
                                         tmpListLines.Add(nearbyVec);
 
-                                        if (vecProjectPointList.Count == 4)
+                                        if (vecProjectPointList.Count == 4 && !nearbyBeamLineaToPointDic.ContainsKey(nearbyBeam))
                                         {
                                             Dictionary<List<XZLine>, List<XZPoint>> tmpDict = new Dictionary<List<XZLine>, List<XZPoint>>();
                                             tmpDict.Add(tmpListLines, vecProjectPointList);
