@@ -163,7 +163,7 @@ namespace GalriVia.Service
                     {
                         //在300mm范围内找梁，根据两个标注段的角度来判断应该放到哪个梁段中
                         markNearbyRelationList = markNearbyRelationList.FindAll(a => a.NearDistance <= 300).ToList();
-                        if (markNearbyRelationList.Count == 1 || markSemantic.LineList.Count >= 2)
+                        if (markNearbyRelationList.Count == 1 || (markNearbyRelationList.Count >= 1 && markSemantic.LineList.Count >= 2))
                         {
                             XZSemantic beamSemantic = (XZSemantic)markNearbyRelationList.First().REntity;  //20170615
                             if (ConSet.GetSubObjectItemList(beamSemantic).Find(a => a.NearestDistanceTo(concentratedMark.FarPoint) <= 300) != null)
@@ -248,7 +248,7 @@ namespace GalriVia.Service
                         if (foundBeamSemantic == null)   
                         {
                             markNearbyRelationList = markNearbyRelationList.FindAll(a => a.NearDistance <= 300).ToList();
-                            if (markNearbyRelationList.Count == 1 || markSemantic.LineList.Count >= 2)
+                            if (markNearbyRelationList.Count == 1 || (markNearbyRelationList.Count >= 1 && markSemantic.LineList.Count >= 2))
                             {
                                 XZSemantic beamSemantic = (XZSemantic)markNearbyRelationList.First().REntity;
                                 if (ConSet.GetSubObjectItemList(beamSemantic).Find(a => ConSet.GetNearestDistance(anotherFarPoint, a.MinPoint, a.MaxPoint) <= 300  || 
