@@ -455,7 +455,7 @@ namespace GalriVia.Service
                         Dictionary<XZObject, double> nearbyLineProjectLengthDic = new Dictionary<XZObject, double>();
                         foreach (var subObject in topIntersectLineList)
                         {
-                            double projectLength = double.MaxValue;
+                            double projectLength = 0;
                             List<XZPoint> projectPointList = new List<XZPoint>();
                             List<XZPoint> disjointPointList = new List<XZPoint>();
                             XZLine checkLine = null; //避免两侧点超出线段导致投影距离增大，只截取线落在两点直接的投影
@@ -559,7 +559,7 @@ namespace GalriVia.Service
                         Dictionary<XZObject, double> nearbyLineProjectLengthDic = new Dictionary<XZObject, double>();
                         foreach (var subObject in bottomIntersectLineList)
                         {
-                            double projectLength = double.MaxValue;
+                            double projectLength = 0;
                             List<XZPoint> projectPointList = new List<XZPoint>();
                             List<XZPoint> disjointPointList = new List<XZPoint>();
                             XZLine checkLine = null; //避免两侧点超出线段导致投影距离增大，只截取线落在两点直接的投影
