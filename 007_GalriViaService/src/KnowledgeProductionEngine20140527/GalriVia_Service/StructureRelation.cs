@@ -415,7 +415,8 @@ namespace GalriVia.Service
                                 leftRelaseKuaNumber -= outRightRelaseKuaAndCrossDic.First().Key;
                             }
                         }
-                        if (tempBeamCrossList.Count > 0)
+                        if (tempBeamCrossList.Count > 0
+                            && (outLeftRelaseKuaAndCrossDic.Count > 0 || outRightRelaseKuaAndCrossDic.Count > 0))
                         {
                             //left+middle+right
                             GetContinuousBeamsByRowBeam(tempBeamCrossList, false, leftRelaseKuaNumber, openLocalDebug);
