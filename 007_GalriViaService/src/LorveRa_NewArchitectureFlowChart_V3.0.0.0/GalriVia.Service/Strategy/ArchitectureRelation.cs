@@ -192,7 +192,7 @@ namespace GalriVia.Service
                                 XZObject insertLine = new XZObject();
 
                                 double DisMin = ConSet.LineSpace(firstRefLine.MinPoint, interPoint);
-                                double DisMax = ConSet.LineSpace(firstLongLine.MaxPoint, interPoint);
+                                double DisMax = ConSet.LineSpace(firstRefLine.MaxPoint, interPoint);
                                 if (DisMin > DisMax)
                                 {
                                     insertLine.MinPoint = firstRefLine.MinPoint;
@@ -226,7 +226,8 @@ namespace GalriVia.Service
                     }
                     //室内线
                     shortLineList = shortLineList.OrderBy(a => a.GetLength2()).ToList();
-                    room.FrontRoomShortLine = shortLineList.First();
+                    if (shortLineList.Count > 0)
+                        room.FrontRoomShortLine = shortLineList.First();
 
                 }
             }
@@ -499,6 +500,12 @@ namespace GalriVia.Service
             foreach (var aPath in garhList)
             {
                 XZAppRoom liveRoom = aPath.Find(a => a.Room_Type == XZ_ERoomType.XZ_ERT_LIVING);
+                if (liveRoom == null)
+                {
+                    Console.WriteLine("没有找到客厅，停止搜索路径");
+                    continue;
+                }
+                bool doorPointMissing = false;
 
                 XZAppRoom roomForward = new XZAppRoom();
                 XZAppRoom roomBehind = new XZAppRoom();
@@ -519,6 +526,11 @@ namespace GalriVia.Service
                         List<XZPoint> ingList = new List<XZPoint>();
                         List<XZPoint> outList = new List<XZPoint>();
                         GetDoorPoint(roomForward, roomBehind, ref ingList, ref outList);
+                        if (ingList.Count < 2 || outList.Count < 2)
+                        {
+                            doorPointMissing = true;
+                            break;
+                        }
 
                         XZLine Ingline = new XZLine(); XZLine Outline = new XZLine();
                         Ingline.MinPoint = outList[0];
@@ -608,6 +620,10 @@ namespace GalriVia.Service
                         EvacutionDistance = InPoint;
                     }
                 }
+                if (doorPointMissing)
+                {
+                    continue;
+                }
                 //第三步求出跨越两个外侧门洞的两条线，哪个最短，加入结果，就形成了贯穿
                 List<XZPoint> roomDoorList = new List<XZPoint>();
                 for (int i = 0; i < FamilyInPort.SubObjectList.Count; i++)
@@ -618,6 +634,10 @@ namespace GalriVia.Service
                         roomDoorList.Add(FamilyInPort.SubObjectList[i].MaxPoint);
 
                     }
+                }
+                if (roomDoorList.Count < 2)
+                {
+                    continue;
                 }
                 XZPoint interPoint1 = roomDoorList[0];
                 XZPoint interPoint2 = roomDoorList[1];
@@ -927,6 +947,11 @@ namespace GalriVia.Service
                 {
                     doorPointList4.Add(aPoint);
                 }
+            }
+            if (doorPointList3.Count < 2 || doorPointList4.Count < 2)
+            {
+                Console.WriteLine("找门与两侧对象的相切点失败");
+                return 0;
             }
             XZPoint inPoint5 = doorPointList3[0];
             XZPoint inPoint6 = doorPointList3[1];
