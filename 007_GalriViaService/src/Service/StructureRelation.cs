@@ -121,6 +121,8 @@ namespace GalriVia.Service
 
                 #region Debug 入板钢筋,显示异形板线
 
+                bool beamInHatch = false;
+
                 if (Fabric.CurSubject == XZ_ESubject.Plate && !Fabric.IsComputeBookChartStep)
                 {
                     //入板钢筋的中间房
@@ -167,7 +169,8 @@ namespace GalriVia.Service
                                 {
                                     ApplicationLogHelper.Info("debug beam in areaHatch and continue");
                                 }
-                                continue;
+                                beamInHatch = true;
+                                break;
                             }
 
                         }
@@ -175,6 +178,10 @@ namespace GalriVia.Service
                     }
                 }
                 #endregion
+                if (beamInHatch)
+                {
+                    continue;
+                }
                 //如果本块已经在之前的行梁的分组中的梁集合中
                 //因为行梁的分组,是构成系统的主要编程部分,
                 //说明本块必然是前面某行梁的中间,或者是最后的一块,在行梁集合allRowBeamList中分组不在创建
