@@ -528,6 +528,7 @@ namespace GalriVia.Service
                     }
 
                     nearbyLineList = nearbyLineList.FindAll(a => ConSet.isLineIntersectXZ(currentLine, (XZLine)a.REntity) == 0 || ((a.REntity.MinPoint.x < currentLine.MinPoint.x || a.REntity.MinPoint.x > currentLine.MaxPoint.x) && (a.REntity.MaxPoint.x < currentLine.MinPoint.x || a.REntity.MaxPoint.x > currentLine.MaxPoint.x) && (a.REntity.MinPoint.y < currentLine.MinPoint.y || a.REntity.MinPoint.y > currentLine.MaxPoint.y) && (a.REntity.MaxPoint.y < currentLine.MinPoint.y || a.REntity.MaxPoint.y > currentLine.MaxPoint.y))).ToList();
+                    nearbyLineList = nearbyLineList.FindAll(a => !lineList.Contains(a.REntity));
                     if (openDebug)
                     {
                         ApplicationLogHelper.Info("After check intersect_01 the entity as fokllows:");
