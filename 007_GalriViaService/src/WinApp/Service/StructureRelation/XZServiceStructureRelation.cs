@@ -128,6 +128,8 @@ namespace GalriVia.Service
                     {
                         XZGeometryEnity geoSubObj = subObj as XZGeometryEnity;
                        
+                        if (!(geoSubObj.SubObjectList.Count > 0 && geoSubObj.SubObjectList[0] is XZText))
+                            continue;
                         XZText text = geoSubObj.SubObjectList[0] as XZText;
                         text.Location = "G";//属性意义改为文字位置
                         if (geoSubObj.SubObjectList.Count > 0 && geoSubObj.SubObjectList[0] is XZText)
@@ -217,6 +219,8 @@ namespace GalriVia.Service
                     {
 
                         XZGeometryEnity geoSubObj = subObj as XZGeometryEnity;
+                        if (!(geoSubObj.SubObjectList.Count > 0 && geoSubObj.SubObjectList[0] is XZText))
+                            continue;
                         XZText text = geoSubObj.SubObjectList[0] as XZText;
                         text.Location = firstHandle;
                         
