@@ -536,15 +536,15 @@ namespace GalriVia.Service
                     {
                         if (shortTop)
                         {
-                            target = crossObject.bottom_right_texts;
+                            target = crossObject.bottom_left_texts;
                             if (debug)
-                                ApplicationLogHelper.Info(@"Text on cross bottom location == R");
+                                ApplicationLogHelper.Info(@"Text on cross bottom location == L");
                         }
                         else
                         {
-                            target = crossObject.top_right_texts;
+                            target = crossObject.top_left_texts;
                             if (debug)
-                                ApplicationLogHelper.Info(@"Text on cross top location == R");
+                                ApplicationLogHelper.Info(@"Text on cross top location == L");
                         }
                     }
                     else if (location == @"M")
