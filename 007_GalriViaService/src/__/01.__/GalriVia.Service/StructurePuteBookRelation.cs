@@ -200,7 +200,7 @@ namespace GalriVia.Service
                             beamNextL.RemoveAt(i); continue;
                         }
                         //start 新加
-                        if (beam.TopLineList.First().Type == XZ_ECadItem.PLine && beamTargetFind.TopLineList.First().Type == XZ_ECadItem.PLine && !ConSet.isConnectLineXZ((XZLine)(beam.TopLineList.First()), (XZLine)(beamTargetFind.TopLineList.First()), 1, 25))
+                        if (beamTargetFind.TopLineList.Count > 0 && beam.TopLineList.First().Type == XZ_ECadItem.PLine && beamTargetFind.TopLineList.First().Type == XZ_ECadItem.PLine && !ConSet.isConnectLineXZ((XZLine)(beam.TopLineList.First()), (XZLine)(beamTargetFind.TopLineList.First()), 1, 25))
                         {
                             beamNextL.RemoveAt(i); continue;
                         }
@@ -296,7 +296,7 @@ namespace GalriVia.Service
                             beamNextL.RemoveAt(i); continue;
                         }
                         //start 新加
-                        if (beam.TopLineList.First().Type == XZ_ECadItem.PLine && beamTargetFind.TopLineList.First().Type == XZ_ECadItem.PLine && !ConSet.isConnectLineXZ((XZLine)(beam.TopLineList.First()), (XZLine)(beamTargetFind.TopLineList.First()), 1, 25))
+                        if (beamTargetFind.TopLineList.Count > 0 && beam.TopLineList.First().Type == XZ_ECadItem.PLine && beamTargetFind.TopLineList.First().Type == XZ_ECadItem.PLine && !ConSet.isConnectLineXZ((XZLine)(beam.TopLineList.First()), (XZLine)(beamTargetFind.TopLineList.First()), 1, 25))
                         {
                             beamNextL.RemoveAt(i); continue;
                         }
