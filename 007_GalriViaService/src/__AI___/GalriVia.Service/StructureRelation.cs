@@ -148,10 +148,10 @@ namespace GalriVia.Service
                     }
                     else
                     {
-                        newBottomLine.MinPoint = pointList2.First();
-                        newBottomLine.MaxPoint = pointList2.Last();
-                        newTopLine.MinPoint = pointList1.First();
-                        newTopLine.MaxPoint = pointList1.Last();
+                        newBottomLine.MinPoint = pointList1.First();
+                        newBottomLine.MaxPoint = pointList1.Last();
+                        newTopLine.MinPoint = pointList2.First();
+                        newTopLine.MaxPoint = pointList2.Last();
                     }
 
                     newBeam.TopLineList.Add(newTopLine);
