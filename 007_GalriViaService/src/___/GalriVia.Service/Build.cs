@@ -132,7 +132,6 @@ namespace GalriVia.Service
                         {
                             endElement.Reverse();
                             lines.AddRange(endElement);
-                            newElements.AddRange(endElement);
                         }
                         foreach (XZObject o in lines)
                         {
@@ -160,7 +159,7 @@ namespace GalriVia.Service
                             line.IsSolidLine = true;
                             if (!(Fabric.CurSubject == XZ_ESubject.Book && Fabric.IsComputeBookChartStep))
                             {
-                                if (!Fabric.hatchLineHandleToPatternName.ContainsKey(line.handle))
+                                if (!Fabric.hatchLineHandleToPatternName.ContainsKey(line.handle) && Fabric.hatchLineHandleToPatternName.ContainsKey(lines.First().handle))
                                 {
                                     Fabric.hatchLineHandleToPatternName.Add(line.handle, Fabric.hatchLineHandleToPatternName[lines.First().handle]);
                                 }
