@@ -31,9 +31,9 @@ namespace GalriVia.Service
             List<SemanticsObject> SemanticsObjectItems = DataUtility.GSemanticsObject;
             List<SemanticsItem> SemanticsItemList = DataUtility.GSemanticsItemList;
             var SemanticsObjectItemsTextGroup = (from a in SemanticsObjectItems
-                                                  where a.IsEnable && a.OwnerObject == XZ_EAllObect.TGBG
+                                                  where a.IsEnable && (a.OwnerObject == XZ_EAllObect.TGBG
                                                   || a.OwnerObject == XZ_EAllObect.Mark
-                                                  || a.OwnerObject == XZ_EAllObect.TG
+                                                  || a.OwnerObject == XZ_EAllObect.TG)
                                                   orderby a.SemanticsLevel
                                                   select a).ToList();
 
