@@ -36,12 +36,12 @@ namespace GalriVia.App.Views.Windows
 
         static int totalSecond = 15;//总共多少秒
 
-        private void Window_Loaded(object sender, RoutedEventArgs e)
+        private async void Window_Loaded(object sender, RoutedEventArgs e)
         {
             for (var i = totalSecond; i > 0; --i)
             {
                 gloabIMNotice_btn.Content = string.Format("{0}s", i);
-                Controls.TaskEx.Delay(1000);
+                await Controls.TaskEx.Delay(1000);
             }
             gloabIMNotice_btn.Content = "确定";
             gloabIMNotice_btn.IsEnabled = true;
