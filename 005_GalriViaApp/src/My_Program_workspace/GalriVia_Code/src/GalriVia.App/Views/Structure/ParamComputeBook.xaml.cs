@@ -46,8 +46,14 @@ namespace GalriVia.App.Views.Structure
                 MessageBox.Show("审查参数必须为数字，请重新设置后审查", "错误提示");
                 return;
             }
-            upNumber= Convert.ToInt32(upNumberText.Text);
-            lowNumber= Convert.ToInt32(lowNumberText.Text);
+            int up, low;
+            if (!int.TryParse(upNumberText.Text, out up) || !int.TryParse(lowNumberText.Text, out low))
+            {
+                MessageBox.Show("审查参数必须为数字，请重新设置后审查", "错误提示");
+                return;
+            }
+            upNumber= up;
+            lowNumber= low;
             if (upNumber < 0 || lowNumber < 0)
             {
                 MessageBox.Show("审查参数不能小于 0，请重新设置后审查", "错误提示");
