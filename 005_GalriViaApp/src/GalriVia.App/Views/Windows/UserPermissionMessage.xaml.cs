@@ -9,6 +9,7 @@ using System.Collections.Specialized;
 using System.Net;
 using System.Reflection;
 using System.Text;
+using System.Threading.Tasks;
 using GalriVia.App.Common;
 using GalriVia.App.Statistics;
 using GalriVia.App.Model.Structure;
@@ -164,7 +165,7 @@ namespace GalriVia.App.Views.Windows
             if (skuId == 0 && this.messageContent.Text == "操作过程可能遇到异常：\n\n1、点击\"确定\"将自动上报错误\n2、客服人员处理后将在公众号内消息通知您")
             {
 
-                UpdateLogMsg();
+                await UpdateLogMsg();
                 this.messageContent.Text = "错误上报成功：\n\n关注'小智审图'公众号留意消息通知\n在个人中心可联系客服答疑";
                 ButtonConfirm.Content = "确定";
                 ButtonConfirm.IsEnabled = true;
@@ -194,7 +195,7 @@ namespace GalriVia.App.Views.Windows
                 switch (upload.errorcode)
                 {
                     case -1:
-                        UpdateLogMsg();
+                        await UpdateLogMsg();
                         break;
                     case 10:
                         //没有上传文件
@@ -235,7 +236,7 @@ namespace GalriVia.App.Views.Windows
             updateProgressBar.Value = e.ProgressPercentage;
         }
 
-        private void UpdateLogMsg()
+        private async Task UpdateLogMsg()
         {
             String uploadfile_info = "";
             String uploadfile_info_2 = "";
@@ -272,7 +273,7 @@ namespace GalriVia.App.Views.Windows
                 valueCollection.Add("skuId", skuId.ToString());
             }
             valueCollection.Add("sign", sign);
-            string addrInfo = HttpUtility.HttpPostNew(HttpUtility.API_URL_2018 + HttpUtility.API_LOG_ERROR, valueCollection, 45000);
+            string addrInfo = await Task.Run(() => HttpUtility.HttpPostNew(HttpUtility.API_URL_2018 + HttpUtility.API_LOG_ERROR, valueCollection, 45000));
             if (addrInfo == "" || addrInfo == "-1000")
             {
                 return;
