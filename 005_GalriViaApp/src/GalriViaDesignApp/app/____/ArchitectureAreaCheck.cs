@@ -259,7 +259,7 @@ namespace GalriVia.App.Service
                             else if (outWallLine != null)
                             {
                                 //计算墙所对应的中轴线
-                                double hangingDimension = ConSet.GetCXDistLine(item.MinPoint.x, item.MaxPoint.y, outWallLine.MinPoint.x, outWallLine.MinPoint.y, outWallLine.MaxPoint.x, outWallLine.MaxPoint.y) / 2;
+                                double hangingDimension = ConSet.GetCXDistLine(item.MinPoint.x, item.MinPoint.y, outWallLine.MinPoint.x, outWallLine.MinPoint.y, outWallLine.MaxPoint.x, outWallLine.MaxPoint.y) / 2;
 
                                 XZObject outAxisLine = null;
                                 GetWallAxisLine(roomBarLR2[i], hangingDimension, room, ref outAxisLine);
