@@ -44,8 +44,8 @@ namespace GalriVia.App.Views.Architecture {
         public const int LIVE_AISLE_MIN_WIDTH = 1100;                    //住宅建筑疏散走道的净宽度
         public const int LIVE_DOOR_MIN_WIDTH = 900;                      //住宅建筑户门和安全出口的净宽度
         public const int LIVE_FRONT_ROOM_MIN_WIDTH = 2400;               //住宅建筑前室短边不应小于2.4m
-        public const int LIVE_EVACUATION_MAX_DISTANCE_HIGH_LEVEL = 200;     //住宅建筑高层户内任一点至直通疏散走道的户门的直线距离不应大于20m
-        public const int LIVE_EVACUATION_MAX_DISTANCE_MULTI_LEVEL = 220;     //住宅建筑多层户内任一点至直通疏散走道的户门的直线距离不应大于22m
+        public const int LIVE_EVACUATION_MAX_DISTANCE_HIGH_LEVEL = 20000;     //住宅建筑高层户内任一点至直通疏散走道的户门的直线距离不应大于20m
+        public const int LIVE_EVACUATION_MAX_DISTANCE_MULTI_LEVEL = 22000;     //住宅建筑多层户内任一点至直通疏散走道的户门的直线距离不应大于22m
         public const int LIVE_STAIR_FRONT_ROOM_MIN_AREA = 4500000;          //住宅建筑防烟楼梯间前室的使用面积不应小于4.5m
         public const int LIVE_ELEVATOR_FRONT_ROOM_MIN_AREA = 6000000;       //消防电梯前室的使用面积不应小于6m
         public const int LIVE_COMMON_FRONT_ROOM_MIN_AREA = 6000000;         //住宅建筑防烟楼梯间前室与消防电梯间前室合用时的使用面积不应小于6m
