@@ -911,7 +911,7 @@ namespace GalriVia.Service
                     doorPointList2.Add(aPoint);
                 }
             }
-            if (doorPointList1.Count == 0 || doorPointList2.Count == 0)
+            if (doorPointList1.Count < 2 || doorPointList2.Count < 2)
             {
                 Console.WriteLine("找门与两侧对象的相切点失败，门当中的线句柄=" + StartRoomDoor.UnusedSubObject[0].handle);
                 return 0;
