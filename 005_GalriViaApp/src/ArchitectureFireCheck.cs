@@ -272,6 +272,11 @@ namespace GalriVia.App.Service
 
                 XZAppRoom tempRoom = RoomMemery.Find(a => a.Room_Type == XZ_ERoomType.RT_ENTRANCE);
                 //判断是否为入户门房间
+                if (tempRoom == null)
+                {
+                    continue;
+                }
+                bool doorPointMissing = false;
 
                 XZAppRoom PreOperateRoom = new XZAppRoom();
                 XZAppRoom NextOperateRoom = new XZAppRoom();
@@ -297,6 +302,11 @@ namespace GalriVia.App.Service
                     List<XZPoint> tempNextDoorPointList = new List<XZPoint>();
 
                     GetDoorPoint(PreOperateRoom, NextOperateRoom, ref tempPreDoorPointList, ref tempNextDoorPointList);
+                    if (tempPreDoorPointList.Count < 2 || tempNextDoorPointList.Count < 2)
+                    {
+                        doorPointMissing = true;
+                        break;
+                    }
 
                     var tempNextDoorLine = new XZLine(tempNextDoorPointList[0], tempNextDoorPointList[1]);
                     var tempPreDoorLine = new XZLine(tempPreDoorPointList[0], tempPreDoorPointList[1]);
@@ -381,6 +391,10 @@ namespace GalriVia.App.Service
 
                     TempPointList = tempTuoPuPointList;
                 }
+                if (doorPointMissing)
+                {
+                    continue;
+                }
 
                 ///当前房间和最终疏散门的二个交点
                 //取出入户门的二个点
@@ -395,6 +409,10 @@ namespace GalriVia.App.Service
                     }
                 }
 
+                if (homeDoorPointList.Count < 2)
+                {
+                    continue;
+                }
                 XZPoint centurePt1 = homeDoorPointList[0];
                 XZPoint centurePt2 = homeDoorPointList[1];
 
