@@ -97,6 +97,7 @@ namespace GalriVia.App.Service
 				value.vtr = new List<string>();
 				if (beamCross.top_group_texts.Count != 0)
 				{
+					groupText = "";
 					for (int j = 0; j < beamCross.top_group_texts.Count; j++)
 					{
 						if (j < beamCross.top_group_texts.Count - 1)
