@@ -49,6 +49,7 @@ namespace GalriVia.Service
                 //这个判定条件是用于检测异形构件的顶部跨标注可能是错的的情况（1.标注在下部跨；2.标注在连梁）
                 if (unitCrossItem.top_group_texts.Count != 0)
                 {
+                    group = "";
                     for (int k = 0; k < unitCrossItem.top_group_texts.Count; k++)
                     {
                         if (k < unitCrossItem.top_group_texts.Count - 1)
