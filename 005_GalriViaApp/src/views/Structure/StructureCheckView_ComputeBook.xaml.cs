@@ -432,6 +432,7 @@ namespace GalriVia.App.Views.Structure
             {
                 ((MxDrawEntity)curMxDrawX.ObjectIdToObject(objectId)).Erase();
             }
+            objectList.Clear();
             curMxDrawX.UpdateDisplay();
         }
 
