@@ -135,7 +135,7 @@ namespace GalriVia.Service
                         if (geoSubObj.SubObjectList.Count > 0 && geoSubObj.SubObjectList[0] is XZText)
                             textList.Add(text);
                     }
-                    if (lineList.Count == 0)
+                    if (lineList.Count == 0 || textList.Count == 0)
                         continue;
 
                     //前提 标识的索引线，从大到小的进行了排序，那么大的圈肯定不是多行标识，小的圈肯定是，不用再考虑两线长度的问题
