@@ -61,14 +61,14 @@ namespace GalriVia.Service
 
                 foreach (var relation in l)
                 {
-                    foreach (var item in ConSet.GetSubObjectItemList((XZGeometryEnity)relation.REntity))
+                    foreach (var item in ConSet.GetSubObjectItemList((XZGeometryEnity)relation.GetREntity(beam.SemanticsObj)))
                     {
                         XZPoint c = new XZPoint();
 
                         // 判断相交不考虑内部，只考虑线
                         if (ConSet.GetIntersection(item.MinPoint, item.MaxPoint, lineBeam.MinPoint, lineBeam.MaxPoint, ref c, 1, 0.005))
                         {
-                            pointSemanticPair.Add(c, (XZSemantic)relation.REntity);
+                            pointSemanticPair.Add(c, (XZSemantic)relation.GetREntity(beam.SemanticsObj));
                         }
                     }
                 }
