@@ -369,9 +369,9 @@ namespace GalriVia.Service
                 //与公共标注相邻的梁
                 var crossObject = (XZ_BeamCross)xzCommonMark.toTopObjectDist.First().Key;
                 var line = new XZLine(crossObject.BottomMinPoint, crossObject.BottomMaxPoint);
-                var target = crossObject.top_left_texts;
-                var target2 = crossObject.top_center_texts;
-                var target3 = crossObject.top_right_texts;
+                var target = crossObject.bottom_left_texts;
+                var target2 = crossObject.bottom_center_texts;
+                var target3 = crossObject.bottom_right_texts;
                 bool cannotSet = false;
                 List<XZText> target500 = null;
                 var curText = common.TextList.First();
@@ -442,11 +442,11 @@ namespace GalriVia.Service
                     var anotherCross = (XZ_BeamCross)target4;
                     List<XZText> target5 = null;
                     if (location == @"L")
-                        target5 = anotherCross.bottom_left_texts;
+                        target5 = anotherCross.top_left_texts;
                     else if (location == @"M")
-                        target5 = anotherCross.bottom_center_texts;
+                        target5 = anotherCross.top_center_texts;
                     else if (location == @"R")
-                        target5 = anotherCross.bottom_right_texts;
+                        target5 = anotherCross.top_right_texts;
                     bool hasSameTypeText5 = false;
                     foreach (var subText in target5)
                     {
