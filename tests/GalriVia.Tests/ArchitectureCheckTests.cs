@@ -68,6 +68,20 @@ namespace GalriVia.Tests
             Assert.Empty(family.MinEscapePath);
         }
 
+        /// <summary>卧室 0..2000 x 0..3000，门 x = 2000..2200、y = 2000..2900 通楼梯间：前室短边为门内点到对面墙，长 2000</summary>
+        [Fact]
+        public void FireCheck_FrontRoomShortLine_FromStairDoorAcrossBedroom()
+        {
+            XZAppRoom bed = Room(XZ_ERoomType.RT_BEDROOM, 0, 0, 2000, 3000), stair = Room(XZ_ERoomType.RT_STAIRWELL, 2200, 0, 5000, 3000);
+            var door = new XZSemantic { OwnerObject = XZ_EAllObect.DOOR, SubObjectList = { L(2000, 2000, 2000, 2900), L(2200, 2000, 2200, 2900) } };
+            bed.ObjectList.Add(door);
+            stair.ObjectList.Add(door);
+            var family = new XZAppFamily { FamilyCategory = XZ_ERoomCategory.RC_RESIDENCE };
+            family.RoomList.AddRange(new[] { bed, stair });
+            new ArchitectureFireCheck(new ArchitectureOutData { AllFamilyList = { family } });
+            Assert.Equal(2000, bed.FrontRoomShortLine.GetLength2(), 3);
+        }
+
         /// <summary>房间内净 0..4000 x 0..3000，四面 200 厚的墙；整栋建筑 10m x 5m；一个飘窗户型（面积 2m²）</summary>
         static ArchitectureAreaCheck AreaCheck()
         {
@@ -103,6 +117,21 @@ namespace GalriVia.Tests
             Assert.Equal(XZ_ERoomType.bayWindow, bayWindow.Room_Type);
             Assert.Equal("飘窗", bayWindow.RoomTitle);
             Assert.Equal(0.9, bayWindow.AxisArea, 3);
+        }
+
+        /// <summary>房间的线都不是墙（柱）：没有内轴线，面积为 0</summary>
+        [Fact]
+        public void AreaCheck_RoomWithoutWallLines_HasNoAxisArea()
+        {
+            var data = new ArchitectureOutData();
+            XZAppRoom room = Room(XZ_ERoomType.RT_BEDROOM, 0, 0, 4000, 3000);
+            foreach (XZObject line in room.SubObjectList)
+                data.ElementToSemanticDic.Add(line, new XZSemantic { OwnerObject = XZ_EAllObect.Column, SubObjectList = { line } });
+            data.AllRoomList.Add(room);
+            data.AllRoomList.Add(Room(XZ_ERoomType.Drawing, 0, 0, 10000, 5000));
+            var check = new ArchitectureAreaCheck(data);
+            check.start();
+            Assert.Equal(0, room.AxisArea);
         }
 
         static XZSemantic Rect(string type, XZ_EAllObect owner, XZ_GeometryType geometry, double x0, double y0, double x1, double y1)

@@ -24,8 +24,8 @@ namespace GalriVia.Tests
             return room;
         }
 
-        /// <summary>门：墙两面各一条门洞线</summary>
-        private static XZSemantic Door(double x) => new XZSemantic { OwnerObject = XZ_EAllObect.XZ_EAO_Door, SubObjectList = { L(x, 1000, x, 1900), L(x + 200, 1000, x + 200, 1900) } };
+        /// <summary>门：墙两面各一条门洞线，从 y 起 900 长</summary>
+        private static XZSemantic Door(double x, double y = 1000) => new XZSemantic { OwnerObject = XZ_EAllObect.XZ_EAO_Door, SubObjectList = { L(x, y, x, y + 900), L(x + 200, y, x + 200, y + 900) } };
 
         [Fact]
         public void ArchitectureRelation_EvacuationDistance_RunsFromBedroomThroughLivingToEntryDoor()
@@ -48,6 +48,41 @@ namespace GalriVia.Tests
             Assert.Equal(family.MinEscapeDistance, length, 3);
             Assert.True(family.MinEscapePath.First().x < 3000);
             Assert.Equal(7000, family.MinEscapePath.Last().x, 3);
+        }
+
+        [Fact]
+        public void ArchitectureRelation_FrontRoomShortLine_IsTheShorterInnerLine()
+        {
+            // 楼梯前室 0..2000，通向楼梯间的门在前室右墙 x = 2000 的上部，靠近上墙
+            XZAppRoom front = Room(XZ_ERoomType.XZ_ERT_STAIR_FRONT_ROOM, 0, 2000), stair = Room(XZ_ERoomType.XZ_ERT_STAIR, 2200, 5000);
+            XZSemantic door = Door(2000, 2000);
+            front.ObjectList.Add(door);
+            stair.ObjectList.Add(door);
+            XZAppFamily family = new XZAppFamily { FamilyCategory = XZ_ERoomCategory.XZ_ERC_Residential };
+            family.RoomList.AddRange(new[] { front, stair });
+
+            new ArchitectureRelation(XZ_ENodes.XZ_EN_LayoutReasonableness_2_3_4, new List<XZAppFamily> { family });
+
+            // 门所在的墙整段 3000 与门洞线延到左墙的 2000：取短的
+            Assert.Equal(2000, front.FrontRoomShortLine.MinPoint.DistanceTo(front.FrontRoomShortLine.MaxPoint), 3);
+        }
+
+        [Fact]
+        public void ArchitectureRelation_EvacuationDistance_PathWithoutLivingRoomIsSkipped()
+        {
+            // 卧室—厨房的路径里没有客厅：不算疏散距离
+            XZAppRoom bed = Room(XZ_ERoomType.XZ_ERT_BEDROOM, 0, 3000), kitchen = Room(XZ_ERoomType.XZ_ERT_KITCHEN, 3200, 7000);
+            XZSemantic door = Door(3000);
+            bed.ObjectList.Add(door);
+            kitchen.ObjectList.Add(door);
+            XZAppFamily family = new XZAppFamily { EntryDoor = Door(7000) };
+            family.RoomList.AddRange(new[] { bed, kitchen });
+            family.RoomPathList.Add(new List<XZAppRoom> { bed, kitchen });
+
+            new ArchitectureRelation(XZ_ENodes.XZ_EN_LayoutReasonableness_2_3_4, new List<XZAppFamily> { family });
+
+            Assert.Equal(0, family.MinEscapeDistance);
+            Assert.Empty(family.MinEscapePath);
         }
 
         [Theory]

@@ -73,6 +73,20 @@ namespace GalriVia.Tests
         }
 
         [Fact]
+        public void StructureBeamBookCheck_GroupNameOfTwoCrossesIsReadOnce()
+        {
+            var data = new XZBeamBookModelData();
+            var drawing = Beam("Z1");
+            drawing.CrossList.Add(Beam("Z1").CrossList[0]);
+            data.BeamChartToBookChartContinuousBeamDic.Add(drawing, Beam("Z1"));
+            var check = new StructureBeamBookCheck(data);
+            check.Start(0, 10);
+            var unit = JsonConvert.DeserializeObject<XZBeamBookAppData>(check.postData).unit.Single();
+            Assert.Equal(2, unit.data.Count);
+            Assert.Equal("KL1(2)", unit.group);
+        }
+
+        [Fact]
         public void StructureBeamSectionCheck_PairsDrawingWithSection()
         {
             var data = new XZBeamSectionModelData();
@@ -85,6 +99,20 @@ namespace GalriVia.Tests
             Assert.Equal("KL1(2)", unit.group);
             Assert.Contains("2#3#25", unit.data.Single().peijin.tl);
             Assert.Contains("3%%13225", string.Join("|", unit.data.Single().value.vl));
+        }
+
+        [Fact]
+        public void StructureBeamSectionCheck_GroupNameOfTwoCrossesIsReadOnce()
+        {
+            var data = new XZBeamSectionModelData();
+            var drawing = Beam("Z1");
+            drawing.CrossList.Add(Beam("Z1").CrossList[0]);
+            data.BeamChartToSectionChartContinuousBeamDic.Add(drawing, Beam("Z1"));
+            var check = new StructureBeamSectionCheck(data);
+            check.Start(0, 10);
+            var unit = JsonConvert.DeserializeObject<XZBeamSectionAppData>(check.postData).unit.Single();
+            Assert.Equal(2, unit.data.Count);
+            Assert.Equal("KL1(2)", unit.group);
         }
 
         static XZComWallPillarDaYangModelUnit WallPillar(int detailZongJing) => new XZComWallPillarDaYangModelUnit
@@ -151,6 +179,18 @@ namespace GalriVia.Tests
             var union = app.uniondata.Single();
             Assert.Equal(("WP9", "1", "-1"), (union.id, union.plane.iskz, union.calculation.kzdata.inside));
             Assert.Equal(new[] { 1.5 }, union.calculation.kzdata.side);
+        }
+
+        /// <summary>表头的一格有两组文字都含“编号”：该列仍读作墙编号</summary>
+        [Fact]
+        public void StructureWallPillarBookCheck_HeaderCellWithTwoNumberTexts()
+        {
+            var table = WallTable();
+            table.TableArrayGroup[0][0][0].TableSemanticToInnerTextList.Add("U", new List<XZELText> { T("编号") });
+            var check = new StructureWallPillarBookCheck(new XZWallPillarDaYangModelData(), new XZWallPillarBookModelData(), new EscapeTableAppData(table));
+            check.Start(0, 10);
+            var row = JsonConvert.DeserializeObject<XZWallPillarBookAppData>(check.postData).pdata.table.Single();
+            Assert.Equal(("Q1", 200), (row.group, row.thick));
         }
     }
 }

@@ -47,6 +47,16 @@ namespace GalriVia.Tests
         }
 
         [Fact]
+        public void PretreatmentLayer_PlainNumberIsNoSizeMark()
+        {
+            long number = ax.DrawText(0, 900, "1070", 300, 0, 0, 0);
+            var pre = new PretreatmentLayer();
+            pre.Start();
+            Assert.Equal("1070", ((MxDrawText)Ent(number)).TextString);
+            Assert.False(pre.hasJMMark);
+        }
+
+        [Fact]
         public void StandardLayer_JoinsTouchingLinesAndDropsRepeats()
         {
             long a = ax.DrawLine(0, 0, 1000, 0);
