@@ -1,373 +1,275 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
-using GalriVia.Common.AppEntity.Structure;
-using GalriVia.Common.Relation;
-using GalriVia.Common.PublicEntity;
 using AxMxDrawXLib;
+using ElviTia;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
 using GalriVia.Common;
+using GalriVia.Common.AppEntity.Structure;
+using static GalriVia.Common.EnumRelation;
+using GalriVia.Common.PublicEntity;
+using GalriVia.Common.Relation;
+
+
 namespace GalriVia.Service
 {
     public partial class StructureRelation
     {
-        #region 使用到的几个方法
+        /// <summary>
+        /// 行梁数量
+        /// </summary>
+        public int rowBeamCount = 0;
 
         /// <summary>
-        /// 获取和集中标注最平行的梁平面线图元对象
+        /// 用来记录所有剪力墙结果
         /// </summary>
-        /// <param name="concentratedMark">集中标注对象</param>
-        /// <param name="markNearbyRelationList">和集中标注关联的其他所有对象列表</param>
-        /// <param name="foundBeamSemantic">找到的梁对象</param>
-        /// <returns>True：找到 False：没找到</returns>
-        private bool GetConcentratedMarkMostParallelBeam(XZAppConcentratedMark concentratedMark, List<XZ_RelationEntity> markNearbyRelationList, ref XZSemantic foundBeamSemantic, XZPoint checkFarPoint = null, bool openLocalDebug = false)
+        public List<XZAppWall> wallList = new List<XZAppWall>();
+        /// <summary>
+        /// 用来记录所有的柱子
+        /// </summary>
+        public List<XZAppPillar> pillarList = new List<XZAppPillar>();
+        /// <summary>
+        /// 用来记录所有的梁
+        /// </summary>
+        public List<XZAppBeam> beamList = new List<XZAppBeam>();
+        /// <summary>
+        /// 用于记录文本
+        /// </summary>
+        public List<XZAppTextGroup> allTextGroupList = new List<XZAppTextGroup>();
+        /// <summary>
+        /// 暂时最终筛选结果
+        /// </summary>
+        public List<XZAppTextGroup> remainMarkList = new List<XZAppTextGroup>();
+        /// <summary>
+        /// 已经查找过的文本g
+        /// </summary>
+        public List<XZAppTextGroup> hasSearchedTextGroupList = new List<XZAppTextGroup>();
+        /// <summary>
+        /// 用于记录所有的梁标注所在的线
+        /// </summary>
+        public List<RowEntity> allRowColumnList = new List<RowEntity>();
+        /// <summary>
+        /// 用于记录所有的行梁
+        /// </summary>
+        public List<XZ_BeamRow> allRowBeamList = new List<XZ_BeamRow>();
+
+        /// <summary>
+        /// 用于记录所有交点
+        /// </summary>
+        public List<XZ_BeamCross> allCrossList = new List<XZ_BeamCross>();
+        public List<XZ_ContinuousBeam> allContinuousBeamList = new List<XZ_ContinuousBeam>();
+
+        public string postData = "";
+        public List<XZText> unUsedTextList = new List<XZText>();
+
+
+        public Dictionary<XZAppTextGroup, XZ_BeamCross> debugMarkToBeamCrossDic = new Dictionary<XZAppTextGroup, XZ_BeamCross>();
+        /// <summary>
+        /// 转换后的语义对象集合
+        /// </summary>
+        private Dictionary<string, XZAppBeam> beamHandleDict
+            = new Dictionary<string, XZAppBeam>();
+
+        private Dictionary<string, XZAppWall> wallHandleDict
+            = new Dictionary<string, XZAppWall>();
+
+        private Dictionary<string, XZAppPillar> pillarHandleDict
+            = new Dictionary<string, XZAppPillar>();
+
+        private Dictionary<string, XZSemantic> handleToSemanticDict
+            = new Dictionary<string, XZSemantic>();
+
+        /// <summary>
+        /// 用于记录曾经合并过的集中标注线
+        /// </summary>
+        private List<string> usedConcentratedLineHandleList = new List<string>();
+        private Dictionary<XZObject, List<XZ_RelationEntity>> tmpSemantic_RelationDic =
+          new Dictionary<XZObject, List<XZ_RelationEntity>>();
+
+        private Dictionary<string, List<XZObject>> beamGeomHandleToSubGeomList =
+            new Dictionary<string, List<XZObject>>();
+        private List<XZObject> tmpGeometryLayerAllObjectList =
+            new List<XZObject>();
+        /// <summary>
+        /// 起点构件handle对应的可能梁构件handle列表
+        /// </summary>
+        private Dictionary<string, List<string>> startBeamHandleToFindedBeamHandlesDic
+            = new Dictionary<string, List<string>>();
+
+        public StructureRelation()
         {
-            XZSemantic markSemantic = concentratedMark.SemanticsObj;
-            Dictionary<XZObject, double> toBeamAngleDic = new Dictionary<XZObject, double>();
-            foreach (XZ_RelationEntity item in markNearbyRelationList)//梁相关的元素的选区  union 和标注的选区有相交  巨大勿测
+
+        }
+
+        public void Start(int meter, int step, string tip = "审查中，请稍后")
+        {
+            int stepOfFindBeam = step * 1 / 2;
+            int stepOfBlock = step * 1 / 2;
+
+            int curMeter = meter;
+            try
             {
-                XZSemantic beamSemantic = (XZSemantic)item.REntity;
-                List<XZObject> subObjectList = new List<XZObject>();
-                subObjectList.AddRange(
-                    ConSet.GetSubObjectItemList(beamSemantic));
-                if (checkFarPoint != null)
+                if (Fabric.IsComputeBookChartStep)
                 {
-                    if (subObjectList.Find(a => a.NearestDistanceTo(checkFarPoint) <= 300) == null)
-                    {
-                        if (openLocalDebug == true)
-                        {
-                            ApplicationLogHelper.Info("×××××××FarPoint to nearby beam handle = " + beamSemantic.handle + " nearDistance > 300");
-                        }
-                        continue;
-                    }
-                }
-                XZObject obj = subObjectList.First();
-                if (markSemantic.TextGroupRecLineList.Count == 4)
-                {
-                    XZObject obj2 = markSemantic.TextGroupRecLineList[1];
-                    double angle = ConSet.TwoLineAngleXZ(obj.MinPoint, obj.MaxPoint, obj2.MinPoint, obj2.MaxPoint);
-                    angle = ConSet.TransferAngle(angle);
-                    angle = Math.Min(Math.Abs(angle - Math.PI), angle);
-                    toBeamAngleDic.Add(beamSemantic, angle);
-                    if (openLocalDebug == true)
-                    {
-                        ApplicationLogHelper.Info("Add toBeamAngleDic beamSemantic handle = " + beamSemantic.handle + " and angle = " + angle);
-                    }
+                    tmpSemantic_RelationDic = Fabric.semantic_RelationDicCopy;
+                    tmpGeometryLayerAllObjectList = Fabric.geometryLayerAllObjectListCopy;
+                    beamGeomHandleToSubGeomList = Fabric.beamGeomHandleToSubGeomListCopy;
                 }
                 else
                 {
-                    if (openLocalDebug == true)
+                    tmpSemantic_RelationDic = Fabric.semantic_RelationDic;
+                    tmpGeometryLayerAllObjectList = Fabric.geometryLayerAllObjectList;
+                    beamGeomHandleToSubGeomList = Fabric.beamGeomHandleToSubGeomList;
+                }
+
+                ConvertSemantic();
+                ////根据梁的语义信息来确定梁点接的支座
+                FindBeamEndBear();
+                curMeter += stepOfFindBeam;
+
+                Fabric.SetProgessBar(tip, curMeter, 0);
+                //构建行梁
+                BuildRowBeam();
+                //建立行梁的交点
+                RowBeamSplitCross();
+                curMeter += stepOfBlock;
+
+                Fabric.SetProgessBar(tip, curMeter, 0);
+                //建立交点的文本标注
+
+
+                SetTextMarkToBeamCross();
+
+                //建立各个行梁的连续梁信息 包括构件与集中标注
+                BuildContinuousBeams();
+
+                if (Fabric.DebugStatusText)
+                {
+                    SetUsedTextGroupList();
+                }
+
+
+                BuildPostData();
+
+
+                #region Debug
+
+                if (Fabric.DebugStatus && Fabric.DebugSaveFileResult)
+                {
+                    List<XZ_EAllObect> ignoreTypeList = new List<XZ_EAllObect>();
+                    ignoreTypeList.Add(XZ_EAllObect.Text);
+                    ignoreTypeList.Add(XZ_EAllObect.Point);
+
+                    var axMxDrawX = Fabric.axMxDrawX1;
+                    if (Fabric.CurNode == XZ_ENodes.梁正在跨中板带之前)
                     {
-                        ApplicationLogHelper.Info("×××××××FarPoint to nearby beam"
-                            + " handle = " + beamSemantic.handle
-                            + " markSemantic.TextGroupRecLineList.Count != 4");
+                        axMxDrawX = Fabric.axMxDrawXBeam;
+                        ConSet.DebugShowSemanticOrGeometry(Fabric.semantic_RelationDicCopy.Keys.ToList(), axMxDrawX, ignoreTypeList);
                     }
-                    continue;
+                    else
+                    {
+                        ConSet.DebugShowSemanticOrGeometry(Fabric.semantic_RelationDic.Keys.ToList(), axMxDrawX, ignoreTypeList);
+                    }
+                    axMxDrawX.DrawCADColorIndex = (Int16)MCAD_COLOR.mcYellow;
+                    foreach (var lConcentratedBeam in allContinuousBeamList)
+                    {
+                        var beam = lConcentratedBeam.BeamList.First().TopLineList.First();
+                        var curType = ConSet.isHorizLineXZ(beam);
+
+                        for (int i = 0; i < lConcentratedBeam.CrossList.Count; i++)
+                        {
+                            var cross = lConcentratedBeam.CrossList[i];
+                            XZPoint textPoint = new XZPoint();
+                            textPoint.x = (cross.BottomMinPoint.x + cross.TopMaxPoint.x) / 2;
+                            textPoint.y = (cross.BottomMinPoint.y + cross.TopMaxPoint.y) / 2;
+                            ConSet.DrawLineDebug(cross.TopMinPoint,
+                                cross.TopMaxPoint,
+                                axMxDrawX);
+                            ConSet.DrawLineDebug(cross.BottomMinPoint,
+                                cross.BottomMaxPoint,
+                                axMxDrawX);
+                            if (ConSet.isHorizLineXZ(cross.TopMinPoint, cross.TopMaxPoint))
+                            {
+                                //如果是水平梁
+                                axMxDrawX.DrawText(textPoint.x, textPoint.y,
+                                    (i + 1).ToString() + "-" + cross.handle,
+                                    180.00, 0, 1, 2);
+                            }
+                            else
+                            {
+                                axMxDrawX.DrawText(textPoint.x, textPoint.y,
+                                    (i + 1).ToString() + "-" + cross.handle,
+                                    180.00, 90, 1, 2);
+                            }
+                        }
+
+                        XZPoint textPoint2 = new XZPoint();
+                        textPoint2.x = (lConcentratedBeam.TopMinPoint.x + lConcentratedBeam.TopMaxPoint.x) / 2;
+                        textPoint2.y = (lConcentratedBeam.TopMinPoint.y + lConcentratedBeam.TopMaxPoint.y) / 2;
+
+                        axMxDrawX.DrawCADColorIndex = (Int16)MCAD_COLOR.mcYellow;
+                        if (curType)
+                        {
+                            axMxDrawX.DrawText(textPoint2.x, textPoint2.y + 300,
+                                "C=" + lConcentratedBeam.ConcentratedNumber + ",L=" +
+                                      lConcentratedBeam.CrossList.Count,
+                                220.00, 0, 1, 2);
+                        }
+                        else
+                        {
+                            axMxDrawX.DrawText(textPoint2.x - 300, textPoint2.y,
+                                "C=" + lConcentratedBeam.ConcentratedNumber + ",L=" +
+                                      lConcentratedBeam.CrossList.Count,
+                                220.00, 90, 1, 2);
+                        }
+                    }
+
+                    foreach (var keyValuePair in debugMarkToBeamCrossDic)
+                    {
+                        axMxDrawX.DrawCADColorIndex = (short)MCAD_COLOR.mcWhite;
+                        var curTextGroup = keyValuePair.Key;
+                        var curBeamCross = keyValuePair.Value;
+
+
+                        foreach (XZText item in curTextGroup.TextList)
+                        {
+                            ((MxDrawEntity)axMxDrawX.HandleToObject(item.handle)).colorIndex = MCAD_COLOR.mcWhite;
+                        }
+
+                        ConSet.DrawPLArea(curTextGroup.SemanticsObj.Points, true, axMxDrawX);
+
+                        if (curTextGroup is XZAppCommonMark)
+                        {
+                            ConSet.DrawLineDebug(curTextGroup.SemanticsObj.Centroid, curBeamCross.BeamList.First().Centroid, axMxDrawX);
+                        }
+                        else if (curTextGroup is XZAppConcentratedMark)
+                        {
+                            foreach (XZObject item in curTextGroup.MarkLineList)
+                            {
+                                ConSet.DrawLineDebug(item.MinPoint, item.MaxPoint, axMxDrawX);
+                            }
+                            ConSet.DrawLineDebug(curTextGroup.SemanticsObj.Centroid, curBeamCross.BeamList.First().Centroid, axMxDrawX);
+                        }
+
+                    }
+
+                    axMxDrawX.SaveDwgFile("e:/应用结果图.dwg");
                 }
+
+                #endregion
             }
-            if (toBeamAngleDic.Count >= 1)
+            catch (Exception e)
             {
-                if (toBeamAngleDic.Count >= 2)
-                {
-                    toBeamAngleDic = toBeamAngleDic.OrderBy(a => a.Value).ToDictionary(p => p.Key, q => q.Value);
-                }
-                foundBeamSemantic = (XZSemantic)toBeamAngleDic.First().Key;
-                return true;
-            }
-            else
-            {
-                if (openLocalDebug == true)
-                {
-                    ApplicationLogHelper.Info("×××××××FarPoint to nearby beam, toBeamAngleDic.Count == 0");
-                }
-                foundBeamSemantic = null;
-                return false;
+                ApplicationLogHelper.Error(e);
+
+                StackTrace st = new StackTrace();
+                var curMethodName = st.GetFrame(1).GetMethod();
+                int curNumIndex = e.StackTrace.IndexOf("行号");
+                var message = e.Message + "[" + DateTime.Now.ToString("HH:mm:ss") + "]" + e.StackTrace;
+                throw new Fabric.MyException("组合语义异常信息：" + message);
             }
         }
 
 
-        private void SetConcentratedMarkToBeam()
-        {
-            if (Fabric.DebugStatus == true)
-            {
-                ApplicationLogHelper.Info("......................Enter SetConcentratedMarkToBeam......................");
-            }
-            Dictionary<XZAppTextGroup, XZAppBeam> xz_debugBeamMarkDic = new Dictionary<XZAppTextGroup, XZAppBeam>();
-            foreach (XZAppTextGroup textGroup in allTextGroupList.FindAll(a => a is XZAppConcentratedMark))
-            {
-                bool openLocalDebug = false;
-                if (Fabric.DebugStatus == true && Fabric.functionSetConcentratedMarkToBeamOpenDebug == true) //判断点在图内的屏蔽掉
-                {
-                    if (ConSet.IsPointInPolyLine(Fabric.functionSetConcentratedMarkToBeamCheckPoint.x,
-                                   Fabric.functionSetConcentratedMarkToBeamCheckPoint.y,
-                                   textGroup.SemanticsObj.Points,
-                                   res:10) == true)
-                    {
-                        ApplicationLogHelper.Info("****************************Check ConcentratedMark handle = " + textGroup.SemanticsObj.handle);
-                        openLocalDebug = true;
-                    }
-                }
-                XZAppConcentratedMark concentratedMark = (XZAppConcentratedMark)textGroup;
-                if (concentratedMark.MarkLineList.Count == 0)
-                {
-                    if (openLocalDebug == true)
-                    {
-                        ApplicationLogHelper.Info("××××××××××××ConcentratedMark MarkLineList.count == 0 and set to remainMarkList");
-                    }
-                    remainMarkList.Add(concentratedMark);
-                    continue;
-                }
-                XZSemantic foundBeamSemantic = null;
-                XZSemantic markSemantic = concentratedMark.SemanticsObj;
-
-                List<XZ_RelationEntity> markNearbyRelationList = 
-                    tmpSemantic_RelationDic[markSemantic].FindAll(ts => ts.REntity is XZSemantic);
-                if (markNearbyRelationList.Count == 0)
-                {
-                    if (openLocalDebug == true)
-                    {
-                        ApplicationLogHelper.Info("××××××××××××Set concentratedMark to remainMarkList");
-                    }
-                    remainMarkList.Add(concentratedMark);
-                    continue;
-                }
-                else
-                {
-                    if (openLocalDebug == true)
-                    {
-                        ApplicationLogHelper.Info("concentratedMark.FarPoint.x = " + concentratedMark.FarPoint.x
-                            + " and concentratedMark.FarPoint.y = " + concentratedMark.FarPoint.y);
-                    }
-                    markNearbyRelationList = markNearbyRelationList.OrderBy(a => a.NearDistance).ToList();
-                    List<XZ_RelationEntity> farPointInBeamRelationList = markNearbyRelationList.FindAll(tt => tt.REntity is XZSemantic &&
-                        ConSet.IsPointInPolyLine(concentratedMark.FarPoint.x,  //20170615mod
-                                                concentratedMark.FarPoint.y,
-                                                tt.REntity.Points,
-                                                res: 10));        //FarPoint点在beam选区中
-                    if (farPointInBeamRelationList.Count != 0)
-                    {
-                        if (farPointInBeamRelationList.Count == 1 || markSemantic.LineList.Count >= 2)
-                        {
-                            foundBeamSemantic = (XZSemantic)farPointInBeamRelationList.First().REntity;
-                            if (openLocalDebug == true)
-                            {
-                                ApplicationLogHelper.Info("farPointInBeamRelation and foundBeam.handle = " + foundBeamSemantic.handle);
-                            }
-                        }
-                        else
-                        {
-                            GetConcentratedMarkMostParallelBeam(concentratedMark, markNearbyRelationList, ref foundBeamSemantic, null, openLocalDebug);
-                        }
-                    }
-
-                    if (foundBeamSemantic == null)     //FarPoint点在beam选区中没找到
-                    {
-                        //在300mm范围内找梁，根据两个标注段的角度来判断应该放到哪个梁段中
-                        markNearbyRelationList = markNearbyRelationList.FindAll(a => a.NearDistance <= 300).ToList();
-                        if (markNearbyRelationList.Count == 1 || (markNearbyRelationList.Count >= 1 && markSemantic.LineList.Count >= 2))
-                        {
-                            XZSemantic beamSemantic = (XZSemantic)markNearbyRelationList.First().REntity;  //20170615
-                            if (ConSet.GetSubObjectItemList(beamSemantic).Find(a => a.NearestDistanceTo(concentratedMark.FarPoint) <= 300) != null)
-                            {
-                                foundBeamSemantic = (XZSemantic)markNearbyRelationList.First().REntity;
-                                XZ_BeamCross beamCross = allCrossList.Find(a => a.IsPointBelongCross(concentratedMark.FarPoint));
-                                if (openLocalDebug == true)
-                                {
-                                    ApplicationLogHelper.Info("Nearby beam NearDistance <= 300 and foundBeam.handle = " + foundBeamSemantic.handle);
-                                }
-                            }
-                            else
-                            {
-                                if (openLocalDebug == true)
-                                {
-                                    ApplicationLogHelper.Info("×××××××FarPoint Nearby beam NearDistance > 300");
-                                }
-                            }
-                        }
-                        else if (markNearbyRelationList.Count >= 2)
-                        {
-                            GetConcentratedMarkMostParallelBeam(concentratedMark, markNearbyRelationList, ref foundBeamSemantic, concentratedMark.FarPoint, openLocalDebug);
-                            XZ_BeamCross beamCross = allCrossList.Find(a => a.IsPointBelongCross(concentratedMark.FarPoint));
-                        }
-                        else
-                        {
-                            if (openLocalDebug == true)
-                            {
-                                ApplicationLogHelper.Info("Nearby beam NearDistance > 300 ");
-                            }
-                        }
-                    }
-
-                    //farPoint到beam的距离 > 300
-                    if (foundBeamSemantic == null)
-                    {
-                        XZPoint anotherFarPoint = new XZPoint();
-                        XZObject firstMarkLine = concentratedMark.MarkLineList.First();
-                        if (concentratedMark.MarkLineList.Count == 1)   //只有一条标注线（引出线）
-                        {
-                            if (firstMarkLine.MaxPoint.DistanceTo(concentratedMark.FarPoint) > Fabric.RepeatPointMaxDistance)
-                            {
-                                anotherFarPoint = firstMarkLine.MaxPoint;
-                            }
-                            else
-                            {
-                                anotherFarPoint = firstMarkLine.MinPoint;
-                            }
-                        }
-                        else   //有2条标注线（存在折线的情况【方向变化】）
-                        {
-                            XZObject secondMarkLine = concentratedMark.MarkLineList[1];
-                            if (ConSet.IsPtInLineNewXZ(firstMarkLine.MinPoint, 
-                                secondMarkLine.MinPoint, 
-                                secondMarkLine.MaxPoint,
-                                Fabric.RepeatPointMaxDistance))  //判断farPoint是不是在lineStruct标注引导线上
-                            {
-                                anotherFarPoint = firstMarkLine.MaxPoint;
-                            }
-                            else
-                            {
-                                anotherFarPoint = firstMarkLine.MinPoint;
-                            }
-                        }
-                        if (openLocalDebug == true)
-                        {
-                            ApplicationLogHelper.Info("find another anotherFarPoint.x = " + anotherFarPoint.x
-                            + " and anotherFarPoint.y = " + anotherFarPoint.y);
-                        }
-                        XZ_RelationEntity anotherFarPointInBeam = markNearbyRelationList.Find(a => ConSet.IsPointInPolyLine(anotherFarPoint.x,
-                                                                           anotherFarPoint.y,
-                                                                           a.REntity.Points,
-                                                                           res: 10));
-                        if (anotherFarPointInBeam != null)
-                        {
-                            foundBeamSemantic = (XZSemantic)anotherFarPointInBeam.REntity;
-                            if (openLocalDebug == true)
-                            {
-                                ApplicationLogHelper.Info("anotherFarPointInBeam and foundBeam.handle = " + foundBeamSemantic.handle);
-                            }
-                        }
-                        if (foundBeamSemantic == null)   
-                        {
-                            markNearbyRelationList = markNearbyRelationList.FindAll(a => a.NearDistance <= 300).ToList();
-                            if (markNearbyRelationList.Count == 1 || (markNearbyRelationList.Count >= 1 && markSemantic.LineList.Count >= 2))
-                            {
-                                XZSemantic beamSemantic = (XZSemantic)markNearbyRelationList.First().REntity;
-                                if (ConSet.GetSubObjectItemList(beamSemantic).Find(a => ConSet.GetNearestDistance(anotherFarPoint, a.MinPoint, a.MaxPoint) <= 300  || 
-                                            ConSet.GetNearestDistance(anotherFarPoint, a.MinPoint, a.MaxPoint) <= 300 ) != null)
-                                {
-                                    foundBeamSemantic = (XZSemantic)markNearbyRelationList.First().REntity;  
-                                    XZ_BeamCross beamCross = allCrossList.Find(a => a.IsPointBelongCross(concentratedMark.FarPoint));
-                                    if (openLocalDebug == true)
-                                    {
-                                        ApplicationLogHelper.Info("anotherFarPoint nearby beam NearDistance <= 300 and beam handle = " + foundBeamSemantic.handle);
-                                    }
-                                }
-                                else
-                                {
-                                    if (openLocalDebug == true)
-                                    {
-                                        ApplicationLogHelper.Info("×××××××anotherFarPoint Nearby beam NearDistance > 300");
-                                    }
-                                }
-                            }
-                            else if (markNearbyRelationList.Count >= 2)
-                            {
-                                GetConcentratedMarkMostParallelBeam(concentratedMark, markNearbyRelationList, ref foundBeamSemantic, anotherFarPoint, openLocalDebug);
-                                XZ_BeamCross beamCross = allCrossList.Find(a => a.IsPointBelongCross(concentratedMark.FarPoint));
-                            }
-                            else
-                            {
-                                if (openLocalDebug == true)
-                                {
-                                    ApplicationLogHelper.Info("Nearby beam NearDistance > 300 ");
-                                }
-                            }
-                        }                       
-                    }              
-                }             
-                if (foundBeamSemantic != null) //foundBeam第一线匹配 
-                {
-                    
-                    //在foundBeamSemantic中查找对应的beamAttr
-                    XZAppBeam beamAttr = beamList.Find(a => a.SemanticsObj == foundBeamSemantic);
-                    if (beamAttr != null)
-                    {
-                        beamAttr.ConcentratedTexts = concentratedMark;
-                    }
-                    if (openLocalDebug == true)
-                    {
-                        ApplicationLogHelper.Info("@@@@@@@@@@@@@@@@ Set concentratedMark handle = " + concentratedMark.SemanticsObj.handle
-                            + " to beam handle = " + beamAttr.handle);
-                    }
-                    //增加测试
-                    if (Fabric.DebugStatus == true && Fabric.functionSetConcentratedMarkToBeamOpenDebug == true) //判断点在图内的屏蔽掉
-                    {
-                        xz_debugBeamMarkDic.Add(textGroup, beamAttr);
-                    }
-                    if (Fabric.DebugStatusText)
-                    {
-                        hasSearchedTextGroupList.Add(textGroup);
-                    }
-                }
-                else
-                {
-                    if (openLocalDebug == true)
-                    {
-                        ApplicationLogHelper.Info("××××××××××××Set concentratedMark to remainMarkList");
-                    }
-                    remainMarkList.Add(concentratedMark);
-                }
-            }
-            #region Test
-            if (Fabric.DebugStatus == true && Fabric.functionSetConcentratedMarkToBeamOpenDebug == true)
-            {
-                //获取图元和标注数据                
-                ConSet.DebugMakeAllElementColorGray();
-
-                //绘制CAD所有的元素
-                foreach (XZAppBeam beamItem in beamList)
-                {
-                    Fabric.axMxDrawX1.DrawCADColorIndex = 2;
-                    XZObject topLine = beamItem.TopLineList.First();
-                    XZObject bottomLine = beamItem.BottomLineList.First();
-                    ConSet.DrawLineDebug(topLine.MinPoint, topLine.MaxPoint);
-                    ConSet.DrawLineDebug(bottomLine.MinPoint, bottomLine.MaxPoint);
-                }
-                foreach (XZAppPillar pillarItem in pillarList)
-                {
-                    foreach (XZObject pillarLine in pillarItem.LineList)
-                    {
-                        Fabric.axMxDrawX1.DrawCADColorIndex = 5;
-                        ConSet.DrawLineDebug(pillarLine.MinPoint, pillarLine.MaxPoint);
-                    }
-                }
-                foreach (XZAppWall wallItem in wallList)
-                {
-                    foreach (XZObject wallLine in wallItem.LineList)
-                    {
-                        Fabric.axMxDrawX1.DrawCADColorIndex = 5;
-                        ConSet.DrawLineDebug(wallLine.MinPoint, wallLine.MaxPoint);
-                    }
-                }
-                foreach (KeyValuePair<XZAppTextGroup, XZAppBeam> item in xz_debugBeamMarkDic)
-                {
-                    Fabric.axMxDrawX1.DrawCADColorIndex = 7;
-                    XZAppTextGroup xz_debugMarkAttr = item.Key;
-                    XZAppBeam xz_debugBeamAttr = item.Value;
-                    ConSet.DrawPLArea(xz_debugMarkAttr.SemanticsObj.Points);
-                    foreach (XZObject item2 in xz_debugMarkAttr.MarkLineList)
-                    {
-                        ConSet.DrawLineDebug(item2.MinPoint, item2.MaxPoint);
-                    }
-                    ConSet.DrawLineDebug(xz_debugMarkAttr.SemanticsObj.Centroid, xz_debugBeamAttr.Centroid);
-                }               
-                Fabric.axMxDrawX1.SaveDwgFile("e:/集中标注分配到梁段图.dwg");
-            }
-            #endregion
-            if (Fabric.DebugStatus == true)
-            {
-                ApplicationLogHelper.Info("......................Leave SetConcentratedMarkToBeam......................");
-            }
-        }
-        #endregion
     }
 }
