@@ -575,7 +575,7 @@ namespace GalriVia.App.Views.Structure
 #endif
 
 #if false // DrawLpjResult：按另一版本的构件模型写成（XZAppWall.LineList、XZ_BeamRow.CrossList、引擎输出的语义关系表），
-          // [structure-logic] 的检查类给出的是 XZSEWall、XZComBeamRow；识别引擎替身也不给出构件
+          // 结构检查类给出的是 XZSEWall、XZComBeamRow；识别引擎替身也不给出构件
         /// <summary>
         /// 绘制梁配筋图结果
         /// </summary>
