@@ -120,7 +120,7 @@ namespace GalriVia.App.Views
             catch (Exception ex)
             {
                 MessageBox.Show(download_url + "下载失败，请稍后再试！" + ex.Message);
-                AppTool.DeleteTempFolder(tempPath); //下载失败删除下载的文件
+                AppTool.DeleteTempFolder(tempPath + "qtupdate.exe"); //下载失败删除下载的文件
                 this.trd.Abort();
                 return;
             }
