@@ -63,7 +63,6 @@ namespace GalriVia.App.Pages
                 return;
             }
             
-            reviewRecordsList = new List<ReviewRecord>();
             string result = "";
             NameValueCollection paramesters = new NameValueCollection();
             paramesters.Add("token", HttpUtility.TOKEN);
@@ -181,6 +180,7 @@ namespace GalriVia.App.Pages
         /// <param name="c">当前页码</param>
         private void loadData(int p, int c)
         {
+            reviewRecordsList = new List<ReviewRecord>();
             for(int i = 0;i < m_checkHostoryList.Count;i++)
             {
                 ReviewRecord temp = new ReviewRecord();
