@@ -283,7 +283,7 @@ namespace GalriVia.Service
                         {
                             beamNextL.RemoveAt(i); continue;
                         }
-                        if (relation.VerticalDistance > max_line_distance * 2)//寻找的点与当前CAD边,不够接近
+                        if (relation.VerticalDistance > Fabric.MAX_LIANG_MARGIN)//寻找的点与当前CAD边,不够接近
                         {
                             beamNextL.RemoveAt(i); continue;
                         }
