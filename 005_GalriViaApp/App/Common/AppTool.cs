@@ -18,13 +18,11 @@ namespace GalriVia.Common
             Process.Start(new ProcessStartInfo(filePath) { UseShellExecute = true });
         }
 
-        /// <summary>删除下载的临时文件或目录</summary>
+        /// <summary>删除下载的临时文件</summary>
         public static void DeleteTempFolder(string path)
         {
             if (File.Exists(path))
                 File.Delete(path);
-            else if (Directory.Exists(path))
-                Directory.Delete(path, true);
         }
 
         /// <summary>Windows 的 WinVerifyTrust 校验文件的签名完整且签名者受信任</summary>
@@ -62,7 +60,7 @@ namespace GalriVia.Common
             public IntPtr pgKnownSubject;
         }
 
-        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        [StructLayout(LayoutKind.Sequential)]
         private struct WINTRUST_DATA
         {
             public uint cbStruct;
